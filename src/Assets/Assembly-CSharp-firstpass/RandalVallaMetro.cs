@@ -1,0 +1,148 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+ 
+public class RandalVallaMetro : AnimationClass
+{
+	public const string kPuzzleVariable = "PuzzleBettyPegamento";
+	public const string kRandalVallaAnimationName = "SaltoValla";
+	public const string kRandalIntentoVallaAnimationName = "IntentoSaltoValla";
+
+	public Renderer mRandalRenderer;
+	public tk2dAnimatedSprite mDoorSprite;
+	public tk2dAnimatedSprite mMurrayDoor;
+	public Vector3 mSpriteOffset = Vector3.zero;
+	public float mScale = 0.6364801f;
+	public string mNextLevel = "DespachoMurrayInterrogatorio";
+	public float mDelayForBettyComplaint = 0.5f;
+	public float mMurrayPhraseDelay = 0.4f;
+
+	private tk2dAnimatedSprite mvSprite;
+	private CharacterCinematicControl.Callback mvCallback;
+	private bool mAnimationCompleted;
+
+	public void CinematicAnimationClassStartup()
+	{
+		this.mvSprite = base.GetComponent<tk2dAnimatedSprite>();
+	}
+
+	public override void PlayAnimationClass(CharacterCinematicControl.Callback callback = null)
+	{
+		InputManager.Lock(0);
+		this.mvCallback = callback;
+		this.mvSprite.transform.localScale = new Vector3(this.mScale, this.mScale, this.mScale);
+		if (!GameData.IsSetVariable("PuzzleBettyPegamento"))
+		{
+			this.mvSprite.Play(RandalVallaMetro.kRandalIntentoVallaAnimationName);
+			this.mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteIntentoCallback);
+			CharacterController2D.sInstance.SetTalkDirection(Controller2D.TalkDirection.FRONT_RIGHT, false);
+			base.StartCoroutine("IntentoCoroutine");
+		}
+		else
+		{
+			Camera2D.sInstance.mBounds.y = 1103f;
+			Camera2D.sInstance.SwitchToCinematic();
+			CinematicCamera.sInstance.MoveWithEasing(new Vector3(1103f, 0f, -10f), 2f, default(Vector2), 0.1f, 0.7f, null);
+			this.mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteCallback);
+			this.mvSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.EventCallback);
+			this.mvSprite.Play(RandalVallaMetro.kRandalVallaAnimationName);
+			base.transform.position += this.mSpriteOffset;
+		}
+	}
+
+	private IEnumerator IntentoCoroutine()
+	{
+		yield return new WaitForSeconds(this.mDelayForBettyComplaint);
+		AudioSource source = null;
+		Vector2 phraseValues = DialogAction.ShowPhrase(112606L, true, true, ref source, null, false, true, true, false, 0.1f, true);
+		yield return new WaitForSeconds(phraseValues.y);
+		
+		TextUI.sInstance.SetStatusSingle(false, (int)phraseValues.x, true, true);
+		while (!this.mAnimationCompleted)
+		{
+			yield return null;
+		}
+		this.mAnimationCompleted = false;
+		CharacterController2D.sInstance.SwitchToTalk(IEvent.EventMode.TALK, null, null);
+		yield return new WaitForSeconds(0.1f);
+		phraseValues = DialogAction.ShowPhrase(112607L, true, true, ref source, null, false, true, true, false, 0.1f, true);
+		yield return new WaitForSeconds(phraseValues.y);
+		
+		TextUI.sInstance.SetStatusSingle(false, (int)phraseValues.x, true, true);
+		CharacterController2D.sInstance.SwitchToTalk(IEvent.EventMode.TALK, null, null);
+		yield return new WaitForSeconds(0.1f);
+		InputManager.FreeLock();
+		yield break;
+	}
+
+	public void EventCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
+	{
+		string eventInfo = frame.eventInfo;
+		if (eventInfo == "saltar")
+		{
+			SoundReference.Play("SaltaMetro", null);
+		}
+		else if (eventInfo == "caer")
+		{
+			SoundReference.Play("CaerMetro", null);
+		}
+		else
+		{
+			this.mDoorSprite.Play();
+			this.mMurrayDoor.Play();
+			SoundReference.Play("PuertaMurray", null);
+			base.StartCoroutine("MoveMurray");
+			base.StartCoroutine("MurrayTalk");
+		}
+	}
+
+	private IEnumerator MurrayTalk()
+	{
+		yield return new WaitForSeconds(this.mMurrayPhraseDelay);
+		AudioSource source = null;
+		Vector2 parameters = DialogAction.ShowPhrase(112609L, true, true, ref source, null, false, true, true, false, 0.1f, true);
+		yield return new WaitForSeconds(parameters.y);
+		
+		yield break;
+	}
+
+	private IEnumerator MoveMurray()
+	{
+		Vector3 position = this.mMurrayDoor.transform.position;
+		while (position.z > 814f)
+		{
+			position.z -= Time.deltaTime * 10f;
+			this.mMurrayDoor.transform.position = position;
+			yield return null;
+		}
+		yield break;
+	}
+
+	public void CompleteCallback(tk2dAnimatedSprite sprite, int id)
+	{
+		if (this.mvCallback != null)
+		{
+			this.mvCallback();
+		}
+		SecondaryCamera.sInstance.FadeOut(1f, null);
+		base.StartCoroutine("FinishCoroutine");
+	}
+
+	private IEnumerator FinishCoroutine()
+	{
+		yield return new WaitForSeconds(1f);
+		GameData.GetInstance().LoadLevel(this.mNextLevel, false);
+		yield break;
+	}
+
+	public void CompleteIntentoCallback(tk2dAnimatedSprite sprite, int id)
+	{
+		if (this.mvCallback != null)
+		{
+			this.mvCallback();
+		}
+		this.mRandalRenderer.enabled = true;
+		this.mvSprite.renderer.enabled = false;
+		this.mAnimationCompleted = true;
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class PsiquiatristRandalSits : MonoBehaviour
+{
+    public tk2dAnimatedSprite RandalSienta;
+
+    private MultiplexedAnimation.Callback mCallback;
+
+    public void RunRandalSit(MessageInfo.MessageParameters parameters)
+    {
+        this.mCallback = parameters.mCallback;
+        CharacterController2D.GetCharacter().SetRendererStatus(false);
+        CharacterController2D.GetCharacter().SetStatus(false);
+        CharacterController2D.GetCharacter().SetSwitchLock(true);
+        if (this.RandalSienta != null)
+        {
+            this.RandalSienta.renderer.enabled = true;
+            this.RandalSienta.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteDelegateRandalSienta);
+            this.RandalSienta.Play("PsiquiatraSentarse");
+            SoundReference.Play("SENTARSE EN SILLON", null);
+        }
+    }
+
+    public void CompleteDelegateRandalSienta(tk2dAnimatedSprite sprite, int id)
+    {
+        IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
+        IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
+        this.mCallback();
+    }
+}

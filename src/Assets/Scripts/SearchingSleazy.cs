@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class SearchingSleazy : MonoBehaviour
+{
+    private MultiplexedAnimation.Callback mvCallback;
+
+    public string mVariableNecesarioHablarCarl = string.Empty;
+    public string mVariableNecesarioHablarMurray = string.Empty;
+    public string mVariableNecesarioHablarReclusosGradas = string.Empty;
+	public string mVariableNecesarioHablarBrooks = string.Empty;
+	public string mVariableNecesarioHablarSleazy = string.Empty;
+	
+    public void RunHabladoCarl(MessageInfo.MessageParameters parameters)
+    {
+        mvCallback = parameters.mCallback;
+        if(GameData.IsSetVariable(mVariableNecesarioHablarCarl))
+        {
+            GameData.UnsetVariable(mVariableNecesarioHablarCarl);
+        }
+        mvCallback();        
+    }
+	
+	public void RunHabladoMurray(MessageInfo.MessageParameters parameters)
+    {
+        mvCallback = parameters.mCallback;
+        if(GameData.IsSetVariable(mVariableNecesarioHablarMurray))
+        {
+            GameData.UnsetVariable(mVariableNecesarioHablarMurray);
+        }
+        mvCallback();
+    }
+    
+	public void RunHabladoReclusosGradas(MessageInfo.MessageParameters parameters)
+    {
+        mvCallback = parameters.mCallback;
+        if(GameData.IsSetVariable(mVariableNecesarioHablarReclusosGradas))
+        {
+            GameData.UnsetVariable(mVariableNecesarioHablarReclusosGradas);
+        }
+        mvCallback();
+    }	
+	
+    public void RunHabladoBrooks(MessageInfo.MessageParameters parameters)
+    {
+        mvCallback = parameters.mCallback;
+        if(GameData.IsSetVariable(mVariableNecesarioHablarBrooks))
+        {
+            GameData.UnsetVariable(mVariableNecesarioHablarBrooks);
+        }
+        mvCallback();        
+    }
+
+	public void RunHabladoSleazy(MessageInfo.MessageParameters parameters)
+    {
+        mvCallback = parameters.mCallback;
+        if(GameData.IsSetVariable(mVariableNecesarioHablarSleazy))
+        {
+            GameData.UnsetVariable(mVariableNecesarioHablarSleazy);
+        }
+        mvCallback();        
+    }
+}

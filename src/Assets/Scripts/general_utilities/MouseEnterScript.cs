@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MouseEnterScript : MonoBehaviour {
+
+	void OnMouseEnter()
+	{
+		Debug.Log ("!!!!");
+		Screen.showCursor = false;
+	}
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class SecondIdleFrontStateFlip : AnimationState2D {
+	
+	private bool mvFinishedAnimation;
+	
+	public SecondIdleFrontStateFlip(string name, tk2dAnimatedSprite animSprite, AnimationConditionCheck acc, CharacterAnimationManager cam) : base(name, animSprite, acc, cam) {
+		mDirectionNumber = 0;
+	}
+	
+	public override int Update(CharacterAnimationManager.EventMode lastEvent) {
+		int retval = base.Update(lastEvent);
+		
+		if(lastEvent == CharacterAnimationManager.EventMode.NONE) {
+			
+			if(mvFinishedAnimation)
+				retval = mCAM.kIdleFrontFlip;
+			
+			else if(mpACC.NotMoving())
+				retval = mAnimationID;
+		}
+		
+		return retval;
+	}
+	
+	public override void OnEnter(int lastDirection, CharacterAnimationManager.EventMode lastEvent) {
+		mvFinishedAnimation = false;
+		
+		mSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteDelegate);
+		
+		base.OnEnter(lastDirection, lastEvent);
+		
+		mSprite.FlipX();
+	}
+	
+	public void CompleteDelegate(tk2dAnimatedSprite sprite, int id) {
+		mvFinishedAnimation = true;
+	}
+	
+	public override int OnExit() {
+		base.OnExit();
+		
+		mSprite.FlipX();
+		
+		return mDirectionNumber;
+	}
+}

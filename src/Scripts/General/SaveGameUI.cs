@@ -1,0 +1,6 @@
+using UnityEngine;
+using Container = ListenerContainer;
+
+public class SaveGameUI : MonoBehaviour
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CinematicSequenceManager : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+
+    void Update ()
+    {	
+    }
+}

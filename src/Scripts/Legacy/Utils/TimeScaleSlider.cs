@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TimeScaleSlider : MonoBehaviour
+{
+    public bool isOn                = false;
+    public float sliderValue        = 1;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExitGameScript : MonoBehaviour 
+{	
+	void ExitGame()
+	{
+		GameData.Quit();
+	}
+}

@@ -1,0 +1,34 @@
+public class EventTrigger : UnityEngine.MonoBehaviour {
+	public int[] mEventsID;
+	public bool mOneShot;
+	public bool mCancelPreviousActions;
+	private bool mExecuted;
+	private float mLastTime;
+	public float mMinTimeBetweenExecutions = 0.2f;
+	private void OnTriggerEnter(UnityEngine.Collider other)
+	{
+		if (other.tag != "Player" || (mOneShot && mExecuted) || UnityEngine.Time.time - mLastTime < mMinTimeBetweenExecutions)
+		{
+			return;
+		}
+		bool flag = false;
+		IEvent iEvent = null;
+		for (int i = 0; i < mEventsID.Length && !flag; i++)
+		{
+			iEvent = Persistence.GetEvent(mEventsID[i]);
+			if (iEvent.CheckConditions(IEvent.EventMode.NORMAL))
+			{
+				if (mCancelPreviousActions)
+				{
+					ActionManager.GetActionManager().CancelDestinationActions();
+				}
+				flag = iEvent.ExecuteActions(IEvent.EventMode.NORMAL);
+			}
+		}
+		if (flag)
+		{
+			mLastTime = UnityEngine.Time.time;
+			mExecuted = true;
+		}
+	}
+}
