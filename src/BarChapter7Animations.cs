@@ -338,7 +338,7 @@ public class BarChapter7Animations : MonoBehaviour
 
         mRandalDrink.renderer.enabled = true;
 
-        PonerCervezaRandal(new MessageInfo.MessageParameters(new string[] { "N" }));
+        PonerCervezaRandal(new MessageInfo.MessageParameters(new string[] { "N" }, null));
     }
 
     public void RandalDrinkEnd(tk2dAnimatedSprite sprite, int id)

@@ -48,7 +48,7 @@ public class CocktailTrigger : MonoBehaviour
 
     public void ShowFXCallback(tk2dAnimatedSprite sprite, int id)
     {
-        InputManager.Push(InputManager.InputLayer.INPUT_BLOCKED);
+        InputManager.Push(InputManager.LOCK_ACTION);
         CharacterController2D.GetCharacter().ForceDestination(new Vector3(241.4f, -220.5f, 0), false, true, RandalReachesDestination);
     }
 

@@ -156,7 +156,7 @@ public class IEvent {
 	/// <param name='zone'>
 	/// Level zone where this event was called.
 	/// </param>
-	public virtual bool ExecuteActions( EventMode eventMode, ActionBranchFinishCallback callback, InteractiveZone zone ){
+	public virtual bool ExecuteActions( EventMode eventMode, ActionBranchFinishCallback callback, InteractiveZone zone = null ){
 		
 		mpCallback = callback;
 		return ExecuteActions( eventMode, zone );
@@ -513,7 +513,7 @@ public class IEvent {
 							if( mConditions[e].GetType() == typeof( InventoryCondition ) ){
 								
 								InventoryCondition invC = (InventoryCondition)mConditions[e]; 
-								if( invC.mMode == InventoryCondition.ConditionMode.CURRENT_USED){
+								if( invC.mMode == InventoryCondition.ConditionMode.DROPPED_OBJECT){
 									
 									if( invC.CheckDropped( droppedObject ) ){
 										result |= IEvent.kDROP_MASK;

@@ -766,11 +766,11 @@ public class Inventory : MonoBehaviour{
 				return;
 			}
 
-			if(!IsInDropMode() && mHintSystem != null && InputManager.IsLeftButtonPressed(InputManager.kLockInventory) && IsPositionOverHintsButton(InputManager.GetMousePosition3())){
+			if(!IsInDropMode() && mHintSystem != null && InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY) && IsPositionOverHintsButton(InputManager.GetMousePosition3())){
 				ShowHints();
 				return;
 			}
-			if(!IsInDropMode() && mHintSystem != null && InputManager.IsLeftButtonPressed(InputManager.kLockInventory) && IsPositionOverMenuButton(InputManager.GetMousePosition3())){
+			if(!IsInDropMode() && mHintSystem != null && InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY) && IsPositionOverMenuButton(InputManager.GetMousePosition3())){
 				_CloseInventory(ClosedOpenMenuCallback);
 				return;
 			}
@@ -781,48 +781,48 @@ public class Inventory : MonoBehaviour{
 					DropModeAnimation();
 				}
 			}else if(!mvInventoryContents.Update()){
-				if(InputManager.IsLeftButtonPressed(InputManager.kLockInventory)){
+				if(InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY)){
 					if(!mvMaxRect.Contains(InputManager.GetMousePosition3()) ){
 						_CloseInventory();
 					}
-				}else if((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.kInventoryScrollAxis) < 0) || 
-						 InputManager.GetKeyDown(InputManager.kListener, KeyCode.I)
+				}else if((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.LOCK_OPEN_INVENTORY) < 0) || 
+						 InputManager.GetKeyDown(InputManager.LOCK_OPEN_INVENTORY, KeyCode.I)
 				){
 					_CloseInventory(null, mvClosedWithMouseWheel);
 				}
 			}
 			
-			InputManager.RemoveMouseButtonEvents(InputManager.kLockInventory);
+			InputManager.RemoveMouseButtonEvents(InputManager.LOCK_OPEN_INVENTORY);
 		}else{ //Closed
-			if(!mvInputLock && InputManager.IsLeftButtonPressed(InputManager.kLockOpenInventory) && mvMinRect.Contains(InputManager.GetMousePosition3()) && mvInteractive && !mvOpenedWithMouseWheel){
+			if(!mvInputLock && InputManager.IsLeftButtonPressed(InputManager.LOCK_CLOSED_INVENTORY) && mvMinRect.Contains(InputManager.GetMousePosition3()) && mvInteractive && !mvOpenedWithMouseWheel){
 				if(mvIconStatus == mInventoryIconStatus.IN_SCREEN_WAITING || mvIconStatus == mInventoryIconStatus.IN_SCREEN){
-					InputManager.RemoveMouseButtonEvents(InputManager.kLockOpenInventory);
+					InputManager.RemoveMouseButtonEvents(InputManager.LOCK_CLOSED_INVENTORY);
 					mvAnimationStartTime = Time.time;
 					mvAnimationPlaying = true;
 					OnOpenStart();
 					return;
 				}
 			}
-			if(!mvInputLock && ((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.kOpenInventoryScrollAxis) > 0) || 
-									  InputManager.GetKeyDown(InputManager.kLockOpenInventory, KeyCode.I))){
+			if(!mvInputLock && ((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.LOCK_CLOSED_INVENTORY) > 0) || 
+									  InputManager.GetKeyDown(InputManager.LOCK_CLOSED_INVENTORY, KeyCode.I))){
 				if(mvInteractive && mvIconStatus == mInventoryIconStatus.HIDE){
-					InputManager.RemoveMouseButtonEvents(InputManager.kLockOpenInventory);
+					InputManager.RemoveMouseButtonEvents(InputManager.LOCK_CLOSED_INVENTORY);
 					CharacterController2D.GetCharacter().CancelPath();
 					mvOpenedWithMouseWheel = true;
-					InputManager.Push(InputManager.kLockSmallInventory);
+					InputManager.Push(InputManager.LOCK_OPEN_INVENTORY);
 					renderer.enabled = true;
 					StopAllCoroutines();
 					StartCoroutine("ShowInventoryIcon");
 					return;
 				}
 			}
-			if(!mvInputLock && ((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.kOpenInventoryScrollAxis) > 0) || 
-									  InputManager.GetKeyDown(InputManager.kLockOpenInventory, KeyCode.I))){
+			if(!mvInputLock && ((mvUseScrollWheel && InputManager.GetScrollAxis(InputManager.LOCK_CLOSED_INVENTORY) > 0) || 
+									  InputManager.GetKeyDown(InputManager.LOCK_CLOSED_INVENTORY, KeyCode.I))){
 				if(mvInteractive){
 					if(mvIconStatus == mInventoryIconStatus.IN_SCREEN || mvIconStatus == mInventoryIconStatus.IN_SCREEN_WAITING){
 						StopAllCoroutines();
 						mvIconStatus = mInventoryIconStatus.IN_SCREEN;
-						InputManager.RemoveMouseButtonEvents(InputManager.kLockOpenInventory);
+						InputManager.RemoveMouseButtonEvents(InputManager.LOCK_CLOSED_INVENTORY);
 						mvAnimationStartTime = Time.time;
 						mvAnimationPlaying = true;
 						OnOpenStart();
@@ -839,7 +839,7 @@ public class Inventory : MonoBehaviour{
 	}
 	
 	private void CheckInventoryIconStatus(){
-		if(mvInventoryShowArea.Contains(InputManager.GetMousePosition3()) && !InputManager.IsLocked(InputManager.kLockOpenInventory)){
+		if(mvInventoryShowArea.Contains(InputManager.GetMousePosition3()) && !InputManager.IsLocked(InputManager.LOCK_CLOSED_INVENTORY)){
 			if(mvIconStatus == mInventoryIconStatus.HIDE){
 				StartCoroutine("ShowInventoryIcon");
 			}else if(mvIconStatus == mInventoryIconStatus.IN_SCREEN){
@@ -932,7 +932,7 @@ public class Inventory : MonoBehaviour{
 	}
 	
 	private void _OpenInventory(DropModeCallback callback = null){
-		InputManager.RemoveMouseButtonEvents(InputManager.kLockInventory);
+		InputManager.RemoveMouseButtonEvents(InputManager.LOCK_OPEN_INVENTORY);
 		mvEndOpenInventoryCallback = callback;
 		mvAnimationStartTime = Time.time;
 		mvAnimationPlaying = true;
@@ -1115,7 +1115,7 @@ public class Inventory : MonoBehaviour{
 	
 	private void OnOpenStart(){
 		audio.PlayOneShot(mOpenSound);
-		InputManager.Lock(InputManager.kLockInventory);
+		InputManager.Lock(InputManager.LOCK_OPEN_INVENTORY);
 		CharacterController2D.GetCharacter().CancelPath();
 		mHintSystem.AdaptOrthographicSize();
 		
@@ -1194,7 +1194,7 @@ public class Inventory : MonoBehaviour{
 		mHintsButton.renderer.enabled = true;
 		mMenuButton.renderer.enabled = true;
 		InputManager.Pop();
-		InputManager.Push(InputManager.kLockInventory);
+		InputManager.Push(InputManager.LOCK_OPEN_INVENTORY);
 		if(mvEndOpenInventoryCallback != null){
 			DropModeCallback callback = mvEndOpenInventoryCallback;
 			mvEndOpenInventoryCallback = null;

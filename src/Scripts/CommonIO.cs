@@ -44,7 +44,7 @@ public class CommonIO
 		string lPath = string.Empty;
 		
 		// move the application path to the local application data folder
-		lPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Zallelia Entertainment GmbH\\";
+		lPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "/Zallelia Entertainment GmbH/";
 
         //------------------------------------------------------------------------------
 		// Check for company directory
@@ -68,7 +68,7 @@ public class CommonIO
         }
         //--------------------------------------------------------------------------------
 
-        lPath += "Auto\\";
+        lPath += "Auto/";
 
 
         // Now check for the auto directory

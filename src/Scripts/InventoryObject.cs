@@ -144,7 +144,7 @@ public class InventoryObject {
     }
 
     public int GetInventoryObjectEventMask() {
-        int mask = (int)IEvent.EventMode.INIT;
+        int mask = (int)IEvent.EventMode.NORMAL;
         if (mLookTextID > -1) {
             mask |= (int)IEvent.EventMode.LOOK;
         }

@@ -76,7 +76,7 @@ public class DaysPass : MonoBehaviour {
 	public void CorridorFinalVoiceover(MessageInfo.MessageParameters parameters){
 
 		mvCallback2 = parameters.mCallback;
-		InputManager.Push(InputManager.InputMode.GENERAL);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		Debug.Log("pushing action");
 		SecondaryCamera.sInstance.FadeOut(0.0f);
 		GameManager.sInstance.mNoAutoFadeIn = true;

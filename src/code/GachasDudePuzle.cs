@@ -196,7 +196,7 @@ public class GachasDudePuzle : CursorEventListener {
 			if (Inventory.GetInstance().IsInDropMode()) {
 				Inventory.GetInstance().SetSceneDropObjectMode(false);
 			}
-			InputManager.Push(InputManager.InputMode.FROZEN);
+			InputManager.Push(InputManager.LOCK_ACTION);
 			CheckRandalPosition();
 		}
 	}
@@ -204,7 +204,7 @@ public class GachasDudePuzle : CursorEventListener {
 //===============================================================================================
 
 	public void CloseInventoryCallback() {
-		InputManager.Push(InputManager.InputMode.FROZEN);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		CheckRandalPosition();
 	}
 	

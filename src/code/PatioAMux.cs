@@ -59,7 +59,7 @@ public class PatioAMux : MonoBehaviour {
 	public void ForegroundStartPhrase(MessageInfo.MessageParameters parameters){
 		
 		mvCallback = parameters.mCallback;
-		InputManager.Push(InputManager.InputMode.FROZEN);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		SecondaryCamera.sInstance.FadeOut(0.0f);
 		GameManager.sInstance.mNoAutoFadeIn = true;
 		mFadePlane.position += new Vector3(0,0,8.1f);

@@ -183,7 +183,7 @@ public class BaseballPuzzle : MonoBehaviour
 	
 	public void Batear(MessageInfo.MessageParameters parameters)
 	{
-		InputManager.Push();
+		InputManager.Push(InputManager.LOCK_ACTION);
 
 		mvCurrentPhrase = 0;
 		mvChocarConversation = 0;

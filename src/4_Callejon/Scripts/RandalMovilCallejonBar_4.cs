@@ -24,7 +24,7 @@ public class RandalMovilCallejonBar_4 : MonoBehaviour
 	
 	IEnumerator FirstCoroutine()
 	{
-		InputManager.Push();
+		InputManager.Push(InputManager.LOCK_ACTION);
 		
 		SoundReference.Play("telefono");
 		

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BackgroundImage : Sprite
 {
-    Texture2D ScaleTexture(Texture2D source, int targetWidth, int targetHeight)
+    public static Texture2D ScaleTexture(Texture2D source, int targetWidth, int targetHeight)
     {
         Texture2D result = new Texture2D(targetWidth, targetHeight, TextureFormat.RGB24, false);
         Color[] rpixels = result.GetPixels(0);

@@ -126,7 +126,7 @@ public class BookHUD : MonoBehaviour
 			mvIsDragging = CheckDrag();
 		}
 		
-		if(!mvIsAnimationPlaying && !mvIsDragging && InputManager.IsLeftButtonPressed(InputManager.InputTypes.INVENTORY))
+		if(!mvIsAnimationPlaying && !mvIsDragging && InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY))
 		{
 			Vector2 pixelMousePosition = InputManager.GetMousePosition();
 			
@@ -134,7 +134,7 @@ public class BookHUD : MonoBehaviour
 			{
 				if(mvIsBookClosed)
 				{
-					InputManager.Lock(InputManager.InputTypes.INVENTORY);
+					InputManager.Lock(InputManager.LOCK_OPEN_INVENTORY);
 					
 					mvIsAnimationPlaying = true;
 					mvAnimationStartTime = Time.time;
@@ -180,7 +180,7 @@ public class BookHUD : MonoBehaviour
 	
 	bool UpdateDrag()
 	{
-		if(InputManager.IsLeftButtonReleased(InputManager.InputTypes.INVENTORY))
+		if(InputManager.IsLeftButtonReleased(InputManager.LOCK_OPEN_INVENTORY))
 		{
 			if(mvIsBookClosed)
 			{

@@ -100,7 +100,7 @@ public class CallejonMattCinematicas4 : MonoBehaviour
 	{
 		IZonesManager.SetZoneStatus ("portal_callejonconvencion_callematt_4", false);
 		mvCallback = parameters.mCallback;
-		InputManager.Lock(InputManager.DisableModes.ALL);
+		InputManager.Lock(InputManager.LOCK_ACTION);
 		CharacterController2D.GetCharacter().SetTalkDirection(Controller2D.TalkDirection.BACK_RIGHT, false);
 		CharacterController2D.GetCharacter().SetPosition(mRandalStart);
 		CharacterController2D.GetCharacter().ForceDestination(new Vector3(-90, -190, 0), false, false, RandalDestinationReached);

@@ -110,7 +110,7 @@ public class CarriedItem : MonoBehaviour
 	
 	public bool CustomUpdate()
 	{
-		if(mEnabled && InputManager.IsLeftButtonPressed(InputManager.InputTypes.INVENTORY))
+		if(mEnabled && InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY))
 		{
 			Vector2 pixelMousePosition = InputManager.GetMousePosition();
 			mvMoveOffset.x = pixelMousePosition.x - mGUITexture.pixelInset.x;

@@ -50,20 +50,20 @@ public class DeathCat : MonoBehaviour
 			yield break;
 		}
 		
-		InputManager.Push(InputManager.DisableModes.ALL);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		yield return StartCoroutine("Appear");
 		InputManager.Pop();
 			
 		int index = GetCloserIndex();
 		CharacterController2D.GetCharacter().SetTalkDirection(mRandalLook[index], true);
 		
-		while(InputManager.IsLocked(InputManager.DisableModes.ALL))
+		while(InputManager.IsLocked(InputManager.LOCK_ACTION))
 		{
 			yield return null;
 		}
 		
 		
-		InputManager.Push(InputManager.DisableModes.ALL);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true);
 		AudioSource lAudioSource = null;

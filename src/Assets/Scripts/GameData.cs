@@ -136,8 +136,8 @@ public class GameData : MonoBehaviour
 
     private IEnumerator ChangeLevelTiming(GameData.ChangeLevelParams clp)
     {
-        InputManager.Lock(InputManager.InputLockID.LEVTRAN);
-        ActionManager.SetSkipLockStatus(BaseAction.SCENE_LOOP_SKIP_LOCK_ID, true);
+        InputManager.Lock(InputManager.LOCK_TOTAL);
+        ActionManager.SetSkipLockStatus(ActionManager.kSCENE_SKIP, true);
         GameManager.SetGMStatus(true);
 
         if (mpActionOverridedFade.x != -1)
@@ -196,7 +196,7 @@ public class GameData : MonoBehaviour
 
         RestartCallbacks();
 
-        ActionManager.SetSkipLockStatus(BaseAction.SCENE_LOOP_SKIP_LOCK_ID, false);
+        ActionManager.SetSkipLockStatus(ActionManager.kSCENE_SKIP, false);
     }
 
     protected void RestartCallbacks()
@@ -241,14 +241,14 @@ public class GameData : MonoBehaviour
         }
         else
         {
-            mpActionAfterLevelLoad.Execute(IEvent.EventMode.NORMAL);
+            mpActionAfterLevelLoad.Execute(IEvent.EventMode.NORMAL, -1);
         }
     }
 
     private IEnumerator LevelLoadTimedAction()
     {
         yield return new WaitForSeconds(mpTimeForActionAfterLevelLoad);
-        mpActionAfterLevelLoad.Execute(IEvent.EventMode.NORMAL);
+        mpActionAfterLevelLoad.Execute(IEvent.EventMode.NORMAL, -1);
 
         mpActionAfterLevelLoad = null;
         mpTimeForActionAfterLevelLoad = 0.0f;

@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
 	{
 		if(mDisabledCursor)
 		{
-			InputManager.Lock(InputManager.InputTypes.CAMERA_MOVE);
+			InputManager.Lock(InputManager.LOCK_ACTION);
 			Debug.Log("TODO: Possible errors here!");
 		}
 		

@@ -363,7 +363,7 @@ public class HintsSystem : MonoBehaviour
             return true;
         }
 
-        if (InputManager.IsLeftButtonPressed((int)InputManager.KeyboardKeys.MOUSE0))
+        if (InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY))
         {
             int changePageButton = Inventory.GetInstance().IsPositionOverPageChangeButton(InputManager.GetMousePosition3());
             if (changePageButton == 1)
@@ -388,7 +388,7 @@ public class HintsSystem : MonoBehaviour
                     deadKittiesNumber++;
                     if (deadKittiesNumber == kNumDeadKittiesAchievement)
                     {
-                        SteamManager.UnlockAchievement(SteamAchievements.ACH_DEAD_KITTIES);
+                        SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_09_KILLED_X_CATS);
                     }
 
                     SaveGameManager.SetInt("GatosMuertos", deadKittiesNumber);
@@ -409,7 +409,7 @@ public class HintsSystem : MonoBehaviour
                 Inventory.CloseInventory(null);
             }
         }
-        else if (Inventory.GetInstance().UseScrollWheel && InputManager.GetScrollAxis((int)InputManager.InputAxis.SCROLL) < 0.0f)
+        else if (Inventory.GetInstance().UseScrollWheel && InputManager.GetScrollAxis(InputManager.LOCK_OPEN_INVENTORY) < 0.0f)
         {
             FastHide();
             Inventory.CloseInventory(null);
@@ -421,13 +421,13 @@ public class HintsSystem : MonoBehaviour
 
     private void EndCloseInventory()
     {
-        MenuDaemon.ShowMenuAt((int)MenuDaemon.Menu.LEVEL);
+        MenuDaemon.ShowMenuAt(2);
     }
 
 
     protected void ConfirmationWindowCheck()
     {
-        if (!InputManager.IsLeftButtonPressed((int)InputManager.KeyboardKeys.MOUSE0))
+        if (!InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY))
         {
             return;
         }
@@ -485,7 +485,7 @@ public class HintsSystem : MonoBehaviour
 
         if (!GameData.IsSetVariable(kHintsActive))
         {
-            SteamManager.UnlockAchievement(SteamAchievements.ACH_LEMMINGS);
+            SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_08_HINT_BOOK_UNLOCKED);
         }
 
         GameData.SetVariable(kHintsActive);

@@ -122,7 +122,7 @@ public class NoteController : MonoBehaviour
             }
             else
             {
-                this.mvInputManager = new InputMgrLogger();
+                this.mvInputManager = new InputMgrLogger(true);
             }
         }
         else
@@ -131,7 +131,7 @@ public class NoteController : MonoBehaviour
         }
 
         Camera2D lCamera = (Camera2D)GameObject.FindObjectOfType(typeof(Camera2D));
-        lCamera.Startup(null);
+        lCamera.Startup(null, true);
         this.mvMainCamera = lCamera.camera;
 
         TextUI lUI = SecondaryCamera.sInstance.GetComponent<TextUI>();

@@ -50,7 +50,7 @@ public class BoxController : MonoBehaviour
         {
             if (InputManager.IsDebugReaderInstance() )
             {
-                mvInputManager = new InputMgrPlayer();
+                mvInputManager = new InputMgrPlayer(null);
             }
             else
             {
@@ -147,7 +147,7 @@ public class BoxController : MonoBehaviour
 
         if(hitButton)
         {
-            if (InputManager.IsLeftButtonPressed())
+            if (InputManager.IsLeftButtonPressed(InputManager.LOCK_IZONE))
             {
                 click = true;
 
@@ -200,7 +200,7 @@ public class BoxController : MonoBehaviour
 
                 Cursor.SetInstanceLockedStatus(false, true);
 
-                InputManager.RemoveMouseButtonEvents();
+                InputManager.RemoveMouseButtonEvents(InputManager.LOCK_IZONE);
 
                 StartCoroutine("SkipCicle", mConfigs[i].mEventID);
 

@@ -67,7 +67,7 @@ public class RandalDistanceFireEvent : MonoBehaviour
 	IEnumerator RunCoroutine()
 	{
 		AudioSource aSource = null;
-		Vector2 values = DialogAction.ShowPhrase( mPhraseID, true, true,  out aSource, null, false, false, true, false, 0.1f);
+		Vector2 values = DialogAction.ShowPhrase( mPhraseID, true, true,  ref aSource, null, false, false, true, false, 0.1f);
 						
 		yield return new WaitForSeconds( values.y);
 		

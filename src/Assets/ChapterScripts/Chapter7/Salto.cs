@@ -51,7 +51,7 @@ public class Salto : MonoBehaviour
 			yield break;
 		}
 		
-		InputManager.Push( InputManager.InputMode.NOTHING);
+		InputManager.Push( InputManager.LOCK_ACTION);
 		
 		Renderer[] renderers = mEscombros.GetComponentsInChildren<Renderer>();
 		for( int i = 0; i < renderers.Length; i++)

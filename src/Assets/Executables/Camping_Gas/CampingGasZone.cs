@@ -80,7 +80,7 @@ public class CampingGasZone : InteractiveZone
     {
         if (cancelled) return;
         
-        InputManager.Lock(InputManager.LockTypeID.INPUT_LOCK);
+        InputManager.Lock(InputManager.LOCK_ACTION);
         CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_BACK_LEFT_PICKUP);
         
         StartCoroutine("RunPickUp");
@@ -241,7 +241,7 @@ public class CampingGasZone : InteractiveZone
         }
         else if (IZonesManager.GetIZonesManager().GetZone("bolRestosMaiz_2").mStatus)
         {
-            InputManager.Push(InputManager.LockTypeID.INPUT_LOCK);
+            InputManager.Push(InputManager.LOCK_ACTION);
             StartCoroutine("DelayedSound", "Palomitas_0.1");
             
             yield return new WaitForSeconds(1.0f);

@@ -711,7 +711,7 @@ public class CharacterAction : IAction
 	
 	public override void OnAbort(SkipMode mode) 
 	{
-		if (mode == SkipMode.NONE)
+		if (mode == SkipMode.CLICK)
 		{
 			
 		}

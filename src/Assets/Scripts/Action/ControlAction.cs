@@ -65,13 +65,13 @@ public class ControlAction : IAction
 		}
 		else if (mMode == Mode.ENABLE_SKIP)
 		{
-			ActionManager.SetSkipLockStatus(ActionManager.SkipMode.NONE, false);
+			ActionManager.SetSkipLockStatus(ActionManager.kNO_SKIP, false);
 			OnFinish();
 		}
 
 		else if (mMode == Mode.DISABLE_SKIP)
 		{
-			ActionManager.SetSkipLockStatus(ActionManager.SkipMode.PHRASE, true);
+			ActionManager.SetSkipLockStatus(ActionManager.kPHRASE_SKIP, true);
 			OnFinish();
 		}
 		else if (mMode == Mode.START_EVENT)

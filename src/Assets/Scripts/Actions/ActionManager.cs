@@ -79,8 +79,8 @@ public class ActionManager {
             return;
         }
 
-        if( ( kCLICK_SKIP & mvSkipMode ) != 0 && InputManager.IsSkipPhrasePressed(InputManager.INPUT_CONTEXT_GLOBAL) && !mIsAborting ) { 
-            InputManager.RemoveMouseButtonEvents(InputManager.INPUT_CONTEXT_GLOBAL);
+        if( ( kCLICK_SKIP & mvSkipMode ) != 0 && InputManager.IsSkipPhrasePressed(InputManager.LOCK_SKIP) && !mIsAborting ) { 
+            InputManager.RemoveMouseButtonEvents(InputManager.LOCK_SKIP);
             AbortRunningActions( IAction.SkipMode.CLICK ); 
 		}
     }
@@ -129,7 +129,7 @@ public class ActionManager {
             return false;
         }
 
-        if (InputManager.IsLocked(InputManager.INPUT_CONTEXT_TRANSITION)) {
+        if (InputManager.IsLocked(InputManager.LOCK_ACTION)) {
             return false;
         }
 

@@ -130,7 +130,7 @@ public class ActionMenu : MonoBehaviour {
         }
 
         if ( InputManager.IsRightButtonPressed( 100 ) ||
-            ( Inventory.sInstance.mIsOpen && InputManager.IsRightButtonPressed( InputManager.INPUT_CONTEXT_INGAMEMENU ) ) )
+            ( Inventory.sInstance.mIsOpen && InputManager.IsRightButtonPressed( InputManager.LOCK_ACTION_MENU ) ) )
         {            
             if ( !mvInventory.mIsOpen ) 
             {
@@ -145,7 +145,7 @@ public class ActionMenu : MonoBehaviour {
             
                 mvLastObjectMask = mvLastInteractiveZone.GetPossibleActions();                
                 
-                InputManager.RemoveMouseButtonEvents( InputManager.INPUT_CONTEXT_INGAMEMENU );
+                InputManager.RemoveMouseButtonEvents( InputManager.LOCK_ACTION_MENU );
                 
                 Open(); 
             }
@@ -168,7 +168,7 @@ public class ActionMenu : MonoBehaviour {
             if ( mvIsOpen )
             {
                 // cierra el menú si se ha pulsado el botón derecho de nuevo
-                if ( InputManager.IsRightButtonPressed( InputManager.INPUT_CONTEXT_INGAMEMENU ) )
+                if ( InputManager.IsRightButtonPressed( InputManager.LOCK_ACTION_MENU ) )
                 {
                     Close();
                 }
@@ -208,9 +208,9 @@ public class ActionMenu : MonoBehaviour {
             ActionMenuOption ami = null;
             switch( mode )
             {
-                case IEvent.EventMode.TALK: checkbit = InteractiveZone.EventMask.TALK_MASK; ami = mvTalk; break;
-                case IEvent.EventMode.USE: checkbit = InteractiveZone.EventMask.USE_MASK; ami = mvUse; break;
-                case IEvent.EventMode.LOOK: checkbit = InteractiveZone.EventMask.LOOK_MASK; ami = mvLook; break;
+                case IEvent.EventMode.TALK: checkbit = IEvent.kTALK_MASK; ami = mvTalk; break;
+                case IEvent.EventMode.USE: checkbit = IEvent.kUSE_MASK; ami = mvUse; break;
+                case IEvent.EventMode.LOOK: checkbit = IEvent.kLOOK_MASK; ami = mvLook; break;
             }
             
             if ( ( checkbit & mvLastObjectMask ) != 0 )
@@ -219,7 +219,7 @@ public class ActionMenu : MonoBehaviour {
             }
         }
 
-        if ( InputManager.IsLeftButtonPressed( InputManager.INPUT_CONTEXT_INGAMEMENU ) )
+        if ( InputManager.IsLeftButtonPressed( InputManager.LOCK_ACTION_MENU ) )
         {
             if (!mvInventory.mIsOpen)
             {
@@ -281,9 +281,9 @@ public class ActionMenu : MonoBehaviour {
     public static int GetMask( IEvent.EventMode mode )
     {
         switch (mode) {
-            case IEvent.EventMode.TALK: return InteractiveZone.EventMask.TALK_MASK;
-            case IEvent.EventMode.USE: return InteractiveZone.EventMask.USE_MASK;
-            case IEvent.EventMode.LOOK: return InteractiveZone.EventMask.LOOK_MASK;
+            case IEvent.EventMode.TALK: return IEvent.kTALK_MASK;
+            case IEvent.EventMode.USE: return IEvent.kUSE_MASK;
+            case IEvent.EventMode.LOOK: return IEvent.kLOOK_MASK;
         }      
         
         return 0;      
@@ -343,7 +343,7 @@ public class ActionMenu : MonoBehaviour {
         mvUseTransform.renderer.enabled = true;
         mvIsOpen = true;
 
-        InputManager.Push( InputManager.INPUT_CONTEXT_INGAMEMENU );      
+        InputManager.Push( InputManager.LOCK_ACTION_MENU );      
 	}
 	
 	public void Close()
@@ -355,7 +355,7 @@ public class ActionMenu : MonoBehaviour {
         mvIsOpen = false;
 
         InputManager.Pop();
-        InputManager.RemoveMouseButtonEvents( InputManager.INPUT_CONTEXT_INGAMEMENU );
+        InputManager.RemoveMouseButtonEvents( InputManager.LOCK_ACTION_MENU );
 	}
 
     bool GetSelectedMode( ref IEvent.EventMode mode )

@@ -62,7 +62,7 @@ public class AnimationAction : IAction
     
 	public override void OnAbort( IAction.SkipMode mode )
 	{
-        if ( mode == IAction.SkipMode.NONE )
+        if ( mode == IAction.SkipMode.CLICK )
             return;
         
         SkipExecute();

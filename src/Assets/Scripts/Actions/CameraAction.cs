@@ -310,7 +310,7 @@ public class CameraAction : IAction
     
 	public override void OnAbort( IAction.SkipMode mode )
 	{
-        if ( mode == IAction.SkipMode.NONE )
+        if ( mode == IAction.SkipMode.CLICK )
             return;
         
         SkipExecute();

@@ -39,7 +39,7 @@ public class MobilePhoneAnimationClass : AnimationClass
 	public override void PlayAnimationClass(CharacterCinematicControl.Callback callback = null) 
 	{
 		// Lock input
-		InputManager.Lock(InputManager.InputType.MOUSE);
+		InputManager.Lock(InputManager.LOCK_ACTION);
 
 		// Play animation
 		this.mvCallback = callback;
@@ -70,7 +70,7 @@ public class MobilePhoneAnimationClass : AnimationClass
 		// Free mouse
 		InputManager.FreeLock();
 		// Run dialog
-		InputManager.Lock(InputManager.InputType.INVENTORY);
+		InputManager.Lock(InputManager.LOCK_DIALOG);
 		DialogManager.ShowDialog(this.mDialogID, true, EndDialogCallback);
 
 		this.mRandalMobileController.gameObject.SetActive(true);
@@ -86,7 +86,7 @@ public class MobilePhoneAnimationClass : AnimationClass
 		DialogAction answer = new DialogAction(phrase.mID, phrase.mCode, false, true);
 		answer.mSendAudioToCharacter = false;
 		answer.mRaiseAsNewSpeaker = false;
-		answer.Execute();
+		answer.Execute(IEvent.EventMode.NORMAL, -1);
 
 		this.mRandalMobileController.Run(ClipRetriever.GetAudioClip(phrase.mCode), phrase.mEmotion);
 

@@ -56,7 +56,7 @@ public class RandalPuertaAnimationClass : AnimationClass
 	{
 		// Carefully lock without mutual interaction
 		CharacterController2D.GetCharacter().SetRendererStatus(false);
-		InputManager.Lock(InputManager.InputType.MOUSE_INTERACTION);
+		InputManager.Lock(InputManager.LOCK_ACTION);
 
 		// Door collider stops being a trigger
 		this.mDoor.collider.isTrigger = false;

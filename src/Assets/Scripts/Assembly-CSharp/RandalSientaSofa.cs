@@ -90,7 +90,7 @@ public class RandalSientaSofa : AnimationClass
 	private IEnumerator SofaDialog()
 	{
 		yield return new WaitForSeconds(Random.Range(this.mMinRandomTime, this.mMaxRandomTime));
-		AdvEngine.Event talk = Persistence.GetEvent(70162);
+		IEvent talk = Persistence.GetEvent(70162);
 		talk.ExecuteActions(IEvent.EventMode.TALK, EventCallback);
 	}
 

@@ -100,7 +100,7 @@ public class HALTest : MonoBehaviour {
 	//------------------------------------------
 	public void ShowCurrentQuestion() {
 		if(currentQuestion < numberOfQuestions) {
-			InputManager.Push(InputController.INPUT_MODE.NO_INPUT);
+			InputManager.Push(InputManager.LOCK_ACTION);
 			phraseData = DialogAction.ShowPhrase(questionHeadlineList[currentQuestion], true, true, ref audioSource, ShowCurrentQuestionCoroutine, true);
 		} else {
 			Persistence.GetEvent(endWrongTestEventID).ExecuteActions(IEvent.EventMode.NORMAL, WrongEndHALTestEventCallback);
@@ -168,7 +168,7 @@ public class HALTest : MonoBehaviour {
 		IZonesManager.SetZoneStatus("HAL_Test4", true);
 		IZonesManager.SetZoneVisibility("HAL_Test4", true);
 		IZonesManager.SetZoneStatus("HAL_4", false);
-		InputManager.Push(InputController.INPUT_MODE.NO_INPUT);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		yield return new WaitForSeconds(0.8f);
 		InputManager.Pop();
 		
@@ -184,7 +184,7 @@ public class HALTest : MonoBehaviour {
 	
 	//------------------------------------------
 	public void ContinueBrokeHALTimeLapse() {
-		InputManager.Push(InputController.INPUT_MODE.NO_INPUT);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		HALCanBeBrokenSparksAnimation.Stop();
 		HALCanBeBrokenSparksAnimation.renderer.enabled = false;
 		CharacterController2D.GetCharacter().SetSwitchLock(true);
@@ -194,13 +194,13 @@ public class HALTest : MonoBehaviour {
 			SoundReference.Play("Hal Reset");
 			if(Inventory.IsOpen()){
 				Inventory.CloseInventory(RestarTestCloseInventoryCallback);
-				InputManager.Push(InputController.INPUT_MODE.VERB_INPUT_NO_OBJECTS_IN_INVENTORY);
+				InputManager.Push(InputManager.LOCK_ACTION);
 			} else {
-				InputManager.Push(InputController.INPUT_MODE.VERB_INPUT_NO_OBJECTS_IN_INVENTORY);
+				InputManager.Push(InputManager.LOCK_ACTION);
 				ShowRestartPhrase();
 			}
 		} else {
-			InputManager.Push(InputController.INPUT_MODE.VERB_INPUT_NO_OBJECTS_IN_INVENTORY);
+			InputManager.Push(InputManager.LOCK_ACTION);
 			CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.NORMAL);
 			CharacterController2D.GetCharacter().SetStatus(true);
 			CharacterController2D.GetCharacter().SetSwitchLock(false);

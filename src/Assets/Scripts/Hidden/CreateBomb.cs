@@ -157,7 +157,7 @@ public class CreateBomb: MonoBehaviour
 
 	public void	RunPotLock(MessageInfo.MessageParameters parameters)
 	{
-		InputManager.Push(InputManager.TouchConsumers.GENERIC_CINEMATIC_INTERACTION);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		parameters.mCallback();
 	}
 }

@@ -8,7 +8,7 @@ public class HuidaScript : MonoBehaviour
 	
 	public void VideoHuida(MessageInfo.MessageParameters parameters)
 	{
-		InputManager.Push(InputManager.TouchConsumers.VIDEO);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		mvCallback = parameters.mCallback;
 		VideoPlayer.PlayVideo("Huida", VideoFinished, 0, true);
 		

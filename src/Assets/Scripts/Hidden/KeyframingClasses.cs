@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Keyframing 
 {
+	public delegate void KeyableCallback();
+	
 	[System.Serializable]
 	public class CustomAnimationKF
 	{

@@ -74,10 +74,10 @@ public class TextMeshUpdater : MonoBehaviour
 
     IEnumerator WaitForClick()
     {
-        InputManager.Push(InputManager.kGroupType.NOTHING);
+        InputManager.Push(InputManager.LOCK_ACTION);
         yield return new WaitForSeconds(1);
 
-        while(!InputManager.IsLeftButtonPressed())
+        while(!InputManager.IsLeftButtonPressed(InputManager.LOCK_ACTION))
             yield return null;
 
         SetVisibility(false);

@@ -18,7 +18,7 @@ public class PressMessage : MonoBehaviour {
 		GameConfiguration.SetString("textLanguage", "es");
 		GameConfiguration.SetString("audioLanguage", "es");
 		GameConfiguration.SetBool("CasualCursorActive", true);
-		GameConfiguration.SetInt("ControlMode", (int)ControlMode.Action);
+		GameConfiguration.SetInt("ControlMode", (int)ControlsRadioButton.ButtonMode.Modern);
 		GameConfiguration.SetInt("AIDEnabled", 1);
 		GameConfiguration.SetInt("ScrollInventory", 1);
 		GameConfiguration.WriteConfig();

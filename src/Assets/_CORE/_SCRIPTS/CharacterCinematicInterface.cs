@@ -36,6 +36,19 @@ namespace CinematicInterface {
 		public CustomCinematicAnimation mCustomCinematic;
 		public string mCinematicName = string.Empty;
 	}
+	
+	public struct PlayParameters {
+		public string text;
+		public Vector3 vector1;
+		public Vector3 vector2;
+	}
+	
+	public class CoroutineKeyframeParameter {
+		public KeyframeData mKeyframes;
+		public tk2dAnimatedSprite mSprite;
+		public bool mPlayReversed;
+		public CustomCinematicAnimation.EndCallback mCallback;
+	}
 
 }
 

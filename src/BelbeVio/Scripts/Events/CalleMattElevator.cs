@@ -44,7 +44,7 @@ public class CalleMattElevator : MonoBehaviour
 
 	private System.Collections.IEnumerator ElevateFront()
 	{
-        InputManager.Push(InputManager.LockMode.LOCK_SCREEN);
+        InputManager.Push(InputManager.LOCK_ACTION);
         Camera2D.sInstance.SwitchToCinematic();
         CinematicCamera.sInstance.MoveWithEasing(new Vector3(1300.982f, 0.0f,-10.0f),2.0f,Vector3.zero,0.6f,1.0f,null);
 		CharacterController2D.GetCharacter().SetAnimation("WalkFront",false);
@@ -144,7 +144,7 @@ public class CalleMattElevator : MonoBehaviour
 
 	private System.Collections.IEnumerator ElevateBack()
 	{
-        InputManager.Push(InputManager.LockMode.LOCK_SCREEN);
+        InputManager.Push(InputManager.LOCK_ACTION);
 		
 		//Poner animacion de bajar
         CharacterController2D.GetCharacter().SetAnimation("WalkBack",false);

@@ -7,7 +7,7 @@ public class ObtenerBombona : MonoBehaviour {
     public void RunObtenerBombona(MessageInfo.MessageParameters parameters)
     {
         mvCallback = parameters.mCallback;
-        InputManager.Lock(InputManager.LockMode.LOCK_UI);
+        InputManager.Lock(InputManager.LOCK_GUI);
         StartCoroutine("TimedExecution");
     }
 

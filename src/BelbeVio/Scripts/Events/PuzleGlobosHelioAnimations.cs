@@ -83,7 +83,7 @@ public class PuzleGlobosHelioAnimations : MonoBehaviour
 			{
 				GameData.SetVariable("TiempoEsperaValvulaActivo_5"); //como la variable VendedorPerritosValvulaAct5 no está seteada todavía, se borran los estilos de valvula y de inventario
 				CharacterController2D.GetCharacter().SetStatus(true);
-				InputManager.Push(InputManager.LockMode.LOCK_INVENTORY_AND_ACTIONS);
+				InputManager.Push(InputManager.LOCK_ACTION);
 				CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.NORMAL, null);
 			}
 		}

@@ -377,7 +377,7 @@ public class MenuController : MonoBehaviour
 		MenuButton tmpButton = mvButtonManager.ButtonUnderMouse();
 		if(tmpButton != null && tmpButton.mAffectedPosition == mCameraPositions[mCurrentPosition].mName)
 		{
-			if(InputManager.IsLeftButtonPressed())
+			if(InputManager.IsLeftButtonPressed(InputManager.LOCK_TOTAL))
 			{
 				audio.volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 				audio.PlayOneShot(mClickSound);
@@ -385,7 +385,7 @@ public class MenuController : MonoBehaviour
 				tmpButton.Execute();
 			}else
 			{
-				if(!mpWasOverButton && !InputManager.IsLeftButtonStayingDown())
+				if(!mpWasOverButton && !InputManager.IsLeftButtonStayingDown(InputManager.LOCK_TOTAL))
 				{
 					audio.volume = mvStartVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
 					audio.PlayOneShot(mHoverSound);

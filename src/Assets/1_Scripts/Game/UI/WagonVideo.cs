@@ -56,7 +56,7 @@ public class WagonVideo : MonoBehaviour
 	// Token: 0x06003B7A RID: 15226 RVA: 0x001B9500 File Offset: 0x001B7900
 	private void Update()
 	{
-		if (InputManager.IsLeftButtonPressed(false))
+		if (InputManager.IsLeftButtonPressed(InputManager.LOCK_TOTAL))
 		{
 			base.StopAllCoroutines();
 			base.StartCoroutine("Skip");
@@ -82,7 +82,7 @@ public class WagonVideo : MonoBehaviour
 	{
 		base.enabled = true;
 		this.mvCallback = callback;
-		InputManager.Push(true);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		base.StartCoroutine("DelayedText");
 	}
 

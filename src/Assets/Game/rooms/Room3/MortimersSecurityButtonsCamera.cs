@@ -25,7 +25,7 @@ public class MortimersSecurityButtonsCamera: AnimationClass
 		mpCallback = callback;
 		
 		InputManager.FreeSuperLock("Theater");
-		InputManager.Push((int)InputConstants.INPUT_CINEMATIC);
+		InputManager.Push(InputManager.LOCK_ACTION);
 
 		Inventory.SetInstanceStatus(false);
 		originalCameraPostion = Camera2D.sInstance.transform.position;

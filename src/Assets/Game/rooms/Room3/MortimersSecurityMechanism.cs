@@ -94,7 +94,7 @@ public class MortimersSecurityMechanism : MonoBehaviour
 
 			
 			if (!GameData.IsSetVariable("FailedMortirmerSecurityMechanismOneTime_3"))
-				SteamManager.UnlockAchievement(SteamAchievements.achievements.InvestigatingHard);
+				SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_15_BOOKS_SECURITYMECHANISM_ONE_TRY);
 		}
 		else
 		{

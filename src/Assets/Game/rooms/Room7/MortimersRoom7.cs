@@ -139,13 +139,13 @@ public class MortimersRoom7 : CursorEventListener
 			mvIsFirst = true;
 			GameData.SetVariable(kChimneyVariable);
 			AudioSource source = null;
-			DialogAction.ShowPhrase((long)TextConstants.MORTIMER7_PHRASE_1, true, true, ref source, DaggerPhraseEnd, true, true);
+			DialogAction.ShowPhrase(0, true, true, ref source, DaggerPhraseEnd, true, true);
 		}
 	}
 	
 	public void DaggerPhraseEnd()
 	{
-		InputManager.Push((int)InputConstants.INPUT_CURSOR_CHANGE);
+		InputManager.Push(InputManager.LOCK_IZONE_STATIC_CONV);
 	}
 
 	public void LogBackwardFinish(tk2dAnimatedSprite sprite, int id)
@@ -179,7 +179,7 @@ public class MortimersRoom7 : CursorEventListener
 	public void RandalReadyToTalkFail()
 	{
 		AudioSource source = null;
-		DialogAction.ShowPhrase((long)TextConstants.MORTIMER7_PHRASE_6, true, true, ref source, FailPhraseSaid, true, true);
+		DialogAction.ShowPhrase(0, true, true, ref source, FailPhraseSaid, true, true);
 	}
 	
 	public void FailPhraseSaid()
@@ -223,7 +223,7 @@ public class MortimersRoom7 : CursorEventListener
 		base.NotifyDropEvent(zone, inventoryObject);
 		InputManager.Pop();
 		
-		if (zone.mID != "BaseGiratoriaChimenea_7" || inventoryObject.mID != (int)InventoryData.eInventory.DAGA_CEREMONIAL)
+		if (zone.mID != "BaseGiratoriaChimenea_7" || inventoryObject.mID != 0)
 		{
 			mRandalSprite.Play("RandalSueltaAla");
 			mRandalSprite.animationCompleteDelegate = LogBackwardFinish;
@@ -231,7 +231,7 @@ public class MortimersRoom7 : CursorEventListener
 		}
 		else
 		{
-			Inventory.GetInstance().DropObject((int)InventoryData.eInventory.DAGA_CEREMONIAL);
+			Inventory.GetInstance().DropObject(0);
 		
 			mRandalSprite.Play("RandalChicle");
 			mRandalSprite.animationCompleteDelegate = RandalPuzzleSolved;

@@ -121,7 +121,7 @@ public class PsiquiatristAnimations : MonoBehaviour
             {
                 IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
                 IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
-                GameData.SetVariable("PisquiatraTerminadoTest_3", new object[0]);
+                GameData.SetVariable("PisquiatraTerminadoTest_3");
                 Persistence.GetEvent(701340).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedCallback), null);
             }
             else
@@ -138,7 +138,7 @@ public class PsiquiatristAnimations : MonoBehaviour
         this.roschachTest.ReturnMainCamera();
         this.roschachTest.RepeatTest();
         this.mButtonSave.SetActive(false);
-        InputManager.Push(InputManager.FreeUse.USE2);
+        InputManager.Push(InputManager.LOCK_GUI);
         IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
         IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
         SpeakingEntityListener.SNewSpeaker(this.mPsyquiatrist);

@@ -26,7 +26,7 @@ public class RorschachTest : AnimationClass
         }
         this.roscharchImages[this.currentTest].SetActive(true);
         this.ChangeNPCsToCinematic();
-        InputManager.Push(InputManager.FreeUse.USE0);
+        InputManager.Push(InputManager.LOCK_TOTAL);
         DialogManager.ShowDialog(this.dialogIDs[this.currentTest], true, null);
         this.currentTest++;
     }

@@ -60,7 +60,7 @@ public class EscupitajosPrueba : MonoBehaviour
         mvCallback0();
         mvCallback0 = null;
 
-        InputManager.Push(InputManager.InputLock.ALL);
+        InputManager.Push(InputManager.LOCK_ACTION);
         yield return new WaitForSeconds(1);
 
         mvDoCallbackAfterExecution = true;

@@ -78,7 +78,7 @@ public class AnimacionesBolaMundo : MonoBehaviour
 
 		Camera2D.sInstance.SwitchToCinematic();
 		float length = mMurray1.CurrentClip.frames.Length / mMurray1.CurrentClip.fps;
-		CinematicCamera.sInstance.ZoomEasing(mTargetZoomScene1, length - 0.4f);
+		CinematicCamera.sInstance.ZoomEasing(mTargetZoomScene1, length - 0.4f, 0.2f, 0.2f);
 	}
 	
 	public void Scene1Complete(tk2dAnimatedSprite sprite, int id)
@@ -91,8 +91,8 @@ public class AnimacionesBolaMundo : MonoBehaviour
 
 	IEnumerator Scene2Coroutine()
 	{	
-		CinematicCamera.sInstance.RestoreZoom();
-		CinematicCamera.sInstance.Zoom(mCameraZoom2);
+		CinematicCamera.sInstance.RestoreZoom(0.0f);
+		CinematicCamera.sInstance.Zoom(mCameraZoom2, 0.0f);
 		CinematicCamera.sInstance.transform.position = mCameraPosition2;
 		
 		mRandal2.renderer.enabled = true;
@@ -205,7 +205,7 @@ public class AnimacionesBolaMundo : MonoBehaviour
 
 	IEnumerator Scene3Coroutine()
 	{
-		CinematicCamera.sInstance.Zoom(384);
+		CinematicCamera.sInstance.Zoom(384, 0.0f);
 		CinematicCamera.sInstance.transform.position = mvOriginalCameraPosition;
 		
 		mBackground3.SetActive(true);
@@ -238,10 +238,10 @@ public class AnimacionesBolaMundo : MonoBehaviour
 		float length = mBola4.CurrentClip.frames.Length / mBola4.CurrentClip.fps;
 		float startTime = Time.time;
 		
-		CinematicCamera.sInstance.Zoom(mStartZoomScene4);
+		CinematicCamera.sInstance.Zoom(mStartZoomScene4, 0.0f);
 		
 		yield return null;
-		CinematicCamera.sInstance.RestoreZoomEasing(length - 0.4f - Time.deltaTime);
+		CinematicCamera.sInstance.RestoreZoomEasing(length - 0.4f - Time.deltaTime, 0.2f, 0.2f);
 				
 		float startScaleRandal = mRandal4.transform.localScale.x;
 		float startScaleMurray = mMurray4.transform.localScale.x;

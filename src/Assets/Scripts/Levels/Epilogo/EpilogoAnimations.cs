@@ -187,7 +187,7 @@ public class EpilogoAnimations : MonoBehaviour
 	{
 		if(!GameData.IsSetVariable(HintsSystem.kHintsActive))
 		{
-			SteamManager.UnlockAchievement(SteamManager.ACHIEVEMENTS.COMPLETE_DAY_1);
+			SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_11_HINT_BOOK_NOT_USED);
 		}
 		
 		mMattComiendoCereales.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(ComerEvents);

@@ -91,7 +91,7 @@ public class EscaleraIncendiosControl : Portal
 			GameData.GetMondayNumber() < 2)
 		{
 			FirstUse();
-			GameData.SetVariable(mLadderIsUsedVariable, true);
+			GameData.SetVariable(mLadderIsUsedVariable);
 		}
 		else
 		{
@@ -157,7 +157,7 @@ public class EscaleraIncendiosControl : Portal
 
 		while((Time.time-startTime) < 0.3f)
 		{
-			if(InputManager.IsLeftButtonPressed() || InputManager.IsSkipScenePressed())
+			if(InputManager.IsLeftButtonPressed(InputManager.LOCK_ACTION) || InputManager.IsSkipScenePressed(InputManager.LOCK_ACTION))
 			{
 				FastSkip();
 				break;
@@ -168,7 +168,7 @@ public class EscaleraIncendiosControl : Portal
 		
 		while(mvStarted)
 		{
-			if(InputManager.IsSkipScenePressed())
+			if(InputManager.IsSkipScenePressed(InputManager.LOCK_ACTION))
 			{
 				FastSkip();
 				break;
@@ -243,7 +243,7 @@ public class EscaleraIncendiosControl : Portal
 		{
 			if(frame.eventInfo == "FadeMusic")
 			{
-				SoundSystem.sInstance.FadeIn(mFadeLength, -1f);
+				SoundSystem.sInstance.FadeIn(mFadeLength, -1f, null);
 				AmbientSoundSystem.sInstance.FadeOut(mFadeLength * 0.2f, 0f);
 			}
 		
@@ -309,7 +309,7 @@ public class EscaleraIncendiosControl : Portal
 		{
 			Camera2D.sInstance.mCinematicCamera.SetPosition(kCameraTargetDown);
 			mRandalSprite.transform.position = mLadderMovementKeyframes[0];
-			SoundSystem.sInstance.FadeIn(0.2f, -1f);
+			SoundSystem.sInstance.FadeIn(0.2f, -1f, null);
 			AmbientSoundSystem.sInstance.FadeOut(0.21f, 0f);
 		}
 		else

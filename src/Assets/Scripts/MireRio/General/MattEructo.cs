@@ -18,7 +18,7 @@ public class MattEructo : CustomCinematicAnimation {
 	
 	public override void Play (CinematicInterface.PlayParameters parameters, EndCallback endCallback){
 		if(parameters.text == "2"){
-			mBodyParts.mHeadController.MatchRotation(mHeadTargetRotation, mHeadTargetSpeed);
+			mBodyParts.mHeadController.MatchRotation(mHeadTargetRotation, mHeadTargetSpeed, null);
 			return;
 		}
 		

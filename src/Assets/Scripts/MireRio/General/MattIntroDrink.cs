@@ -47,7 +47,7 @@ public class MattIntroDrink : CustomCinematicAnimation {
 			mBeer.Play(mBeerAnimation);
 		}
 		
-		mBodyParts.mArmsControl.Play(mAnimName, new tk2dAnimatedSprite.AnimationEventDelegate(AnimationEventDelegate));
+		mBodyParts.mArmsControl.Play(mAnimName, new tk2dAnimatedSprite.AnimationEventDelegate(AnimationEventDelegate), null);
 		
 		PlayKeyframes(mKeyframeData, mBodyParts.mArmsControl.GetComponent<tk2dAnimatedSprite>(), false);
 		

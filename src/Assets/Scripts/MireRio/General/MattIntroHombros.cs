@@ -22,7 +22,7 @@ public class MattIntroHombros : CustomCinematicAnimation {
 	}
 	
 	IEnumerator FullPlayCoroutine(float delay){
-		mBodyParts.mArmsControl.Play(mAnimName);
+		mBodyParts.mArmsControl.Play(mAnimName, null, null);
 		
 		
 		yield return new WaitForSeconds(delay);

@@ -27,7 +27,7 @@ public class MattIntroManoIzq : CustomCinematicAnimation {
 	}
 	
 	IEnumerator FullPlayCoroutine(float delay){
-		mBodyParts.mArmsControl.Play(mAnimName);
+		mBodyParts.mArmsControl.Play(mAnimName, null, null);
 		mBodyParts.mEyebrowControl.Play(mEyebrowsAnimName);
 		PlayKeyframes(mKeyframeData, mBodyParts.mArmsControl.GetComponent<tk2dAnimatedSprite>(), false);
 		yield return new WaitForSeconds(delay - 0.05f);

@@ -27,7 +27,7 @@ public class MattTakeRingOut : CustomCinematicAnimation {
 			mBodyParts.mMouthControl.SetSprite(mMouthNormalSprite);
 			CharacterCinematicInterfaceManager.GetCharacter(mMattCharString).Talk(mPhraseId, FinishTalkCallback);
 		}else if(frame.eventInt == 1){
-			mBodyParts.mHeadController.MatchRotation(mTargetRotation, mRotationSpeed);
+			mBodyParts.mHeadController.MatchRotation(mTargetRotation, mRotationSpeed, null);
 		}
 	}
 	

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class MattIntroCallejonPuppet : CustomCinematicAnimation
 {
-	override public void Play(PlayParameters parameters, EndCallback endCallback)
+	override public void Play(CinematicInterface.PlayParameters parameters, EndCallback endCallback)
 	{
 		string	animation = string.Empty;
 

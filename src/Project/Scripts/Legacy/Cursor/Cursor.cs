@@ -365,7 +365,7 @@ public class Cursor : MonoBehaviour
             return;
         }
         
-        if( !InputManager.IsLocked( ZDefines.InputBlocks.CURSOR ) && !ActionMenu.IsOpen() && IZonesManager.GetLastInteractiveZoneUnderMouse() != null && IZonesManager.GetLastInteractiveZoneUnderMouse().GetStatus() )
+        if( !InputManager.IsLocked( InputManager.LOCK_IZONE ) && !ActionMenu.IsOpen() && IZonesManager.GetLastInteractiveZoneUnderMouse() != null && IZonesManager.GetLastInteractiveZoneUnderMouse().GetStatus() )
         {
             InteractiveZone zone = IZonesManager.GetLastInteractiveZoneUnderMouse();
             

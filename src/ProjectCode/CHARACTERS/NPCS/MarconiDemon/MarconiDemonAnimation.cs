@@ -286,7 +286,7 @@ public class MarconiDemonAnimation : AnimationClass
 
 			DialogAction dialogAction = new DialogAction(phrase.mID,phrase.mCode,true,true);
 			dialogAction.mPhraseCallback = AngelRecover;
-			dialogAction.Execute(IEvent.EventMode.NORMAL);
+			dialogAction.Execute(IEvent.EventMode.NORMAL, -1);
 		}
 	}
 	
@@ -323,7 +323,7 @@ public class MarconiDemonAnimation : AnimationClass
 
 		XMLTextReader.Phrase phrase = XMLTextReader.GetPhrase(1152605);
 		DialogAction dialogAction = new DialogAction(phrase.mID,phrase.mCode,true,true);
-		dialogAction.Execute(IEvent.EventMode.NORMAL);
+		dialogAction.Execute(IEvent.EventMode.NORMAL, -1);
 
 		StartCoroutine("SecondDemonAttack");
 	}

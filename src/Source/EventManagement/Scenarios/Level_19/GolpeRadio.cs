@@ -80,7 +80,7 @@ public class GolpeRadio : MonoBehaviour
 	{
 		CharacterController2D.GetCharacter().SwitchToTalk(IEvent.EventMode.NORMAL);
 		InputManager.FreeLock();
-		Cursor.SetInstanceLockedStatus(true);
-		Inventory.SetInstanceLockedStatus(true);
+		Cursor.SetInstanceLockedStatus(true, false);
+		Inventory.SetInstanceLockedStatus(true, false);
 	}
 }

@@ -91,7 +91,7 @@ public class IZonesManager
 			}
 		}
 
-		if (!mEnabled || !InputManager.IsLeftButtonPressed())
+		if (!mEnabled || !InputManager.IsLeftButtonPressed(InputManager.LOCK_IZONE))
 		{
 			return;
 		}
@@ -103,9 +103,9 @@ public class IZonesManager
 			return;
 		}
 
-		if (Cursor.GetCursor().SendEventToListener(interactiveZone) || interactiveZone.LeftClickDown())
+		if (Cursor.GetCursor().SendEventToListener(interactiveZone, IEvent.EventMode.NORMAL) || interactiveZone.LeftClickDown())
 		{
-			InputManager.RemoveMouseButtonEvents();
+			InputManager.RemoveMouseButtonEvents(InputManager.LOCK_IZONE);
 		}
 	}
 
@@ -191,7 +191,7 @@ public class IZonesManager
 				mvDelayedInventoryObject = inventoryObject;
 				mvDelayedObjectIndex = objectIndex;
 
-				InputManager.Push(InputManager.EInputModes.DISABLED);
+				InputManager.Push(InputManager.LOCK_ACTION);
 				Inventory.GetInstance().HideInventorySmallIcon(HideInventoryIconCallback);
 			}
 			else

@@ -72,7 +72,7 @@ public class PerchaPatoExtensibleControl : InteractiveZone
 		dialog.mNextActions = new IAction[]{charAction2};
 		charAction2.mNextActions = new IAction[]{input2};
 		
-		input.Execute(eventMode);
+		input.Execute(eventMode, -1);
 		
 		return true;
 	}

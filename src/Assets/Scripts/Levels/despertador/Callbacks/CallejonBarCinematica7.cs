@@ -96,7 +96,7 @@ public class CallejonBarCinematica7 : MonoBehaviour
 		mMattTalkPuppet.mBodyParts.SetRenderStatus(false);
 		mMattBrocha.gameObject.SetActive(true);
 		mMattBrocha.renderer.enabled = true;
-		float time = mMattBrocha.GetComponent<MoveObject>().Move();
+		float time = mMattBrocha.GetComponent<MoveObject>().Move(null);
 		mMattBrocha.GetComponent<tk2dAnimatedSprite>().Play();
 		mMattCarteraBrocha.Play();
 		SoundReference.Play("pasosMatt");

@@ -91,7 +91,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 		while (Time.time - startTime < duration && !cancelled)
 		{
 			yield return null;
-			if (InputManager.IsLeftButtonPressed())
+			if (InputManager.IsLeftButtonPressed(InputManager.LOCK_SKIP))
 			{
         		p.mCharacter.CancelSpeak();
 				yield break;
@@ -257,7 +257,7 @@ public class CallejonBarIntroScript : MonoBehaviour
 	{		
 		mMattTalk.transform.position = new Vector3(-1500f, -550f, 2000f);		
 		mMattBrocha.gameObject.SetActive(true);
-		float time = mMattBrocha.Move();
+		float time = mMattBrocha.Move(null);
 		mMattBrocha.GetComponent<tk2dAnimatedSprite>().Play();
 		mMattCarteraBrocha.Play();
 		SoundReference.Play("pasosMatt");

@@ -42,7 +42,7 @@ public class ConversacionFinalBar : MonoBehaviour
 
 	public void ConversacionFinal(MessageInfo.MessageParameters parameters)
 	{
-		InputManager.Push( InputManager.Lock.CINEMATICA );
+		InputManager.Push( InputManager.LOCK_ACTION );
 		parameters.mCallback();
 
 		mMattConv.gameObject.SetActive( true );
@@ -79,7 +79,7 @@ public class ConversacionFinalBar : MonoBehaviour
 
 	public void CheckPoint1_2(int selected)
 	{
-		InputManager.Push( InputManager.Lock.CINEMATICA );
+		InputManager.Push( InputManager.LOCK_ACTION );
 
 		//El cancelar el dialogo es la opcion 2
 		if( DialogManager.GetLastAbsoluteIndex() == 2 )
@@ -113,7 +113,7 @@ public class ConversacionFinalBar : MonoBehaviour
 
 	public void CheckPoint2( int selected )
 	{
-		InputManager.Push( InputManager.Lock.CINEMATICA );
+		InputManager.Push( InputManager.LOCK_ACTION );
 
 		if( (selected == -1) || (DialogManager.GetLastAbsoluteIndex() == 0) )
 		{

@@ -264,7 +264,7 @@ public class NPCAction : IAction
 
     public override void OnAbort(IAction.SkipMode mode)
     {
-        if(mode==IAction.SkipMode.None)
+        if(mode==IAction.SkipMode.CLICK)
             return;
 
         SkipExecute();

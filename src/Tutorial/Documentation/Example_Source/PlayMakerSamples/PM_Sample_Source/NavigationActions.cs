@@ -129,7 +129,7 @@ public class NavigationAction : IAction
 
     public override void OnAbort(IAction.SkipMode mode)
     {
-        if(mode==IAction.SkipMode.None)
+        if(mode==IAction.SkipMode.CLICK)
             return;
 
         SkipExecute();

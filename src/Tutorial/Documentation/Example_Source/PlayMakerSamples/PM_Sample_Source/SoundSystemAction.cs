@@ -235,7 +235,7 @@ public class SoundSystemAction : IAction
     
     public override void OnAbort(IAction.SkipMode mode)
     {
-        if(mode==IAction.SkipMode.None)
+        if(mode==IAction.SkipMode.CLICK)
             return;
 
         SkipExecute();

@@ -46,9 +46,9 @@ public class EyebrowControl : MonoBehaviour {
 	{
 		if(mvSprite == null || mvSprite.Playing || expression == mvCurrentExpression) return;
 		
-		if(mvCurrentExpression != FacialExpression.Expressions.NEUTRAL)
+		if(mvCurrentExpression != FacialExpression.Expressions.NEUTRO)
 		{
-			if(expression == FacialExpression.Expressions.NEUTRAL)
+			if(expression == FacialExpression.Expressions.NEUTRO)
 			{
 				if(string.IsNullOrEmpty(mTransitionAnimations[(int)mvCurrentExpression - 1].mBackward)) return;
 				

@@ -414,7 +414,7 @@ public class SalonEpisode3Animations : MonoBehaviour {
 	
 	public void IniciarConversacionBrindis ( MessageInfo.MessageParameters parameters ) {
 		mvCallback();
-		Persistence.GetEvent( BrindisEvent ).ExecuteActions();
+		Persistence.GetEvent( BrindisEvent ).ExecuteActions( IEvent.EventMode.NORMAL );
 	}
 	
 	protected void SwitchBirras( bool sprite ) {

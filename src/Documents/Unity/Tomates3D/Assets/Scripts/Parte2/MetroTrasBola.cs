@@ -32,7 +32,7 @@ public class MetroTrasBola : MonoBehaviour {
 		else{
 			mRandal.gameObject.SetActive(true);
 			mRandal.GetComponent<tk2dAnimatedSprite>().Play();
-			InputManager.Lock();
+			InputManager.Lock(InputManager.LOCK_ACTION);
 			StartCoroutine("PlayCoroutine");
 		}
 	}

@@ -35,7 +35,7 @@ public class WagonAnimation : MonoBehaviour {
     }
 
     void Update(){
-        if(InputManager.IsLeftButtonPressed()){
+        if(InputManager.IsLeftButtonPressed(InputManager.LOCK_ACTION)){
             StopAllCoroutines();
             StartCoroutine("Skip");
         }
@@ -55,7 +55,7 @@ public class WagonAnimation : MonoBehaviour {
     public void RunWagonAnimation (WagonAnimation.LoadLevelCallback callback){
         this.enabled = true;
         mvCallback = callback;
-        InputManager.Push();
+        InputManager.Push(InputManager.LOCK_ACTION);
         SoundReference.Play("MetroAbrir", PuertaAbierta);
         
         SecondaryCamera.sInstance.FadeOut(0.5f, null);

@@ -88,7 +88,7 @@ public class ExplosivesBook:MonoBehaviour
 
         camera.enabled = true;
 
-        InputManager.Push(InputManager.Context.EXPLOSIVES_BOOK);
+        InputManager.Push(InputManager.LOCK_OPEN_INVENTORY);
         
         for (int i = 0; i < mLabels.Length; ++i)
         {
@@ -136,7 +136,7 @@ public class ExplosivesBook:MonoBehaviour
             Cursor.SetDoorTexture( 180.0f );
         }
         
-        if (InputManager.IsLeftButtonPressed(InputManager.Context.EXPLOSIVES_BOOK))
+        if (InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY))
         {
             if (viewportMousePosition.x < mExitBorder || viewportMousePosition.x > 1f - mExitBorder)
             {

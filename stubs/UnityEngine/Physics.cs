@@ -1,0 +1,73 @@
+// Stand-in for the Unity engine's physics queries (UnityEngine): colliders as axis-aligned boxes and Physics.Raycast against them.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public float distance;
+		public Collider collider;
+
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = -5;
+
+		// Nearest enabled collider of an active object, on the mask's layers, whose bounds the ray meets within distance.
+		// A ray that starts inside a collider hits it at distance 0.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			bool lHit = false;
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				float d;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				if (c.bounds.IntersectRay(ray, out d) && d <= distance && (!lHit || d < hitInfo.distance))
+				{
+					hitInfo.collider = c;
+					hitInfo.distance = d;
+					hitInfo.point = ray.GetPoint(d);
+					lHit = true;
+				}
+			}
+			return lHit;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
+		}
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+
+		// The local box (center, size) placed by the transform's position and scale.
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				Vector3 p = transform.position;
+				return new Bounds(new Vector3(p.x + center.x * s.x, p.y + center.y * s.y, p.z + center.z * s.z),
+					new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
+			}
+		}
+	}
+
+	// Only compared by type by the scripts.
+	public class SphereCollider : Collider { }
+}
