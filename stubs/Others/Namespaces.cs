@@ -1,5 +1,6 @@
 // Stand-ins for third-party namespaces that scripts import but don't use (PathologicalGames, PixelCrushers.DialogueSystem, ZPathFind, WW.UI) and for the WW logger.
 // A namespace without types doesn't reach the assembly, so each holds one internal placeholder type.
+#pragma warning disable CS8981 // the logger is named "debug" by its callers
 using UnityEngine;
 
 namespace PathologicalGames { internal class Placeholder { } }

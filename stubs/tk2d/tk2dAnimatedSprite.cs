@@ -57,7 +57,8 @@ public class tk2dSpriteAnimation : Object
 
 	public tk2dSpriteAnimationClip GetClipByName(string name)
 	{
-		return clips[GetClipIdByName(name)];
+		int id = GetClipIdByName(name);
+		return clips[id];
 	}
 }
 
