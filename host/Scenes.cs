@@ -12,6 +12,8 @@ namespace Host
 			Engine.Reset();
 			Engine.ResourcesPath = resourcesPath;
 			Engine.DataPath = dataPath;
+			// CommonIO keeps config and saves under the user's local application data: here, the data folder.
+			System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataPath);
 			Engine.SceneBuilder = Build;
 		}
 
