@@ -12,6 +12,8 @@ namespace Game.Tests
 	{
 		public static readonly string Root = FindRoot();
 
+		static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
 		// A fresh engine pointed at the game's Resources and at an empty data folder.
 		public static string Start()
 		{
@@ -23,10 +25,8 @@ namespace Game.Tests
 
 		static string FindRoot()
 		{
-			string dir = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "Game.sln")))
-				dir = Path.GetDirectoryName(dir);
-			return dir;
+			// this file is tests/Game.Tests/World.cs
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", ".."));
 		}
 	}
 }

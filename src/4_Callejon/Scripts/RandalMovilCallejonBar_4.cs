@@ -14,7 +14,10 @@ public class RandalMovilCallejonBar_4 : MonoBehaviour
 	public void RunConversacionSallyTlf(MessageInfo.MessageParameters parameters)
 	{
 		if(mExecuting == true)
+		{
+			parameters.mCallback();
 			return;
+		}
 				
 		mExecuting = true;
 		mvCallback = parameters.mCallback;

@@ -214,6 +214,7 @@ public class TaquilleraHablar : LevelChangeListener
 		
 		this.mSprite.animationEventDelegate = null;
 		GameData.UnsetVariable(mLockThrowPapers);
+		this.mvCallback();
 		yield break;
 	}
 
@@ -246,6 +247,7 @@ public class TaquilleraHablar : LevelChangeListener
 		yield return null;
 		GameData.SetVariable(mBettyPuzzleSolved);
 		InputManager.FreeLock();
+		this.mvCallback();
 		while (this.mSprite.Playing)
 		{
 			yield return null;
@@ -260,6 +262,7 @@ public class TaquilleraHablar : LevelChangeListener
 	
 	public void CogerTelefono(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		mvCogerTlfStarted = true;
 		this.mClerk.SetActive(false);
 		this.renderer.enabled = true;
@@ -328,6 +331,7 @@ public class TaquilleraHablar : LevelChangeListener
 		this.renderer.enabled = false;
 		IZonesManager.SetZoneVisibility("gameboy_betty",false);
 		mvCogerTlfStarted = false;
+		mvCallback();
 	}
 	
 	public void TirarTelefono(MessageInfo.MessageParameters parameters)
@@ -387,6 +391,7 @@ public class TaquilleraHablar : LevelChangeListener
 		
 	public void CogerTelefonoYCaer(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		GameData.SetVariable("HINT_1_2");
 		mvCogerTlfCaerStarted = true;
 		this.mClerk.SetActive(false);
@@ -457,6 +462,7 @@ public class TaquilleraHablar : LevelChangeListener
 		mSprite.animationEventDelegate = null;
 		StartCoroutine("PiernasCoroutine");
 		mvCogerTlfCaerStarted = false;
+		mvCallback();
 	}
 	
 	private IEnumerator PiernasCoroutine()

@@ -19,6 +19,7 @@ public class CallejonMattCinematicas4 : MonoBehaviour
 
 	public void VagabundoSale(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		mVagabundoSale.renderer.enabled = true;
 		mVagabundoSale.Play();
 		StartCoroutine("VagabundoAnda");
@@ -53,6 +54,7 @@ public class CallejonMattCinematicas4 : MonoBehaviour
 		}
 		
 		SoundReference.Stop("PasosVagabundo");
+		mvCallback();
 	}
 	
 	public void BuscarAnillo(MessageInfo.MessageParameters parameters)

@@ -8,4 +8,8 @@ public interface CharacterInterface
 	Transform GetEyeTransform();
 	Vector3 GetTopPosition();
 	void GetReadyToTalk();
+	AudioSource GetAudioSource();
+	Color GetTextColor();
+	BodyExpression Speak(AudioClip clip, FacialExpression.Expressions expression);
+	void CancelSpeak();
 }

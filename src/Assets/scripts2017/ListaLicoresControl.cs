@@ -487,7 +487,7 @@ public class LiquorList : AnimationClass
 		CinematicCamera.sInstance.MoveWithEasing(
 			new Vector3(1057.47f, 82.1f, -10),
 			2.0f, Vector2.zero, 0.2f, 0.8f );
-		
+		parameters.mCallback();
 		
 	}
 	

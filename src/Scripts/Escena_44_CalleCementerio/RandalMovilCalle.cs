@@ -16,13 +16,14 @@ public class RandalMovilCalle : MonoBehaviour
 
 	public void ClearActions(MessageInfo.MessageParameters parameters)
 	{
-
+		parameters.mCallback();
 	}
 
 	public void RunConversacionKramerTlf(MessageInfo.MessageParameters parameters)
 	{
 		if(mExecuting)
 		{
+			parameters.mCallback();
 			return;
 		}
 		mExecuting = true;

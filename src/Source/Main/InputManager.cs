@@ -110,12 +110,12 @@ public class InputManager
 	}
 	
 	public static bool IsDebugInstance() {
-        return mInputMode == GameManager.InputLogMode.NORMAL || mInputMode == GameManager.InputLogMode.WRITER;
+        return mInputMode == GameManager.InputLogMode.NORMAL || mInputMode == GameManager.InputLogMode.WRITER || mInputMode == GameManager.InputLogMode.READER;
 	}
 	
 	
 	public static bool IsDebugReaderInstance() {
-		return mInputMode == GameManager.InputLogMode.READER;
+		return mInputMode == GameManager.InputLogMode.READER || GameConfiguration.GetString(InputMgrPlayer.kLogFileString) != string.Empty;
 	}
 	
 	

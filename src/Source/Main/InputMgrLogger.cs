@@ -35,13 +35,14 @@ public class InputMgrLogger : InputManager
 		prevMouseButtonStates[1] = mvLeftButtonStates[1];
 		prevMouseButtonStates[2] = mvLeftButtonStates[2];
 		prevMouseButtonStates[3] = mvRightButtonState;
+		Vector3 prevMousePosition = mMousePosition;
 		
 		// Call base class to process inputs
 		base.Update();
 		
 		////Store current state	
 		// Input states
-		if (mvLogPosition && mMousePosition != Input.mousePosition && Time.time - mvLastPositionUpdate > kPositionUpdateRate) { // If tracking positions and position changed and period is bigger than half a second
+		if (mvLogPosition && prevMousePosition != Input.mousePosition && Time.time - mvLastPositionUpdate > kPositionUpdateRate) { // If tracking positions and position changed and period is bigger than half a second
 			mvLastPositionUpdate = Time.time;
 			storeStep = true;
 		}

@@ -4,12 +4,17 @@ using System;
 
 public class InputMgrPlayer : InputManager
 {
+	// The "InputLogReplay" setting of config.cfg names the log (in inputLog/) to replay.
+	public static string kLogFileString = "InputLogReplay";
+
 	public InputMgrPlayer(string file) {
 		if (mpSteps != null)
 			return;			// Already init
 		
 		// Look for file
 		if (string.IsNullOrEmpty(file)) {
+			if (string.IsNullOrEmpty(mpLastFile))
+				mpLastFile = GameConfiguration.GetString(kLogFileString);
 			if (string.IsNullOrEmpty(mpLastFile))
 				return;		// Cannot find file
 

@@ -208,6 +208,7 @@ public class AnimacionesTiendaEmpenyos : MonoBehaviour {
     // Ladron - Montaje Mensajes - Ladron  MIRA A LA PUERTA
     public void LadronVolverInicio(MessageInfo.MessageParameters parameters)
     {
+        this.mvCallback = parameters.mCallback;
         this.mLadronSprite.animationCompleteDelegate = ChaquetaCerrada;
         SoundReference.Play("GuardarGabardina");
         

@@ -263,6 +263,10 @@ public class ControlAction : IAction
 		{
 			OnFinish();
 		}
+		else if (mode != SkipMode.CLICK)
+		{
+			base.OnAbort(mode);
+		}
 	}
 	
 	public override string GetDescription()

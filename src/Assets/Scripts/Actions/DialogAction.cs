@@ -178,20 +178,20 @@ public class DialogAction : IAction
         if (talker == null)
             TextUI.sInstance.ShowVoiceOver(phrase.mText, ref textID);
         else
-            TextUI.sInstance.ShowPhrase(phrase.mText, talker.GetTopPosition(), ref textID, GetTextColor(talker));
+            TextUI.sInstance.ShowPhrase(phrase.mText, talker.GetTopPosition(), ref textID, talker.GetTextColor());
 
         // Voice, and the talker speaks
         if (cancelPrevious && talker != null)
-            CancelSpeak(talker);
+            talker.CancelSpeak();
 
         if (audioSource == null)
-            audioSource = talker != null ? GetAudioSource(talker) : GetHelperAudioSource();
+            audioSource = talker != null ? talker.GetAudioSource() : GetHelperAudioSource();
 
         if (clip != null)
         {
-            if (sendAudioToCharacter && talker != null && Speak(talker, clip, phrase.mEmotion) != null)
+            if (sendAudioToCharacter && talker != null && talker.Speak(clip, phrase.mEmotion) != null)
             {
-                audioSource = GetAudioSource(talker);
+                audioSource = talker.GetAudioSource();
             }
             else if (audioSource != null)
             {
@@ -232,7 +232,7 @@ public class DialogAction : IAction
             if (audioSource != null)
                 audioSource.Stop();
             if (talker != null)
-                CancelSpeak(talker);
+                talker.CancelSpeak();
         }
 
         if (!keepText)
@@ -303,12 +303,14 @@ public class DialogAction : IAction
 
     public static AudioSource GetEntityAudioSource(string character)
     {
-        return GetAudioSource(GetEntity(character));
+        CharacterInterface entity = GetEntity(character);
+        return entity != null ? entity.GetAudioSource() : null;
     }
 
     public static Color GetEntityColor(string character)
     {
-        return GetTextColor(GetEntity(character));
+        CharacterInterface entity = GetEntity(character);
+        return entity != null ? entity.GetTextColor() : Color.white;
     }
 
     /// <summary>
@@ -356,53 +358,6 @@ public class DialogAction : IAction
             return null;
 
         return (NPC)zone;
-    }
-
-    // The speech members the three kinds of talker have.
-    protected static AudioSource GetAudioSource(CharacterInterface talker)
-    {
-        if (talker is NPC)
-            return ((NPC)talker).GetAudioSource();
-        if (talker is CharacterController2D)
-            return ((CharacterController2D)talker).GetAudioSource();
-        if (talker is CharacterCinematicInterface)
-            return ((CharacterCinematicInterface)talker).GetAudioSource();
-
-        return null;
-    }
-
-    protected static Color GetTextColor(CharacterInterface talker)
-    {
-        if (talker is NPC)
-            return ((NPC)talker).GetTextColor();
-        if (talker is CharacterController2D)
-            return ((CharacterController2D)talker).GetTextColor();
-        if (talker is CharacterCinematicInterface)
-            return ((CharacterCinematicInterface)talker).GetTextColor();
-
-        return Color.white;
-    }
-
-    protected static BodyExpression Speak(CharacterInterface talker, AudioClip clip, FacialExpression.Expressions expression)
-    {
-        if (talker is NPC)
-            return ((NPC)talker).Speak(clip, expression);
-        if (talker is CharacterController2D)
-            return ((CharacterController2D)talker).Speak(clip, expression);
-        if (talker is CharacterCinematicInterface)
-            return ((CharacterCinematicInterface)talker).Speak(clip, expression);
-
-        return null;
-    }
-
-    protected static void CancelSpeak(CharacterInterface talker)
-    {
-        if (talker is NPC)
-            ((NPC)talker).CancelSpeak();
-        else if (talker is CharacterController2D)
-            ((CharacterController2D)talker).CancelSpeak();
-        else if (talker is CharacterCinematicInterface)
-            ((CharacterCinematicInterface)talker).CancelSpeak();
     }
 
     // The narrator's voice plays on the helper that runs the lines.

@@ -118,7 +118,10 @@ public class IAction
 		}
 
         for (int i = mNextActions.Length - 1; i >= 0; i--)
+        {
+            mNextActions[i].mParentEventID = mParentEventID;
             mNextActions[i].OnAbort(mode);
+        }
     }
 
     protected void FireActionBranchEnd()

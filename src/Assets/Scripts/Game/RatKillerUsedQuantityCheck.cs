@@ -7,5 +7,6 @@ public class RatKillerUsedQuantityCheck : MonoBehaviour {
 		} else {
 			GameData.SetVariable("mataratasUsado");
 		}
+		parameters.mCallback();
 	}
 }

@@ -80,6 +80,7 @@ public class InputLogIO{
 			}
 			filename += ".log";
 			string path = GetFilePath(filename);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 
 			string[] 	inFile	= new string[steps.Count+1];
 			inFile[0] 			= Screen.width+" "+Screen.height+" "+(Screen.fullScreen ? "1" : "0");

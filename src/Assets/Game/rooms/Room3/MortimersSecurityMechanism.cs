@@ -335,5 +335,6 @@ public class MortimersSecurityMechanism : MonoBehaviour
 		GameData.UnsetVariable("securityMechanismActivatedDrawer_2");
 		GameData.UnsetVariable("securityMechanismActivatedDrawer_3");
 		FailSequence();
+		parameters.mCallback();
 	}
 }

@@ -52,6 +52,7 @@ public class CocheKramer : MonoBehaviour
 		}
 
 		IZonesManager.SetZoneVisibility("coche_kramer_3", false);
+		mvCallback();
 	}
 	
 	void OnDrawGizmosSelected()

@@ -648,6 +648,7 @@ public class GunsBoyRandal_4 : MonoBehaviour
 	public void RunGunsInterchange(MessageInfo.MessageParameters parameters)
 	{
 		mvCallback = parameters.mCallback;
+		mvCallback();
 	}
 	
 	public void RunRandalShootsWater(MessageInfo.MessageParameters parameters)

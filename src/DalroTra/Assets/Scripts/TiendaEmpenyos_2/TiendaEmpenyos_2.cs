@@ -46,6 +46,7 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 	
 	public void RunMelAndThiefAutomaticConversation(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		mvCurrentPhrase = mConversationStart;
 		if(GameData.IsSetVariable("MelLadronLoop_2"))
 		{
@@ -69,6 +70,7 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 		
 		if(this.mvAudioSource == null)
 		{
+			parameters.mCallback();
 			return;
 		}
 		this.mvAudioSource.Stop();

@@ -34,7 +34,11 @@ public class MelLadronLoop : MonoBehaviour
 	{
 		StopAllCoroutines();
 
-		if ( mvAudioSource == null ) return;
+		if ( mvAudioSource == null )
+		{
+			parameters.mCallback();
+			return;
+		}
 
 		mvAudioSource.Stop();
 		if( mvAudioSource.GetComponentInChildren<MouthControl>() != null )

@@ -10,6 +10,7 @@ public class GolpeRadio : MonoBehaviour
     public InteractiveZone mCristalRotoVentana;
     public tk2dSprite mCristalRotoVentanaSuelo;
     public int mDialogID = 1141422;
+    private MultiplexedAnimation.Callback mvCallback;
     #endregion
 
     #region methods
@@ -22,6 +23,7 @@ public class GolpeRadio : MonoBehaviour
 
     public void RunRadioGolpe(MessageInfo.MessageParameters parameters)
     {
+        mvCallback = parameters.mCallback;
         mSprite.renderer.enabled = true;
         mCristales.renderer.enabled = true;
         mCristalRotoVentana.SetVisibility(true);
@@ -82,5 +84,6 @@ public class GolpeRadio : MonoBehaviour
 		InputManager.FreeLock();
 		Cursor.SetInstanceLockedStatus(true, false);
 		Inventory.SetInstanceLockedStatus(true, false);
+		mvCallback();
 	}
 }

@@ -17,6 +17,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
 	public Vector3 mTargetRandalPosition = new Vector3(441.3296f, -89.2086f, 475.3399f);
 	
 	private bool mvLock;
+	private MultiplexedAnimation.Callback mvCallback;
     #endregion
 
     #region methods
@@ -36,6 +37,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
 	
     public void StartMobile(MessageInfo.MessageParameters parameters)
     {   
+		mvCallback = parameters.mCallback;
 		InputManager.Lock(4);
 		Cursor.SetInstanceStatus(false);
 		Inventory.SetInstanceLockedStatus(false, true);
@@ -187,6 +189,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
         Cursor.SetInstanceStatus(true);
 		
 		InputManager.FreeLock();
+		mvCallback();
     }
 
     public void SetVisibility(bool animationVisibility, bool puppet)

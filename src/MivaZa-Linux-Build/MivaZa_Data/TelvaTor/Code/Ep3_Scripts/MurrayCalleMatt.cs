@@ -27,8 +27,11 @@ public class MurrayCalleMatt : MonoBehaviour
 	
 	public string mTurn = "MurrayVuelta";
 	
+	private MultiplexedAnimation.Callback mvCallback;
+	
 	public void Run(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		StartCoroutine("RunCoroutine");
 	}
 	
@@ -108,5 +111,6 @@ public class MurrayCalleMatt : MonoBehaviour
 		mMurrayPuppet2.GetComponent<NPC>().SetVisibility(true);
 		
 		mMurraySprite.renderer.enabled = false;
+		mvCallback();
 	}
 }

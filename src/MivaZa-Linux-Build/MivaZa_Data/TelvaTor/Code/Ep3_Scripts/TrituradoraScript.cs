@@ -7,10 +7,12 @@ public class TrituradoraScript : MonoBehaviour {
 	public void ArrancaTrituradora(MessageInfo.MessageParameters parameters)
 	{
 		mSprite.Play();
+		parameters.mCallback();
 	}
 	
 	public void ParaTrituradora(MessageInfo.MessageParameters parameters)
 	{
 		mSprite.Stop();
+		parameters.mCallback();
 	}
 }

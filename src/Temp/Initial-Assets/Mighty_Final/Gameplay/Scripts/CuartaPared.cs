@@ -4,6 +4,7 @@ using System.Collections;
 public class CuartaPared : MonoBehaviour
 {
 	public	Vector3		mDestination = Vector3.zero;
+	private MultiplexedAnimation.Callback mvCallback;
 	
 	void OnDrawGizmosSelected ()
 	{
@@ -12,6 +13,7 @@ public class CuartaPared : MonoBehaviour
 
 	public void Run4aPared(MessageInfo.MessageParameters parameters)
 	{
+		mvCallback = parameters.mCallback;
 		InputManager.Push(1);
 		CharacterController2D.GetCharacter().ForceDestination(mDestination, false, true, DestinationCallback);
 	}
@@ -60,6 +62,7 @@ public class CuartaPared : MonoBehaviour
 		yield return new WaitForSeconds(0.2f);
 		
 		InputManager.Pop();
+		mvCallback();
 	}
 	
 	private IEnumerator RestoreCamera(Vector3 camPosition)

@@ -413,7 +413,7 @@ public class SalonEpisode3Animations : MonoBehaviour {
 	}
 	
 	public void IniciarConversacionBrindis ( MessageInfo.MessageParameters parameters ) {
-		mvCallback();
+		parameters.mCallback();
 		Persistence.GetEvent( BrindisEvent ).ExecuteActions( IEvent.EventMode.NORMAL );
 	}
 	

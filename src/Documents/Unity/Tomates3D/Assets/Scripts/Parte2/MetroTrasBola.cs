@@ -28,6 +28,7 @@ public class MetroTrasBola : MonoBehaviour {
 
 		if(parameters.mParameters.Length > 1 && parameters.mParameters[1] == "1"){
 			SoundSystem.GetInstance().Play();
+			parameters.mCallback();
 		}
 		else{
 			mRandal.gameObject.SetActive(true);

@@ -6,6 +6,7 @@ public class PegamentoMetro : MonoBehaviour {
 	public string mBettyGlueAllowedString = "PuzzlePegamentoEnabled";
 
 	public void PonerPegamento (MessageInfo.MessageParameters parameters){
+		parameters.mCallback();
 		if(!GameData.IsSetVariable(mBettyGlueAllowedString)){
 			InputManager.FreeLock();
 			return;
