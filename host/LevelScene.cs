@@ -115,9 +115,11 @@ namespace Host
 
 		const string kPhrasePrefab = "TextUIPhrase";
 
-		// The prefabs that level scripts instantiate by name, and TextUI's phrase (a tk2dTextMesh).
+		// The prefabs that level scripts instantiate by name, and TextUI's phrase (a tk2dTextMesh). A new world starts
+		// without scene content.
 		public static void RegisterPrefabs()
 		{
+			Content = null;
 			GameObject phrase = Scenes.Root(kPhrasePrefab);
 			phrase.AddComponent<tk2dTextMesh>();
 			Resources.Register(kPhrasePrefab, phrase);

@@ -88,13 +88,13 @@ namespace UnityEngine
 			Application.sLoadedLevelName = "";
 		}
 
-		static void ForEachRunning(GameObject[] objects, Action<MonoBehaviour> action)
+		static void ForEachRunning(GameObject[] objects, Action<MonoBehaviour> action, bool disabledToo = false)
 		{
 			foreach (GameObject go in objects)
 				foreach (Component c in go.mComponents.ToArray())
 				{
 					MonoBehaviour b = c as MonoBehaviour;
-					if (b != null && !b.mDestroyed && b.mEnabled && go.activeInHierarchy)
+					if (b != null && !b.mDestroyed && (b.mEnabled || disabledToo) && go.activeInHierarchy)
 						action(b);
 				}
 		}
@@ -111,7 +111,7 @@ namespace UnityEngine
 			Report("scene: " + name);
 			if (SceneBuilder != null)
 				SceneBuilder(name);
-			ForEachRunning(sGameObjects.ToArray(), b => Call(b, "OnLevelWasLoaded", Application.sLoadedLevel));
+			ForEachRunning(sGameObjects.ToArray(), b => Call(b, "OnLevelWasLoaded", Application.sLoadedLevel), true);
 		}
 
 		// Components and activation

@@ -32,8 +32,9 @@ namespace UnityEngine
 		static Vector3 sMousePosition;
 
 		public static Vector3 mousePosition { get { return sMousePosition; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
+		static Touch[] sTouches = new Touch[0];
+		public static int touchCount { get { return sTouches.Length; } }
+		public static Touch[] touches { get { return sTouches; } }
 		public static bool anyKeyDown { get { return sPressed.Count > 0; } }
 
 		public static bool GetKey(KeyCode key) { return sHeld.Contains("KeyCode." + key); }
@@ -58,6 +59,7 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool down) { Set("KeyCode." + key, down); }
 		public static void SetButton(string buttonName, bool down) { Set("button " + buttonName, down); }
 		public static void SetAxis(string axisName, float value) { sAxes[axisName] = value; }
+		public static void SetTouches(params Touch[] touches) { sTouches = touches; }
 
 		static void Set(string name, bool down)
 		{
@@ -79,6 +81,7 @@ namespace UnityEngine
 			EndFrame();
 			sAxes.Clear();
 			sMousePosition = Vector3.zero;
+			sTouches = new Touch[0];
 		}
 	}
 }

@@ -6,32 +6,27 @@ namespace Game.Tests
 {
 	public class LevelTests
 	{
+		// Issue 8, the playing level: "opening", the level a new game loads, comes up with Randal at its spawn point and
+		// GameManager running for some hundred frames without an exception; Esc opens the in-game menu.
 		[Fact]
-		public void FirstLevelStartsWithPlayerAtSpawnPoint()
+		public void FirstLevelRunsWithThePlayerAtTheSpawnPoint()
 		{
 			World.Start();
-			if (Resources.Load("CursorPrefab") == null)
-				Host.LevelScene.RegisterPrefabs();
 			List<string> lines = new List<string>();
-			Engine.Output = l => { lines.Add(l); System.IO.File.AppendAllText("/tmp/hl/out.txt", l + "\n"); };
+			Engine.Output = lines.Add;
 			Application.LoadLevel("opening");
 			Engine.Frame();
-			Engine.Run(20f);
+			Engine.Run(10f);
+
 			Assert.True(GameManager.sInstance.enabled);
-			System.IO.File.AppendAllText("/tmp/hl/out.txt", "player at " + CharacterController2D.sInstance.transform.position + "\n");
-			Input.SetMousePosition(new Vector3(900f, 200f, 0f));
-			Engine.Frame();
-			Input.SetMouseButton(0, true);
-			Engine.Frame();
-			Input.SetMouseButton(0, false);
-			Engine.Run(5f);
-			System.IO.File.AppendAllText("/tmp/hl/out.txt", "player at " + CharacterController2D.sInstance.transform.position + "\n");
-			Input.SetMousePosition(new Vector3(100f, 600f, 0f));
-			Engine.Run(3f);
+			Assert.Equal(new Vector2(-400f, -250f), (Vector2)CharacterController2D.GetCharacter().transform.position);
+
 			Input.SetKey(KeyCode.Escape, true);
 			Engine.Frame();
 			Input.SetKey(KeyCode.Escape, false);
-			Engine.Run(3f);
+			Engine.Run(2f);
+			Assert.True(MenuController.IsActive());
+			Assert.Contains("scene: opening", lines);
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 	}
