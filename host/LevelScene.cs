@@ -22,21 +22,24 @@ namespace Host
 			return level == "opening" ? 1 : 0;
 		}
 
+		// GameManager wakes last: the scene content finds its object with the SpawnPointData, LoadEventsHolder and AudioSetup.
 		public static void Build(string level)
 		{
 			Camera hudCamera = BuildCameras();
 			BuildRoom();
 			BuildPlayer();
 			BuildHud(hudCamera);
-			if (Content != null)
-				Content(level);
-
-			GameObject root = Scenes.Root("GameManager");
+			GameObject root = Scenes.Add("GameManager", null);
 			SpawnPointData spawn = root.AddComponent<SpawnPointData>();
 			spawn.mSpawnPoints = new SpawnPointData.SpawnPointConfig[] { new SpawnPointData.SpawnPointConfig { mLevelFrom = "", mSpawnPoint = kSpawnPoint } };
 			root.AddComponent<LoadEventsHolder>().mEventIDs = new int[0];
+			AudioSetup audioSetup = root.AddComponent<AudioSetup>();
+			if (Content != null)
+				Content(level);
+
+			root.SetActive(false);
 			GameManager manager = root.AddComponent<GameManager>();
-			manager.mAudioSetup = root.AddComponent<AudioSetup>();
+			manager.mAudioSetup = audioSetup;
 			manager.mLevelNumber = LevelNumber(level);
 			manager.mResetVariables = new string[0];
 			manager.mLevelsFlipData = new string[0];

@@ -82,7 +82,7 @@ namespace Game.Tests
 					Config("class", AnimationConfig.Mode.AnimationClass, "BotellazoPrimerPlano", murray),
 					Config("keys", AnimationConfig.Mode.Keyable, "", sign),
 					Config("sway", AnimationConfig.Mode.CinematicInterface, "SwayBack", sally),
-					Config("randal", AnimationConfig.Mode.RandalCinematic, "Surprise", CharacterController2D.GetCharacter()),
+					Config("randal", AnimationConfig.Mode.RandalCinematic, "Surprise", GameObject.Find("Randal").transform),
 					Config("puppet", AnimationConfig.Mode.PuppetAnimation, "AnimationClass_BotellazoPrimerPlano", murray),
 					Config("pickup", AnimationConfig.Mode.MuxPickup, "low front right 0.3"),
 					Config("sound", AnimationConfig.Mode.MuxSound, "clang"),
@@ -92,21 +92,64 @@ namespace Game.Tests
 					Config("book", AnimationConfig.Mode.MuxBook, "") });
 			}, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new AnimationAction("all") { mWaitForActionEnd = true,
 				mNextActions = new IAction[] { new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "muxed" } } } } });
-			foreach (string l in lines) mOut.WriteLine(l);
-			lines.Clear();
-			Engine.Output = l => { lines.Add(l); mOut.WriteLine(Time.time + " " + l); };
 
 			bool ended = false;
 			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = !aborted);
-			Engine.Run(12f);
-			mOut.WriteLine("before click muxed " + GameData.IsSetVariable("muxed") + " theater " + CinematicsTheater.IsEnabled());
+			Engine.Run(0.5f);
+			Assert.True(CinematicsTheater.IsEnabled());
+			Engine.Run(11.5f);
+			Assert.False(ended);
 			Input.SetMousePosition(new Vector3(10f, 360f, 0f));
-			Engine.Frame();
 			Input.SetMouseButton(0, true);
 			Engine.Frame();
 			Input.SetMouseButton(0, false);
 			Engine.Run(2f);
-			mOut.WriteLine("ended " + ended + " muxed " + GameData.IsSetVariable("muxed") + " sign " + sign.transform.localPosition + " sally " + sally.transform.localPosition + " " + sally.mBodyParts.mBody.rotation.eulerAngles);
+
+			Assert.True(ended && GameData.IsSetVariable("muxed"));
+			Assert.False(CinematicsTheater.IsEnabled());
+			Assert.Equal(new Vector3(20f, 5f, 0f), sign.transform.localPosition);
+			Assert.Equal(new Vector3(2f, 4f, 0f), sally.transform.localPosition);
+			Assert.Equal(10f, sally.mBodyParts.mBody.rotation.eulerAngles.z, 3);
+			Assert.Contains("sound: clang.wav", lines);
+		}
+
+		// A mux entry whose target lacks the part it plays, or whose parameters don't parse, goes on at once.
+		[Theory]
+		[InlineData(AnimationConfig.Mode.AnimationClass, "BotellazoPrimerPlano")]
+		[InlineData(AnimationConfig.Mode.Keyable, "")]
+		[InlineData(AnimationConfig.Mode.CinematicInterface, "SwayBack")]
+		[InlineData(AnimationConfig.Mode.PuppetAnimation, "Wave")]
+		[InlineData(AnimationConfig.Mode.MuxWait, "soon")]
+		[InlineData(AnimationConfig.Mode.MuxMacro, "")]
+		public void MuxEntryWithoutItsTargetGoesOn(AnimationConfig.Mode mode, string parameters)
+		{
+			World.Start();
+			GameObject prop = new GameObject("Prop");
+			Place<AnimationMux>("Mux", Vector3.zero, m => m.mAnimationConfigs = new[] { Config("entry", mode, parameters, prop.transform) });
+			bool done = false;
+			AnimationMux.StaticPlay("entry", () => done = true);
+			Assert.True(done);
+		}
+
+		// A KeyableController plays all its elements and calls back once, when the longest one has ended.
+		[Fact]
+		public void KeyableControllerEndsWithItsLongestElement()
+		{
+			World.Start();
+			KeyableElement wallet = Place<KeyableElement>("Wallet", Vector3.zero, k => k.mKeyframes = new CustomAnimationKF { mCKF = new[] { Key(0f, 0f, 0f), Key(5f, 5f, 0f) } });
+			CustomKeyFrame[] walk = new CustomKeyFrame[12];
+			for (int i = 0; i < walk.Length; i++)
+				walk[i] = Key(i * 10f, 0f, i);
+			KeyableElement arm = Place<KeyableElement>("Arm", Vector3.zero, k => k.mKeyframes = new CustomAnimationKF { mCKF = walk });
+			KeyableController randal = Place<KeyableController>("Randal", Vector3.zero, c => c.mElements = new[] { wallet, arm });
+			int calls = 0;
+			randal.Play(() => calls++);
+			Engine.Run(0.5f);
+			Assert.Equal(0, calls);
+			Assert.Equal(new Vector3(5f, 5f, 0f), wallet.transform.localPosition);
+			Engine.Run(1f);
+			Assert.Equal(1, calls);
+			Assert.Equal(new Vector3(110f, 0f, 0f), arm.transform.localPosition);
 		}
 	}
 }

@@ -67,27 +67,19 @@ namespace Game.Tests
 			Engine.Output = lines.Add;
 			Application.LoadLevel("opening");
 			Engine.Run(5f);
-
-			IEvent ev = Persistence.GetEvent(1);
-			foreach (IAction a in (List<IAction>)typeof(ActionManager).GetField("mRunningActions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ActionManager.sInstance)) lines.Add("DBG running " + a.GetType().Name + " " + a.mParentEventID + " " + a.GetDescription());
-			lines.Add("DBG before running=" + ActionManager.ActiveActionsExecuting() + " active1=" + ActionManager.IsEventsActionActive(1) + " acts=" + (ev.mSimultaneousActions == null ? "null" : ev.mSimultaneousActions[0].GetType().Name) + " cond=" + ev.CheckConditions(IEvent.EventMode.NORMAL));
-			lines.Add("DBG ran=" + ev.ExecuteActions(IEvent.EventMode.NORMAL));
+			Input.SetMousePosition(new Vector3(640f, 360f, 0f));
 			Engine.Frame();
-			lines.Add("DBG subs-off=" + GameConfiguration.GetBool(TextUI.kSubtitlesConfigDeactivate) + " textui=" + (TextUI.sInstance != null) + " phrase=" + XMLTextReader.GetPhrase(-101001).mText + " lang=" + LanguageManager.SGetTextLanguageString() + " running=" + ActionManager.ActiveActionsExecuting());
-			System.IO.File.WriteAllLines("/tmp/persisttest_out_" + click + ".txt", lines);
+
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL);
+			Engine.Frame();
 			Assert.Contains("text: Monday again. Nothing good ever starts on a Monday.", lines.ConvertAll(l => l.Replace("\n", " ")));
 			Assert.False(GameData.IsSetVariable("awake"));
 			if (click)
 			{
-				lines.Add("DBG locked=" + InputManager.IsLocked(InputManager.LOCK_SKIP) + " skipmode=" + typeof(ActionManager).GetField("mvSkipMode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ActionManager.sInstance) + " inputtype=" + InputManager.GetInstance().GetType().Name + " gm=" + GameManager.sInstance.enabled);
 				Input.SetMouseButton(0, true);
 				Engine.Frame();
-				lines.Add("DBG states=" + string.Join(",", (bool[])typeof(InputManager).GetField("mvLeftButtonStates", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.GetInstance())) + " aborting=" + typeof(ActionManager).GetField("mIsAborting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ActionManager.sInstance) + " downnow=" + Input.GetMouseButton(0));
 				Input.SetMouseButton(0, false);
 			}
-			foreach (IAction a in (List<IAction>)typeof(ActionManager).GetField("mRunningActions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ActionManager.sInstance)) lines.Add("DBG running " + a.GetType().Name + " " + a.mParentEventID + " skipped=" + typeof(DialogAction).GetField("mvSkipped", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(a));
-			lines.Add("DBG paused=" + GameManager.sInstance.IsPaused() + " after running=" + ActionManager.ActiveActionsExecuting() + " skipmode=" + typeof(ActionManager).GetField("mvSkipMode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ActionManager.sInstance));
-			System.IO.File.WriteAllLines("/tmp/persisttest_out_" + click + ".txt", lines);
 			Engine.Run(click ? 0.5f : DialogAction.GetPhraseLength(-101001) + 0.5f);
 			Assert.True(GameData.IsSetVariable("awake"));
 		}

@@ -67,6 +67,232 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// The luck potion: the first ingredient swaps the empty pot for the filling one, the fourth for the ready potion (its
+		// event runs, the potion is marked ready); the others only count. Each ingredient calls its event back.
+		[Fact]
+		public void LuckPotionIsReadyAtTheFourthIngredient()
+		{
+			List<string> lines = Start();
+			LuckPotionPuzle potion = null;
+			LoadLevel("kitchen", () => potion = Place<LuckPotionPuzle>("Potion", p => {
+				p.mPot1 = Zone("pot1", true);
+				p.mPot2 = Zone("pot2", false);
+				p.mPot3 = Zone("pot3", false);
+				p.mPotionIsReadyEventID = 7;
+			}), Event(7, Set("potionEvent")));
+
+			for (int i = 1; i <= 5; i++)
+			{
+				int[] calls = Run("Potion/RunCheckLuckPotionIngredients");
+				Engine.Run(0.5f);
+				Assert.Equal(1, calls[0]);
+				Assert.Equal(new[] { false, i < 4, i >= 4 }, new[] { potion.mPot1.mVisibility, potion.mPot2.mVisibility, potion.mPot3.mVisibility });
+				Assert.Equal(i >= 4, GameData.IsSetVariable("potionEvent") && GameData.IsSetVariable("PocionSuertePreparada_5"));
+			}
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
+		// Mortimer's security mechanism: after a colour button, the n-th book pressed in step n must be of that colour (three
+		// books in steps one and two, four in step three); a right step opens the next drawer and the third the key, one
+		// wrong step closes the mechanism back to step one. Every button and book calls its event back.
+		[Theory]
+		[InlineData("red red grey grey|blue grey blue grey|green grey grey green grey", "MortimersKeyUnlocked")]
+		[InlineData("red blue red grey", "FailedMortirmerSecurityMechanismOneTime_3")]
+		[InlineData("red red grey grey|blue blue grey grey", "FailedMortirmerSecurityMechanismOneTime_3")]
+		public void MortimersSequenceWantsTheNthBookOfTheButtonsColour(string steps, string variable)
+		{
+			List<string> lines = Start();
+			MortimersSecurityButtonsCamera buttons = null;
+			LoadLevel("mortimer", () => {
+				buttons = Place<MortimersSecurityButtonsCamera>("Buttons", b => { });
+				Place<MortimersSecurityMechanism>("Mechanism", m => {
+					m.redButton = Zone("red", true);
+					m.greenButton = Zone("green", true);
+					m.blueButton = Zone("blue", true);
+					m.mFireplaceWoodenMechanismActivated = Zone("mechanism", false);
+					m.books = Enumerable.Range(0, 9).Select(i => Zone("book" + i, false)).ToArray();
+					m.securityMechanismWaitSeconds = 60f;
+					m.buttonsCamera = buttons;
+				});
+			});
+
+			int calls = Run("Mechanism/RunActivateSecurityMechanism")[0];
+			foreach (string step in steps.Split('|'))
+			{
+				string[] presses = step.Split(' ');
+				buttons.PlayAnimationClass(() => { });
+				int[] button = Run("Mechanism/PressButton/" + presses[0]);
+				Engine.Run(1.5f);
+				calls += button[0];
+				foreach (string book in presses.Skip(1))
+					calls += Run("Mechanism/PressBook/" + book)[0];
+			}
+
+			Assert.Equal(steps.Split(' ', '|').Length + 1, calls);
+			Assert.True(GameData.IsSetVariable(variable));
+			bool failed = variable != "MortimersKeyUnlocked";
+			Assert.Equal(!failed, GameData.IsSetVariable("MortimersKeyUnlocked"));
+			Assert.Equal(failed, InteractiveZone.GetZoneVisibility("IndicadorNumero_3_1"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
+		// The baseball: each time Ted drops the ball the forensics' talk goes one stage on (BaseballPuzzleState): two
+		// phrases, the three options (Ned misses without the taser), the taser talk, the trigger, then Ted's drop again;
+		// each stage runs its own event and calls its event back.
+		[Fact]
+		public void BaseballTalkGoesOneStageOnAtEachDrop()
+		{
+			List<string> lines = Start();
+			LoadLevel("alley", () => Place<BaseballPuzzle>("Baseball", b => {
+				b.mNedBatear = Sprite("Ned", b.transform);
+				b.mTed = Sprite("Ted", b.transform);
+				b.mRandal = Sprite("Randal", b.transform);
+				b.mForenses = Sprite("Forensics", b.transform);
+				b.mTaserFrame = Sprite("Taser", b.transform);
+				b.mTedNPC = Npc("ted");
+				b.mNedNPC = Npc("ned");
+				b.mTaserConv0 = b.mTaserConv1 = b.mTaserConv2 = new int[0];
+				b.mThrowPosition = new Vector3(-350f, -250f, 0f);
+			}), Event(706651, Set("phrase1")), Event(80165201, Set("phrase2")), Event(706653, Set("options")),
+				Event(80165501, Set("missed")), Event(706656, Set("taserTalk")), Event(706657, Set("trigger")), Event(706658, Set("drop")));
+
+			string[] stages = { "phrase1", "phrase2", "missed", "taserTalk", "trigger", "drop" };
+			for (int i = 0; i < stages.Length; i++)
+			{
+				int[] calls = Run("Baseball/DropBall");
+				Engine.Run(4f);
+				Assert.Equal(1, calls[0]);
+				Assert.True(GameData.IsSetVariable(stages[i]), stages[i]);
+				Assert.Equal(Math.Min(i + 1, 5), SaveGameManager.GetInt(BaseballPuzzle.kVariableName, -1));
+			}
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
+		// The library's raven: with the worm given it caws three times and the book is won; without it caws once, with its
+		// first-fail talk the first time, then with the usual one. Each check calls its event back.
+		[Fact]
+		public void RavenCawsThreeTimesForTheWorm()
+		{
+			List<string> lines = Start();
+			LoadLevel("library", () => {
+				Place<SoundReference>("Sounds", r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
+					new SoundReference.SoundConfigs { mCode = "CuervoGrazna", mClip = new AudioClip { name = "caw.wav" } } });
+				Place<LibraryPuzles>("Library", l => {
+					l.mCuervo = Sprite("Raven", l.transform);
+					l.mCuervoGrazna = Sprite("RavenCaws", l.transform);
+					l.mCuervoGrazna.anim.clips = new[] { Clip("Caw", "cuervoGrazna") };
+					l.mRavenNPC = Npc("raven");
+					l.mTiempoEspera = 0.2f;
+					l.mWinEventID = 1;
+					l.mFirstFailEventID = 2;
+					l.mFailEventID = 3;
+				});
+			}, Event(1, Set("won")), Event(2, Set("firstFail")), Event(3, Set("fail")));
+
+			foreach (string outcome in new[] { "firstFail", "fail", "won" })
+			{
+				if (outcome == "won")
+					GameData.SetVariable("GusanoEntregadoJake_6");
+				int caws = lines.Count(l => l == "sound: caw.wav");
+				int[] calls = Run("Library/RunWormCheck");
+				Engine.Run(3f);
+				Assert.Equal(1, calls[0]);
+				Assert.Equal(outcome == "won" ? 3 : 1, lines.Count(l => l == "sound: caw.wav") - caws);
+				Assert.True(GameData.IsSetVariable(outcome), outcome);
+			}
+			Assert.True(GameData.IsSetVariable("LibroConseguido_6"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
+		// The soup: the stove's button heats whichever pot stands on it: cold water boils, water with stock cubes becomes soup,
+		// the contaminated pot turns toxic (its event runs, the toxic variable is set); with no pot nothing changes. Each
+		// press calls its event back.
+		[Theory]
+		[InlineData(0, 2)]
+		[InlineData(1, 3)]
+		[InlineData(4, 5)]
+		[InlineData(-1, -1)]
+		public void StoveHeatsThePotOnIt(int before, int after)
+		{
+			List<string> lines = Start();
+			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1",
+				new TextAsset("<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>Up, up, down</texto></frase></textos>"));
+			InteractiveZone[] pots = null;
+			LoadLevel("prisonKitchen", () => {
+				pots = new[] { "cold", "cubes", "hot", "soup", "contaminated", "toxic" }.Select((id, i) => Zone(id, i == before)).ToArray();
+				Zone("HumoToxico_cocinacarcel", false);
+				Place<MakeSoup>("Stove", s => {
+					s.mColdPot = pots[0];
+					s.mColdPotWithStockCubes = pots[1];
+					s.mHotPot = pots[2];
+					s.mHotPotWithSoup = pots[3];
+					s.mContaminatedPot = pots[4];
+					s.mToxicPot = pots[5];
+					s.mPotFire = Zone("fire", true);
+					s.mPotLitFire = Zone("litFire", false);
+					s.mTurnOnFireButton = Zone("button", true);
+					s.mPotTurnsToToxicEventID = 9;
+					s.mToxicEnabledVariableName = "toxic";
+					s.mKonamiCodePhrase = 1010001;
+					s.mNavmeshZonesToEnableIndexes = new int[0];
+					s.mBrunoAnimation = Sprite("Bruno", s.transform);
+					s.mBrunoPelandoPatatasAnimation = Sprite("BrunoPeeling", s.transform);
+				});
+			}, Event(9, Set("toxicEvent")));
+
+			int[] calls = Run("Stove/RunTurnOnPotsFire");
+			Engine.Run(8f);
+
+			Assert.Equal(1, calls[0]);
+			for (int i = 0; i < pots.Length; i++)
+				Assert.Equal(after == -1 ? false : i == after, pots[i].mVisibility);
+			Assert.Equal(after == 5, GameData.IsSetVariable("toxic") && GameData.IsSetVariable("toxicEvent"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
+		// The spitting test: the order of the pan, the pot and the wok on the three paving stones decides Randal's spit. Only
+		// pan-pot-wok hits the magazine and wins; the others land on the stands, far away or on a tile (their own events);
+		// with a stone empty it is a plain spit that loses the test.
+		[Theory]
+		[InlineData("Pan Pot Wok", "won")]
+		[InlineData("Pan Wok Pot", "stands")]
+		[InlineData("Pot Pan Wok", "far")]
+		[InlineData("Wok Pan Pot", "tile")]
+		[InlineData("Nothing Pot Wok", "lost")]
+		public void StonesDecideWhereTheSpitLands(string stones, string outcome)
+		{
+			List<string> lines = Start();
+			LoadLevel("yard", () => Place<EscupitajosPrueba>("Test", t => {
+				t.mRandalEscupeAnimatedSprite = Sprite("Spit", t.transform);
+				t.mRandalEscupeRevistaAnimatedSprite = Sprite("SpitBase", t.transform);
+				t.mIntercambioRevistaAnimatedSprite = Sprite("Magazine", t.transform);
+				t.mRevistaImpactoAnimatedSprite = Sprite("Impact", t.transform);
+				t.mEscupitajoAnimation = Sprite("Spittle", t.transform);
+				t.mVendedorWonderMatic = Npc("vendor");
+				t.mAnimations = new[] { "a0", "a1", "a2", "a3", "a4", "a5" };
+				t.mPavingStones = stones.Split(' ').Select((s, i) => Place<PavingStoneZone>("stone" + i, z => {
+					z.mID = "stone" + i;
+					z.mShowAid = false;
+					z.mEventsID = new int[0];
+					z.mContainsObject = (PavingStoneZone.ContainedObjects)Enum.Parse(typeof(PavingStoneZone.ContainedObjects), s);
+				})).ToArray();
+				t.mWinEventID = 1;
+				t.mLoseEventID = 2;
+				t.mGradasEvent = 3;
+				t.mLejosEvent = 4;
+				t.mBaldosaEvent = 5;
+			}), Event(1, Set("won")), Event(2, Set("lost")), Event(7011251, Set("firstLose")), Event(3, Set("stands")), Event(4, Set("far")), Event(5, Set("tile")));
+
+			int[] calls = Run("Test/RunStartEscupitajosTest");
+			Engine.Run(6f);
+
+			Assert.Equal(1, calls[0]);
+			foreach (string o in new[] { "won", "lost", "stands", "far", "tile" })
+				Assert.Equal(o == outcome, GameData.IsSetVariable(o));
+			Assert.Equal(outcome == "won", GameData.IsSetVariable("EscupitajosTestGanado_6"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();
@@ -101,6 +327,34 @@ namespace Game.Tests
 		static LevelAction Set(string variable)
 		{
 			return new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = variable };
+		}
+
+		// Runs "Object/Method/args" as a LevelAction SEND_MESSAGE of an event does, and counts its calls back.
+		static int[] Run(string message)
+		{
+			int[] calls = { 0 };
+			new LevelAction(message) { EndCallback = () => calls[0]++ }.Execute(IEvent.EventMode.NORMAL, -1);
+			return calls;
+		}
+
+		// A clip of six frames whose third fires this event.
+		static tk2dSpriteAnimationClip Clip(string name, string eventInfo)
+		{
+			tk2dSpriteAnimationClip clip = tk2dSpriteAnimation.CreatePlaceholderClip(name);
+			clip.frames = clip.frames.Take(6).ToArray();
+			clip.frames[2].triggerEvent = true;
+			clip.frames[2].eventInfo = eventInfo;
+			return clip;
+		}
+
+		static NPC Npc(string id)
+		{
+			return Place<NPC>(id, n => {
+				n.mID = id;
+				n.mShowAid = false;
+				n.mEventsID = new int[0];
+				n.gameObject.AddComponent<BoxCollider>();
+			});
 		}
 
 		static T Place<T>(string name, Action<T> setup) where T : Component
