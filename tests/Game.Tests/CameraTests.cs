@@ -29,6 +29,41 @@ namespace Game.Tests
 			for (int i = 0; i < 5; i++) { Engine.Run(0.25f); mOut.WriteLine(Time.time + " cam " + cam.position); }
 		}
 
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void WagonScratch(bool skip)
+		{
+			WagonVideo wagon = null;
+			List<string> lines = ActionTests.StartLevel("metro", "", level => {
+				System.Text.StringBuilder rides = new System.Text.StringBuilder("<textos>");
+				for (int id = 110046876; id <= 110046915; id++)
+					rides.Append("<frase><id>" + id + "</id><codigo>M</codigo><personaje></personaje><texto>Ride " + id + "</texto></frase>");
+				Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1004", new TextAsset(rides + "</textos>"));
+				ActionTests.Place<VideoPlayer>("Videos", Vector3.zero, v => {
+					v.gameObject.AddComponent<Camera>();
+					v.gameObject.AddComponent<AudioListener>();
+					v.mVideos = new VideoPlayer.VideoSetup[] { new VideoPlayer.VideoSetup { mName = "vagon", mVideo = new MovieTexture { name = "vagon.ogv" }, mAudio = new AudioClip { name = "vagon.wav" } } };
+				});
+				wagon = ActionTests.Place<WagonVideo>("Metro", Vector3.zero, w => w.mText = new GameObject("RideText").AddComponent<tk2dTextMesh>());
+			});
+			Engine.Output = l => { lines.Add(l); mOut.WriteLine(Time.time + " " + l); };
+			float start = Time.time, end = -1f;
+			wagon.RunWagonAnimation(() => end = Time.time);
+			Engine.Run(0.5f);
+			if (skip)
+			{
+				Input.SetMouseButton(0, true);
+				mOut.WriteLine("pressed0 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled + " lock " + InputManager.LockNr());
+				Engine.Frame();
+				mOut.WriteLine("pressed1 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled + " gm " + GameManager.sInstance.enabled + " im " + InputManager.sInstance.GetType() + " down " + Input.GetMouseButton(0));
+				Input.SetMouseButton(0, false);
+				Engine.Frame();
+				mOut.WriteLine("pressed2 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled);
+			}
+			for (int i = 0; i < 8; i++) { Engine.Run(0.5f); mOut.WriteLine(Time.time + " end " + (end - start) + " playing " + VideoPlayer.IsPlaying() + " fade " + SecondaryCamera.sInstance.mvFadeMaterial.color.a); }
+		}
+
 		[Fact]
 		public void Scratch()
 		{
