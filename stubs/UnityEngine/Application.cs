@@ -173,6 +173,9 @@ namespace UnityEngine
 					return ((GameObject)asset).GetComponent(type);
 				return type.IsInstanceOfType(asset) ? asset : null;
 			}
+			// The game's sounds are not here: a clip loaded by name is a blank placeholder with that name.
+			if (type == typeof(AudioClip))
+				return new AudioClip { name = Path.GetFileName(path) };
 			if (Engine.ResourcesPath == null || !type.IsAssignableFrom(typeof(TextAsset)))
 				return null;
 			foreach (string extension in kTextExtensions)

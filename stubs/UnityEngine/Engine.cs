@@ -44,6 +44,7 @@ namespace UnityEngine
 
 			GameObject[] objects = sGameObjects.ToArray();
 			ForEachRunning(objects, b => { if (!b.mStarted) { b.mStarted = true; Call(b, "Start"); } });
+			Physics.Step();
 			ForEachRunning(objects, b => { if (b.mStarted) Call(b, "Update"); });
 			RunCoroutines(false);
 			ForEachRunning(objects, b => { if (b.mStarted) Call(b, "LateUpdate"); });
@@ -74,6 +75,7 @@ namespace UnityEngine
 			sDestroyQueue.Clear();
 			sCoroutines.Clear();
 			sPendingLevel = null;
+			Physics.Reset();
 			Time.sTime = Time.sDeltaTime = Time.sRealtime = 0f;
 			Time.sFrameCount = 0;
 			Time.timeScale = 1f;
@@ -119,6 +121,12 @@ namespace UnityEngine
 		internal static Component CreateComponent(GameObject go, Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			// as a scene object deserialized by Unity: its serialized arrays and lists are empty, not null
+			if (c is MonoBehaviour)
+				foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && f.GetValue(c) == null
+						&& ((f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
+						f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 			c.mGameObject = go;
 			go.mComponents.Add(c);
 			return c;

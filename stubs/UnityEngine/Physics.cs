@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine's physics queries (UnityEngine): colliders as axis-aligned boxes and Physics.Raycast against them.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -39,6 +41,43 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
+		}
+
+		// Trigger messages, once a frame: a trigger collider and another enabled collider whose boxes
+		// overlap in x and y (the game is 2D) get OnTriggerEnter when they start to, OnTriggerExit when they stop.
+		static List<Collider[]> sTouching = new List<Collider[]>();
+
+		internal static void Step()
+		{
+			Collider[] all = (Collider[])Object.FindObjectsOfType(typeof(Collider));
+			List<Collider[]> touching = new List<Collider[]>();
+			for (int i = 0; i < all.Length; ++i)
+				for (int j = 0; j < all.Length; ++j)
+				{
+					Collider t = all[i], o = all[j];
+					if (t.isTrigger && t.enabled && o.enabled && t.gameObject != o.gameObject && !(o.isTrigger && j < i) && Overlap(t.bounds, o.bounds))
+						touching.Add(new Collider[] { t, o });
+				}
+			foreach (Collider[] pair in touching)
+				if (!sTouching.Exists(p => p[0] == pair[0] && p[1] == pair[1]))
+					Send(pair, "OnTriggerEnter");
+			foreach (Collider[] pair in sTouching)
+				if (pair[0] && pair[1] && !touching.Exists(p => p[0] == pair[0] && p[1] == pair[1]))
+					Send(pair, "OnTriggerExit");
+			sTouching = touching;
+		}
+
+		internal static void Reset() { sTouching.Clear(); }
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+		}
+
+		static void Send(Collider[] pair, string message)
+		{
+			pair[0].gameObject.SendMessage(message, pair[1], SendMessageOptions.DontRequireReceiver);
+			pair[1].gameObject.SendMessage(message, pair[0], SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
