@@ -1,42 +1,129 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class CameraTests
 	{
-		readonly ITestOutputHelper mOut;
-		public CameraTests(ITestOutputHelper o) { mOut = o; }
-
-		[Fact]
-		public void Scratch2()
+		static Camera2D RoomCamera()
 		{
-			List<string> lines = ActionTests.StartLevel("cameras", "", level => {
-				GameObject.Find("Main Camera").GetComponent<Camera2D>().mBounds = new Vector2(-2000f, 2000f);
-			}, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new CameraAction(true) { mNextActions = new IAction[] {
-				new CameraAction(new Vector3(300f, 50f, 0f), 1f, 0.25f, 0.25f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
-				new CameraAction(300f, 0.5f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
-				new CameraAction(false, 0.5f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
-				new CameraAction(true, 0.5f) { mWaitForActionEnd = true } } } } } } } } } } });
-			Transform cam = Camera2D.sInstance.transform;
-			bool ended = false;
-			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, a => ended = !a);
-			for (int i = 0; i < 12; i++) { Engine.Run(0.25f); mOut.WriteLine(Time.time + " cam " + cam.position + " ortho " + Camera2D.sInstance.camera.orthographicSize + " fade " + SecondaryCamera.sInstance.mvFadeMaterial.color.a + " cin " + CinematicCamera.IsEnabled() + " ended " + ended); }
-			CinematicCamera.sInstance.Shake(0.9f, 15f, 2.5f);
-			for (int i = 0; i < 5; i++) { Engine.Run(0.25f); mOut.WriteLine(Time.time + " cam " + cam.position); }
+			return GameObject.Find("Main Camera").GetComponent<Camera2D>();
 		}
 
+		static void Click(Vector3 screen)
+		{
+			Input.SetMousePosition(screen);
+			Engine.Frame();
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+		}
+
+		// Job 21: the level file's camera actions switch to the cinematic camera, move it with easing, zoom, fade out and in;
+		// then the cinematic camera shakes.
+		[Fact]
+		public void EventDrivesTheCinematicCamera()
+		{
+			ActionTests.StartLevel("cameras", "", level => RoomCamera().mBounds = new Vector2(-2000f, 2000f),
+				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new CameraAction(true) { mNextActions = new IAction[] {
+					new CameraAction(new Vector3(300f, 50f, 0f), 1f, 0.25f, 0.25f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
+					new CameraAction(300f, 0.5f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
+					new CameraAction(false, 0.5f) { mWaitForActionEnd = true, mNextActions = new IAction[] {
+					new CameraAction(true, 0.5f) { mWaitForActionEnd = true } } } } } } } } } } });
+			Camera camera = Camera2D.sInstance.camera;
+			Material fade = SecondaryCamera.sInstance.mvFadeMaterial;
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = !aborted);
+			Engine.Run(0.75f);
+			Assert.True(CinematicCamera.IsEnabled());
+			Assert.InRange(camera.transform.position.x, -300f, 250f);
+			Engine.Run(1.7f);
+			Assert.Equal(new Vector3(300f, 50f, -100f), camera.transform.position);
+			Assert.Equal(Camera2D.sInstance.mBaseOrthoSize / Camera2D.sInstance.mDesignOrtographicSize * 300f, camera.orthographicSize, 2);
+			Assert.True(fade.color.a > 0.5f);
+			Engine.Run(1f);
+			Assert.True(ended);
+			Assert.Equal(0f, fade.color.a);
+
+			CinematicCamera.sInstance.Shake(0.9f, 15f, 2.5f);
+			Engine.Run(0.2f);
+			Assert.NotEqual(50f, camera.transform.position.y);
+			Assert.InRange(camera.transform.position.y, 47.5f, 52.5f);
+		}
+
+		// The room's camera, plain or scrolling and zooming, follows Randal when he walks away from its middle:
+		// sideways, and for the scrolling one also up.
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
-		public void WagonScratch(bool skip)
+		public void CameraFollowsThePlayer(bool scrollZoom)
+		{
+			ActionTests.StartLevel("room", "", level => {
+				Camera2D camera = RoomCamera();
+				if (scrollZoom)
+				{
+					UnityEngine.Object.DestroyImmediate(camera);
+					ScrollZoomCamera scroll = GameObject.Find("Main Camera").AddComponent<ScrollZoomCamera>();
+					scroll.mVerticalBounds = new Vector2(-1500f, 1500f);
+					scroll.mZoomLimits = new Vector2(300f, 500f);
+					scroll.mZoomLimitPositions = new Vector2(-200f, 200f);
+					camera = scroll;
+				}
+				camera.mBounds = new Vector2(-2000f, 2000f);
+			});
+			Transform camera = Camera2D.sInstance.transform;
+			Vector3 start = camera.position;
+			Click(new Vector3(1250f, 700f, 0f));
+			Engine.Run(12f);
+			Assert.True(camera.position.x > start.x + 250f);
+			Assert.Equal(scrollZoom, camera.position.y > start.y + 250f);
+		}
+
+		// Crossing a goal trigger sends the camera to its goal; leaving a side zoom trigger on its far side zooms in,
+		// leaving it back resets the zoom. (The stand-in's physics sends no trigger messages: they are sent as it would.)
+		[Fact]
+		public void ZoomAndGoalTriggersMoveTheCamera()
+		{
+			CameraGoalTrigger goal = null;
+			CameraZoomTrigger zoom = null;
+			ActionTests.StartLevel("triggers", "", level => {
+				RoomCamera().mBounds = new Vector2(-2000f, 2000f);
+				GameObject.Find("Randal").AddComponent<SphereCollider>();
+				goal = ActionTests.Place<CameraGoalTrigger>("Goal", Vector3.zero, g => { g.gameObject.AddComponent<BoxCollider>().isTrigger = true; g.mGoalMode = CameraGoalTrigger.GoalMode.ABSOLUTE; g.mMode = CameraGoalTrigger.SidesMode.BOTH; g.mGoal = 600f; });
+				zoom = ActionTests.Place<CameraZoomTrigger>("Zoom", new Vector3(800f, 0f, 0f), z => { z.gameObject.AddComponent<BoxCollider>().isTrigger = true; z.mMode = CameraZoomTrigger.SidesMode.RIGHT; z.mGoal = 300f; z.mSpeed = 1f; z.mAcceleration = 0.5f; });
+			});
+			Transform randal = CharacterController2D.GetCharacter().transform;
+			Collider body = randal.GetComponent<SphereCollider>();
+			Camera camera = Camera2D.sInstance.camera;
+			float baseSize = camera.orthographicSize;
+			Action<Component, float, float> cross = (trigger, from, to) => {
+				randal.position = new Vector3(from, -250f, 0f);
+				trigger.SendMessage("OnTriggerEnter", body);
+				randal.position = new Vector3(to, -250f, 0f);
+				trigger.SendMessage("OnTriggerExit", body);
+				Engine.Run(3f);
+			};
+			cross(goal, -150f, 150f);
+			Assert.InRange(camera.transform.position.x, 598f, 600f);
+			cross(zoom, 700f, 900f);
+			Assert.Equal(300f, camera.orthographicSize);
+			cross(zoom, 900f, 700f);
+			Assert.Equal(baseSize, camera.orthographicSize);
+		}
+
+		// The metro ride: the wagon video plays with a line of the ride's phrases and ends with its callback;
+		// a click skips it, fading out at once.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void WagonVideoPlaysTheRide(bool skip)
 		{
 			WagonVideo wagon = null;
 			List<string> lines = ActionTests.StartLevel("metro", "", level => {
-				System.Text.StringBuilder rides = new System.Text.StringBuilder("<textos>");
+				StringBuilder rides = new StringBuilder("<textos>");
 				for (int id = 110046876; id <= 110046915; id++)
 					rides.Append("<frase><id>" + id + "</id><codigo>M</codigo><personaje></personaje><texto>Ride " + id + "</texto></frase>");
 				Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1004", new TextAsset(rides + "</textos>"));
@@ -47,38 +134,25 @@ namespace Game.Tests
 				});
 				wagon = ActionTests.Place<WagonVideo>("Metro", Vector3.zero, w => w.mText = new GameObject("RideText").AddComponent<tk2dTextMesh>());
 			});
-			Engine.Output = l => { lines.Add(l); mOut.WriteLine(Time.time + " " + l); };
 			float start = Time.time, end = -1f;
 			wagon.RunWagonAnimation(() => end = Time.time);
 			Engine.Run(0.5f);
 			if (skip)
-			{
-				Input.SetMouseButton(0, true);
-				mOut.WriteLine("pressed0 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled + " lock " + InputManager.LockNr());
-				Engine.Frame();
-				mOut.WriteLine("pressed1 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled + " gm " + GameManager.sInstance.enabled + " im " + InputManager.sInstance.GetType() + " down " + Input.GetMouseButton(0));
-				Input.SetMouseButton(0, false);
-				Engine.Frame();
-				mOut.WriteLine("pressed2 " + InputManager.IsLeftButtonPressed(0) + " enabled " + wagon.enabled);
-			}
-			for (int i = 0; i < 8; i++) { Engine.Run(0.5f); mOut.WriteLine(Time.time + " end " + (end - start) + " playing " + VideoPlayer.IsPlaying() + " fade " + SecondaryCamera.sInstance.mvFadeMaterial.color.a); }
-		}
+				Click(new Vector3(640f, 360f, 0f));
+			Engine.Run(3f);
 
-		[Fact]
-		public void Scratch()
-		{
-			List<string> lines = ActionTests.StartLevel("cameras", "", level => {
-				GameObject.Find("Main Camera").GetComponent<Camera2D>().mBounds = new Vector2(-2000f, 2000f);
-			});
-			foreach (string l in lines) mOut.WriteLine(l);
-			Transform cam = Camera2D.sInstance.transform;
-			mOut.WriteLine("cam " + cam.position + " randal " + CharacterController2D.GetCharacter().transform.position + " ortho " + Camera2D.sInstance.camera.orthographicSize);
-			Input.SetMousePosition(new Vector3(1250f, 200f, 0f));
-			Engine.Frame();
-			Input.SetMouseButton(0, true);
-			Engine.Frame();
-			Input.SetMouseButton(0, false);
-			for (int i = 0; i < 14; i++) { Engine.Run(1f); mOut.WriteLine("cam " + cam.position + " randal " + CharacterController2D.GetCharacter().transform.position); }
+			Assert.Contains("video: vagon.ogv", lines);
+			Assert.False(VideoPlayer.IsPlaying());
+			if (skip)
+			{
+				Assert.InRange(end - start, 1f, 1.5f);
+				Assert.Equal(1f, SecondaryCamera.sInstance.mvFadeMaterial.color.a);
+			}
+			else
+			{
+				Assert.InRange(end - start, 2.2f, 2.5f);
+				Assert.Contains(lines, l => l.StartsWith("text: Ride 1100468") || l.StartsWith("text: Ride 1100469"));
+			}
 		}
 	}
 }

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using Keyframing;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class CinematicTests
 	{
-		readonly ITestOutputHelper mOut;
-		public CinematicTests(ITestOutputHelper o) { mOut = o; }
-
 		static T Place<T>(string name, Vector3 position, Action<T> setup) where T : Component
 		{
 			return ActionTests.Place(name, position, setup);

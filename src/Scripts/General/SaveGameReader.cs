@@ -114,9 +114,12 @@ public class SaveGameReader
                         }
                         else if (reader.LocalName == "Inventory")
                         {
-                            reader.Read();
-                            reader.MoveToContent();
-                            data.mInventory = reader.Value;
+                            if (!reader.IsEmptyElement)
+                            {
+                                reader.Read();
+                                reader.MoveToContent();
+                                data.mInventory = reader.Value;
+                            }
                         }
                         else if (reader.LocalName == "Track")
                         {
@@ -232,9 +235,12 @@ public class SaveGameReader
                         }
                         else if (reader.LocalName == "Inventory")
                         {
-                            reader.Read();
-                            reader.MoveToContent();
-                            file_data.mInventory = reader.Value;
+                            if (!reader.IsEmptyElement)
+                            {
+                                reader.Read();
+                                reader.MoveToContent();
+                                file_data.mInventory = reader.Value;
+                            }
                         }
                         else if (reader.LocalName == "Track")
                         {

@@ -230,6 +230,8 @@ public class ResolutionWindow : MonoBehaviour
 			{
 				Inventory.GetInstance().SetRects();
 			}
+
+			GameConfiguration.SetString( ResolutionChoser.GetString() , mChosenResolution.width + " " + mChosenResolution.height );
 		}
 	}
 }

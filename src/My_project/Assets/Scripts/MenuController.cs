@@ -687,8 +687,17 @@ public class MenuController : MonoBehaviour
 				tmpFp.mValue = 0.0f;
 				StartCoroutine("TimedFade", tmpFp);
 				enabled = true;
+				yield break;
 			}
 		}
+		
+		//once it is loaded hide the menu, as after a new game
+		mvWaitingForGameLoad = true;
+		while(mvWaitingForGameLoad)
+		{
+			yield return null;
+		}
+		SetStatus(false);
 	}
 	
 	public void SetStatus(bool status)

@@ -422,7 +422,9 @@ public class SoundSystem : MonoBehaviour {
 
         if (p.fadeInTime != 0.0f)
         {
+            mpTemporalStopCoroutinesLock = true;
             FadeIn(p.fadeInTime, this.mNormalVolume, p.clip);
+            mpTemporalStopCoroutinesLock = false;
         }
         else
         {
@@ -491,7 +493,7 @@ public class SoundSystem : MonoBehaviour {
 
     public bool IsLocked()
     {
-        return mIsLocked;
+        return mIsLocked && !mpTemporalStopCoroutinesLock;
     }
 
 	public void Next()
