@@ -257,6 +257,31 @@ namespace Game.Tests
 			Assert.True(InputManager.IsLeftButtonPressed(0));
 		}
 
+		// The touch kind: the first touch is the pointer, a swipe up a quarter of the screen is the inventory key,
+		// a touch that ends skips a line.
+		[Fact]
+		public void TouchesDriveThePointerTheInventorySwipeAndTheSkip()
+		{
+			World.Start();
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			InputManager.GetInstance(InputManager.InputType.TOUCHSCREEN);
+			new GameObject("Scene").AddComponent<SceneReader>();
+
+			Input.SetTouches(new Touch { position = new Vector2(100f, 100f), phase = TouchPhase.Began });
+			Engine.Frame();
+			Assert.Equal(new Vector2(100f, 100f), InputManager.GetMousePosition());
+			Assert.False(InputManager.IsSkipPhrasePressed(0));
+			Input.SetTouches(new Touch { position = new Vector2(100f, 300f), phase = TouchPhase.Moved });
+			Engine.Frame();
+			Assert.False(InputManager.GetKeyDown(0, KeyCode.I));
+			Input.SetTouches(new Touch { position = new Vector2(100f, 300f), phase = TouchPhase.Moved });
+			Engine.Frame();
+			Assert.True(InputManager.GetKeyDown(0, KeyCode.I));
+			Input.SetTouches(new Touch { position = new Vector2(100f, 300f), phase = TouchPhase.Ended });
+			Engine.Frame();
+			Assert.True(InputManager.IsSkipPhrasePressed(0));
+		}
+
 		// The developer's path-finding test: an object with a TestController walks the navmesh path to each click.
 		[Fact]
 		public void ThePathFindingTestWalksToTheClick()
