@@ -211,7 +211,6 @@ namespace Host
 			Text(p, camera, 200f, 80f, 1040);
 			ControlsRadioButton scheme = Scenes.Add<ControlsRadioButton>("ControlScheme", p);
 			scheme.mButtonMode = ControlsRadioButton.ButtonMode.Controller;
-			scheme.gameObject.AddComponent<MeshRenderer>();
 			ControlsRadioButton classic = Scenes.Button<ControlsRadioButton>("Classic", p, camera, 540f, 80f, 10f, 1008);
 			classic.mButtonMode = ControlsRadioButton.ButtonMode.Classic;
 			ControlsRadioButton modern = Scenes.Button<ControlsRadioButton>("Modern", p, camera, 740f, 80f, 10f, 1009);
@@ -252,9 +251,7 @@ namespace Host
 			next.mButtonMode = LeftRightButton.ButtonMode.Right;
 			foreach (LeftRightButton b in new LeftRightButton[] { previous, next })
 			{
-				b.gameObject.AddComponent<tk2dTextMesh>();
 				b.mController = value;
-				b.mOptionsList = new string[0];
 				buttons.Add(b);
 			}
 			return value;

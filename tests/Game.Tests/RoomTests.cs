@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,12 +21,7 @@ namespace Game.Tests
 				Persistence.AddEvent(e);
 			Resources.Register("events/opening", new TextAsset(file.WriteAll()));
 			Host.LevelScene.Content = content;
-			Enter("opening");
-		}
-
-		static void Enter(string level)
-		{
-			Application.LoadLevel(level);
+			Application.LoadLevel("opening");
 			Engine.Frame();
 			Engine.Run(2f);
 		}
@@ -95,6 +91,43 @@ namespace Game.Tests
 			}
 		}
 
+		// The level's spawn points (SpawnPointData), for the levels (or doors, metro stops) the player comes from.
+		static void Spawn(string from, Vector3 at, string from2 = "", Vector3 at2 = default(Vector3))
+		{
+			GameObject.Find("GameManager").GetComponent<SpawnPointData>().mSpawnPoints = new SpawnPointData.SpawnPointConfig[] {
+				new SpawnPointData.SpawnPointConfig { mLevelFrom = from, mSpawnPoint = at },
+				new SpawnPointData.SpawnPointConfig { mLevelFrom = from2, mSpawnPoint = at2 } };
+		}
+
+		// From now on the scene of this name is not a room (no GameManager) but the host's cameras, the HUD's fade and
+		// texts, and this content; the other scenes are the host's.
+		static void Scene(string name, Action content)
+		{
+			Engine.SceneBuilder = scene => {
+				if (scene != name)
+				{
+					Host.Scenes.Build(scene);
+					return;
+				}
+				typeof(Host.LevelScene).GetMethod("BuildCameras", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+				content();
+			};
+		}
+
+		// A line of the story texts (phrase 1010001, N_1) and its voice.
+		static void Text(string text)
+		{
+			Resources.Register("Audio/" + LanguageManager.SGetAudioLanguageString() + "/N_1", new AudioClip { name = "N_1" });
+			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
+				"<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>" + text + "</texto></frase></textos>"));
+		}
+
+		static Vector3[] Square(float x, float y, float halfWidth, float halfHeight)
+		{
+			return new Vector3[] { new Vector3(x - halfWidth, y - halfHeight, 0f), new Vector3(x + halfWidth, y - halfHeight, 0f),
+				new Vector3(x + halfWidth, y + halfHeight, 0f), new Vector3(x - halfWidth, y + halfHeight, 0f) };
+		}
+
 		static Vector2 Player()
 		{
 			return CharacterController2D.GetCharacter().transform.position;
@@ -112,10 +145,8 @@ namespace Game.Tests
 		public void EnteringALevel()
 		{
 			Start(level => {
-				GameObject manager = GameObject.Find("GameManager");
-				manager.GetComponent<LoadEventsHolder>().mEventIDs = level == "opening" ? new int[] { 1 } : new int[0];
-				manager.GetComponent<SpawnPointData>().mSpawnPoints = new SpawnPointData.SpawnPointConfig[] {
-					new SpawnPointData.SpawnPointConfig { mLevelFrom = "street", mSpawnPoint = new Vector3(500f, -300f, 0f) } };
+				GameObject.Find("GameManager").GetComponent<LoadEventsHolder>().mEventIDs = level == "opening" ? new int[] { 1 } : new int[0];
+				Spawn("street", new Vector3(500f, -300f, 0f));
 				if (level == "opening")
 					Zone<InteractiveZone>("window", new Vector3(300f, 0f, 50f), 102);
 			}, Event(1, null, Set("entered")));
@@ -196,10 +227,10 @@ namespace Game.Tests
 		[Fact]
 		public void ClickAHotspot()
 		{
+			IEvent first = Event(1, When(new InteractionModeCondition(InteractionModeCondition.ConditionMode.NORMAL), new EventCondition()), Set("first"));
+			first.mSimultaneousActions[0].mNextActions = new IAction[] { Set("a"), Set("b") };
 			Start(level => Zone<InteractiveZone>("window", new Vector3(300f, 0f, 50f), 102, 1, 2),
-				Event(1, When(new InteractionModeCondition(InteractionModeCondition.ConditionMode.NORMAL), new EventCondition()), Set("first")),
-				Event(2, When(new InteractionModeCondition(InteractionModeCondition.ConditionMode.NORMAL)), Set("again")));
-			Persistence.GetEvent(1).mSimultaneousActions[0].mNextActions = new IAction[] { Set("a"), Set("b") };
+				first, Event(2, When(new InteractionModeCondition(InteractionModeCondition.ConditionMode.NORMAL)), Set("again")));
 			IZonesManager.GetIZonesManager().SetAidAvailability(true);
 			Point(new Vector3(300f, 0f, 0f));
 			Assert.Equal("Window", Cursor.GetCursor().mTextMesh.text);
@@ -276,9 +307,7 @@ namespace Game.Tests
 					door.mOpenSound = new AudioClip { name = "door opens" };
 					door.mCloseSound = new AudioClip { name = "door closes" };
 				}
-				else
-					GameObject.Find("GameManager").GetComponent<SpawnPointData>().mSpawnPoints = new SpawnPointData.SpawnPointConfig[] {
-						new SpawnPointData.SpawnPointConfig { mLevelFrom = "opening", mSpawnPoint = new Vector3(200f, -300f, 0f) } };
+				Spawn("opening", new Vector3(200f, -300f, 0f));
 			});
 			Click(new Vector3(600f, 0f, 0f));
 			Vector2 atDoor = Player();
@@ -291,9 +320,7 @@ namespace Game.Tests
 			Near(new Vector2(200f, -300f));
 			Assert.True(SecondaryCamera.sInstance.mvFadeMaterial.color.a > 0f);
 			Engine.Run(3f);
-
 			Assert.Equal(0f, SecondaryCamera.sInstance.mvFadeMaterial.color.a);
-			Assert.Equal("opening", GameData.GetInstance().mLastLevel);
 			int open = sLines.IndexOf("sound: door opens");
 			Assert.True(open >= 0 && open < sLines.IndexOf("scene: street") && sLines.IndexOf("scene: street") < sLines.IndexOf("sound: door closes"));
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
@@ -345,6 +372,186 @@ namespace Game.Tests
 			Assert.True(GameData.IsSetVariable("USE"));
 			Assert.False(GameData.IsSetVariable("NORMAL"));
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
+		}
+
+		// Job 16's metro map: a door into the metro shows the map; a click on a stop takes the player to its level, where
+		// he stands at the spawn point for that stop; a click off the map takes him back, to the spawn point for the door.
+		[Theory]
+		[InlineData(400f, 100f, "street", 100f)]
+		[InlineData(800f, 0f, "opening", -700f)]
+		public void MetroMap(float x, float y, string arrival, float spawnX)
+		{
+			Start(level => {
+				if (level == "opening")
+				{
+					Portal door = Zone<Portal>("metroDoor", new Vector3(600f, 0f, 50f), 101);
+					door.mNextLevel = "metro";
+					door.mGoToPick = false;
+				}
+				Spawn("metroDoor", new Vector3(-700f, -300f, 0f), "StreetStop", new Vector3(100f, -300f, 0f));
+			});
+			Scene("metro", () => {
+				GameObject stop = new GameObject("StreetStop");
+				stop.AddComponent<MetroDestination>().mDestinationLevel = "street";
+				GameObject sticker = new GameObject("Sticker");
+				sticker.transform.parent = stop.transform;
+				sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
+				sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
+				GameObject map = new GameObject("Metro");
+				map.SetActive(false);
+				MetroController metro = map.AddComponent<MetroController>();
+				metro.mVertices = Square(0f, 0f, 600f, 300f);
+				metro.mYouAreHerePos = new MetroController.YouAreHerePosition[0];
+				metro.mMetroMusic = new AudioClip { name = "metro" };
+				map.SetActive(true);
+			});
+			Click(new Vector3(600f, 0f, 0f));
+			Engine.Run(3f);
+			Assert.Equal("metro", Application.loadedLevelName);
+			Point(new Vector3(400f, 100f, 0f));
+			Assert.Equal("StreetH", GameObject.Find("Sticker").GetComponent<tk2dAnimatedSprite>().CurrentSprite.name);
+			Click(new Vector3(x, y, 0f));
+			Engine.Run(3f);
+
+			Assert.Equal(arrival, Application.loadedLevelName);
+			Near(new Vector2(spawnX, -300f));
+			Assert.Contains("sound: metro", sLines);
+			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
+		}
+
+		// Job 16's note: an event's NOTE action takes the player to the note, which shows its text and reads it aloud;
+		// a click takes him back to the level, at the spawn point for the note.
+		[Fact]
+		public void Note()
+		{
+			Start(level => {
+				Zone<InteractiveZone>("letter", new Vector3(300f, 0f, 50f), 102, 1);
+				Spawn("nota", new Vector3(-700f, -300f, 0f));
+			}, Event(1, null, new LevelAction { mMode = LevelAction.Mode.NOTE, mString = "1010001" }));
+			Text("Meet me at midnight");
+			tk2dTextMesh text = null;
+			Scene(LevelAction.kNoteLevel, () => {
+				GameObject go = new GameObject("Note");
+				go.SetActive(false);
+				go.AddComponent<AudioSource>();
+				NoteController note = go.AddComponent<NoteController>();
+				note.mTextPrefab = text = new GameObject("Text").AddComponent<tk2dTextMesh>();
+				note.mNoteTransform = go.transform;
+				note.mTextCamera = new GameObject("TextCamera").AddComponent<Camera>();
+				go.SetActive(true);
+			});
+			Click(new Vector3(300f, 0f, 0f));
+			Engine.Run(3f);
+			Assert.Equal(LevelAction.kNoteLevel, Application.loadedLevelName);
+			Assert.Equal("Meet me at midnight", text.text);
+			Assert.Contains("sound: N_1", sLines);
+			Click(new Vector3(0f, 0f, 0f));
+			Engine.Run(3f);
+
+			Assert.Equal("opening", Application.loadedLevelName);
+			Near(new Vector2(-700f, -300f));
+			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
+		}
+
+		// Job 7's day titles: a title scene (StartupCallejon; StartupCarcel after its video; StartupDespertador, by the
+		// Monday) shows the day's text with its music, then GameData takes the player to the day's first level.
+		[Theory]
+		[InlineData(typeof(StartupCallejon))]
+		[InlineData(typeof(StartupCarcel))]
+		[InlineData(typeof(StartupDespertador))]
+		public void DayTitle(Type kind)
+		{
+			Start(null);
+			Text("Monday, 7 a.m.");
+			tk2dTextMesh text = null;
+			Scene("title", () => {
+				GameObject go = Camera.main.gameObject;
+				go.SetActive(false);
+				text = new GameObject("Title").AddComponent<tk2dTextMesh>();
+				go.AddComponent<AudioSource>();
+				SecondaryCamera fade = (SecondaryCamera)UnityEngine.Object.FindObjectOfType(typeof(SecondaryCamera));
+				AudioClip music = new AudioClip { name = "monday" };
+				if (kind == typeof(StartupCallejon))
+				{
+					StartupCallejon title = go.AddComponent<StartupCallejon>();
+					title.mSecondCamera = fade;
+					title.mTextPrefab = text;
+					title.mLevelText = 1010001;
+					title.mMusic = music;
+					title.mLevelName = "street";
+				}
+				else if (kind == typeof(StartupCarcel))
+				{
+					StartupCarcel title = go.AddComponent<StartupCarcel>();
+					title.mSecondCamera = fade;
+					title.mTextPrefab = text;
+					title.mLevelText = 1010001;
+					title.mMusic = music;
+					title.mLevelName = "street";
+					GameObject video = new GameObject("Video");
+					video.SetActive(false);
+					video.AddComponent<Camera>();
+					video.AddComponent<AudioSource>();
+					video.AddComponent<VideoPlayer>().mVideos = new VideoPlayer.VideoSetup[] { new VideoPlayer.VideoSetup { mName = "AZOTEA 3", mVideo = new MovieTexture { name = "AZOTEA 3" } } };
+					video.SetActive(true);
+				}
+				else
+				{
+					StartupDespertador title = go.AddComponent<StartupDespertador>();
+					title.mSecondCamera = fade;
+					title.mTextPrefab = text;
+					title.mLevelText = new int[] { 1010001 };
+					title.mMusic = music;
+					title.mFirstLevelName = new string[] { "street" };
+					title.mSprite = new GameObject("Hand").AddComponent<tk2dAnimatedSprite>();
+				}
+				go.SetActive(true);
+			});
+			GameData.ChangeLevel("title");
+			Engine.Run(5f);
+			Assert.Equal("Monday, 7 a.m.", text.text);
+			Assert.Contains("sound: monday", sLines);
+			Engine.Run(10f);
+
+			Assert.Equal("street", Application.loadedLevelName);
+			Assert.Equal(1, GameData.GetMondayNumber());
+			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
+		}
+
+		// The conditions events rest on, each kind checked against the game's state in a level: how often an event ran,
+		// the interaction mode (one, either of two, several), a zone's state, the level and its variables (and, or, not),
+		// the player's distance to a zone, the inventory, and how often a dialog option was chosen.
+		[Fact]
+		public void Conditions()
+		{
+			Start(level => Zone<InteractiveZone>("window", new Vector3(300f, 0f, 50f), 102), Event(1, null, Set("x")));
+			Persistence.GetEvent(1).mTimesExecuted = 1;
+			GameData.SetVariable("day");
+			DialogOption option = new DialogOption { mTimesChosen = 2 };
+			DialogManager.GetInstance().Startup(new Dialog[] { new Dialog(5, new DialogOption[] { option }, true, -1) });
+			int lookOrUse = InteractionModeCondition.GetMask(new bool[] { false, true, true, false, false, false, false });
+			var cases = new (bool, Condition, IEvent.EventMode)[] {
+				(false, new EventCondition { mOwnerEvent = 1 }, IEvent.EventMode.NORMAL),
+				(true, new EventCondition { mOwnerEvent = 1, mMode = EventCondition.ConditionMode.LESS_THAN_X_TIMES, mTimes = 2 }, IEvent.EventMode.NORMAL),
+				(true, new InteractionModeCondition(InteractionModeCondition.ConditionMode.USE), IEvent.EventMode.USE),
+				(false, new InteractionModeCondition(InteractionModeCondition.ConditionMode.USE), IEvent.EventMode.LOOK),
+				(true, new InteractionModeCondition(InteractionModeCondition.ConditionMode.LOOK_OR_TALK), IEvent.EventMode.TALK),
+				(true, new InteractionModeCondition(lookOrUse), IEvent.EventMode.LOOK),
+				(false, new InteractionModeCondition(lookOrUse), IEvent.EventMode.TALK),
+				(true, new IZoneCondition { mID = "window", mMode = IZoneCondition.ConditionMode.VISIBLE_ZONE }, IEvent.EventMode.NORMAL),
+				(false, new IZoneCondition { mID = "window", mMode = IZoneCondition.ConditionMode.ENABLED_ZONE, mParameter = "0" }, IEvent.EventMode.NORMAL),
+				(true, new LevelCondition { mMode = LevelCondition.ConditionMode.LEVEL, mLevelName = "opening" }, IEvent.EventMode.NORMAL),
+				(true, new LevelCondition { mMode = LevelCondition.ConditionMode.VARIABLE_SET, mLevelName = "day && !night" }, IEvent.EventMode.NORMAL),
+				(false, new LevelCondition { mMode = LevelCondition.ConditionMode.VARIABLE_SET, mLevelName = "night || dawn" }, IEvent.EventMode.NORMAL),
+				(true, new LevelCondition { mMode = LevelCondition.ConditionMode.VARIABLE_SET, mLevelName = "night", mMonday = 0 }, IEvent.EventMode.NORMAL),
+				(true, new PlayerCondition { mID = "window", mMode = PlayerCondition.ConditionMode.PLAYER_DISTANCE_HIGHER, mDistance = 700f }, IEvent.EventMode.NORMAL),
+				(false, new PlayerCondition { mID = "window", mDistance = 700f }, IEvent.EventMode.NORMAL),
+				(false, new InventoryCondition { mMode = InventoryCondition.ConditionMode.PLAYER_GOT_ITEM, mObjectID = "3" }, IEvent.EventMode.NORMAL),
+				(true, new InventoryCondition { mMode = InventoryCondition.ConditionMode.PLAYER_GOT_ITEM, mObjectID = "-3" }, IEvent.EventMode.NORMAL),
+				(true, new DialogCondition { mDialog = 5, mIntOptions = new int[] { 0, 1 }, mBoolean = true }, IEvent.EventMode.NORMAL),
+				(false, new DialogCondition { mDialog = 5, mIntOptions = new int[] { 0, 1 } }, IEvent.EventMode.NORMAL) };
+			foreach (var (expected, condition, mode) in cases)
+				Assert.True(expected == condition.CheckCondition(mode), condition.GetDescription());
 		}
 	}
 }

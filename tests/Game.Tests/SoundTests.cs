@@ -8,40 +8,33 @@ namespace Game.Tests
 	{
 		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
-		// The host's first level with a two-track playlist that changes on the way to "street"; the level's own content
-		// when content is given.
-		static List<string> StartLevel(System.Action content)
+		// The host's first level, started afresh with this configuration, with a two-track playlist that changes on the way
+		// to "street"; the level's own content when content is given.
+		static List<string> StartLevel(string config, System.Action content)
 		{
-			World.Start();
-			List<string> lines = new List<string>();
-			Engine.Output = lines.Add;
-			Host.LevelScene.Content = level => {
+			return MenuTests.Start("opening", null, config, level => {
 				AudioSetup setup = GameObject.Find("GameManager").GetComponent<AudioSetup>();
 				setup.mTracks = new AudioClip[] { Clip(level + " theme"), Clip(level + " song") };
 				setup.mConfigs = new AudioSetup.NextLevelConfig[] { new AudioSetup.NextLevelConfig { mLevel = "street", mChangeTrack = true } };
 				if (level == "opening" && content != null)
 					content();
-			};
-			Application.LoadLevel("opening");
-			Engine.Frame();
-			return lines;
+			});
 		}
 
-		// Job 23: with the music at half volume and the effects at 0.4, the level plays its playlist, the ambient loop goes
-		// round its sounds, an animation event plays its sound by code, a line's voice is the clip of the chosen voice
-		// language, and the playlist changes track on the way to a level that asks for it and keeps it on the way back.
+		// Job 23: with the music at half volume and the effects at 0.4 in the configuration, the level plays its playlist,
+		// the ambient loop goes round its sounds, an animation event plays its sound by code, a sound with a fade-in ends
+		// and calls back, a line's voice is the clip of the chosen voice language, and the playlist changes track on the
+		// way to a level that asks for it and keeps it on the way back.
 		[Fact]
 		public void MusicAmbienceEffectsAndVoices()
 		{
-			GameConfiguration.GetInstance();
-			GameConfiguration.SetFloat("VolMusic", 0.5f);
-			GameConfiguration.SetFloat("VolFX", 0.4f);
 			tk2dAnimatedSprite walker = null;
-			List<string> lines = StartLevel(() => {
+			List<string> lines = StartLevel("VolMusic;0.5\nVolFX;0.4\n", () => {
 				ActionTests.Place<AudioSource>("Ambience", Vector3.zero, s => s.gameObject.AddComponent<AmbientSoundSystem>().mAmbientSounds = new AudioClip[] { Clip("wind"), Clip("rain") });
 				AudioSource steps = ActionTests.Place<AudioSource>("Steps", Vector3.zero, s => { });
 				ActionTests.Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
-					new SoundReference.SoundConfigs { mCode = "step", mClip = Clip("step.wav"), mAudioSource = steps } });
+					new SoundReference.SoundConfigs { mCode = "step", mClip = Clip("step.wav"), mAudioSource = steps },
+					new SoundReference.SoundConfigs { mCode = "creak", mClip = Clip("creak.wav"), mAudioSource = steps, mFadeIn = 0.2f, mFadeOut = 0.2f } });
 				walker = ActionTests.Place<EventTriggeredSound>("Walker", Vector3.zero, e => {
 					e.mSprite = e.gameObject.AddComponent<tk2dAnimatedSprite>();
 					e.mRelations = new EventTriggeredSound.EventSoundRelation[] { new EventTriggeredSound.EventSoundRelation { mEventName = "foot down", mSound = "step" } };
@@ -59,6 +52,9 @@ namespace Game.Tests
 			walker.Play("walk");
 			Engine.Run(1f);
 			float stepVolume = GameObject.Find("Steps").audio.volume;
+			bool creaked = false;
+			SoundReference.Play("creak", () => creaked = true);
+			Engine.Run(1.5f);
 
 			AudioSource voice = null;
 			DialogAction.ShowPhrase(-101001, true, true, ref voice);
@@ -66,9 +62,7 @@ namespace Game.Tests
 			LanguageManager.SSetAudioLanguageString("es");
 			DialogAction.ShowPhrase(-101001, true, true, ref voice);
 			Engine.Run(1f);
-			LanguageManager.SSetAudioLanguageString("en");
-			GameConfiguration.SetFloat("VolMusic", 1f);
-			GameConfiguration.SetFloat("VolFX", 1f);
+			LanguageManager.sInstance = null;
 
 			GameData.ChangeLevel("street");
 			Engine.Run(2f);
@@ -81,6 +75,7 @@ namespace Game.Tests
 			Assert.Contains("sound: rain", lines);
 			Assert.Contains("sound: step.wav", lines);
 			Assert.Equal(0.52f, stepVolume, 3);
+			Assert.True(creaked);
 			Assert.InRange(lines.IndexOf("sound: randal en"), 0, lines.IndexOf("sound: randal es"));
 			Assert.Equal("street theme", streetTrack);
 			Assert.Equal("street theme", music.clip.name);
@@ -94,7 +89,7 @@ namespace Game.Tests
 		[InlineData(0.5f)]
 		public void StingerLocksThenGivesTheTrackBack(float fadeIn)
 		{
-			List<string> lines = StartLevel(null);
+			List<string> lines = StartLevel(null, null);
 			SoundSystem music = SoundSystem.GetInstance();
 			Engine.Run(0.5f);
 			music.MusicEvent(Clip("sting"), 0.2f, fadeIn);

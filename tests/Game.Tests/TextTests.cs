@@ -13,27 +13,13 @@ namespace Game.Tests
 		}
 
 		// Job 24: the level's texts (text/<lang>/0_1.xml, 1.txt) in English, then in Spanish once the language is switched
-		// while playing: the door's hover name, a sign (TextMeshUpdater) shown by an event and closed with a click, and a
-		// note (LevelAction NOTE) read in the note scene (NoteController).
+		// while playing: the door's hover name, and a sign (TextMeshUpdater) shown by an event and closed with a click. The
+		// note (NoteController) reads its text the same way: RoomTests.Note.
 		[Fact]
 		public void TextsFollowTheLanguageSwitchedWhilePlaying()
 		{
-			World.Start();
-			List<string> lines = new List<string>();
-			Engine.Output = lines.Add;
 			TextMeshUpdater sign = null;
-			NoteController note = null;
-			Host.LevelScene.Content = level => {
-				if (level == LevelAction.kNoteLevel)
-				{
-					note = ActionTests.Place<NoteController>("Note", Vector3.zero, n => {
-						n.gameObject.AddComponent<AudioSource>();
-						n.mTextPrefab = Host.Scenes.Add<tk2dTextMesh>("NoteText", n.transform);
-						n.mTextCamera = Host.Scenes.Add<Camera>("NoteCamera", n.transform);
-						n.mNoteTransform = n.transform;
-					});
-					return;
-				}
+			List<string> lines = MenuTests.Start("opening", null, null, level => {
 				ActionTests.Place<InteractiveZone>("Door", new Vector3(400f, 0f, 50f), z => {
 					z.gameObject.layer = LayerMask.NameToLayer("IZone");
 					z.gameObject.AddComponent<BoxCollider>().size = new Vector3(100f, 200f, 1f);
@@ -47,9 +33,7 @@ namespace Game.Tests
 					s.mTextID_A = -101001;
 					s.mTextID_B = -101002;
 				});
-			};
-			Application.LoadLevel("opening");
-			Engine.Frame();
+			});
 			Engine.Run(1f);
 			Point(400f);
 			Point(0f);
@@ -64,16 +48,12 @@ namespace Game.Tests
 			Engine.Frame();
 			Input.SetMouseButton(0, false);
 			bool closed = !sign.mTextMeshA.renderer.enabled;
-			new LevelAction { mMode = LevelAction.Mode.NOTE, mString = "-101002" }.Execute(IEvent.EventMode.NORMAL, 0);
-			Engine.Run(2f);
-			LanguageManager.SSetTextLanguageString("en");
+			LanguageManager.sInstance = null;
 
 			Assert.Equal("Monday again. Nothing good ever starts on a Monday.", signEnglish);
 			Assert.InRange(lines.IndexOf("text: Door"), 0, lines.IndexOf("text: Puerta"));
 			Assert.Equal("La historia de Randal empieza un lunes por la mañana.", signSpanish);
 			Assert.True(closed);
-			Assert.Equal(LevelAction.kNoteLevel, Application.loadedLevelName);
-			Assert.Equal("La historia de Randal empieza un lunes por la mañana.", note.mTextPrefab.text);
 		}
 
 		// A phrase id names its text table, text/<lang>/<monday>_<level>: the first digit is the Monday (0 for the negative

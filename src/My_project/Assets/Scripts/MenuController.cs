@@ -306,8 +306,8 @@ public class MenuController : MonoBehaviour
 		if(GameManager.sInstance != null)
 		{
 			UpdateSavedGames();
-			SavedGameButton.UpdateButtons();
 			SavedGamePageButton.ResetPage();
+			SavedGameButton.UpdateButtons();
 			
 			return;
 		}
@@ -322,8 +322,8 @@ public class MenuController : MonoBehaviour
 		}
 		
 		UpdateSavedGames();
-		SavedGameButton.UpdateButtons();
 		SavedGamePageButton.ResetPage();
+		SavedGameButton.UpdateButtons();
 		
 		mvStartVolume = audio.volume;
 	}

@@ -299,6 +299,7 @@ public class SoundReference : MonoBehaviour
             yield break;
         }
 
+        StartCoroutine("BasePlay", soundConfig);
     }
 
     IEnumerator BasePlay(SoundConfigs soundConfig)
