@@ -105,7 +105,11 @@ namespace Host
 		{
 			GameObject player = Scenes.Root("Randal");
 			player.transform.position = kSpawnPoint;
+			player.tag = "Player";
 			player.AddComponent<AudioSource>();
+			// his collider and rigidbody: the room's triggers sense him
+			player.AddComponent<SphereCollider>();
+			player.AddComponent<Rigidbody>();
 			CharacterController2D controller = player.AddComponent<CharacterController2D>();
 			controller.mAnimatedSprite = Scenes.Add<tk2dAnimatedSprite>("Sprite", player.transform);
 			GameObject cinematic = Scenes.Add("Cinematic", player.transform);

@@ -43,8 +43,9 @@ namespace UnityEngine
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
-		// Trigger messages, once a frame: a trigger collider and another enabled collider whose boxes
-		// overlap in x and y (the game is 2D) get OnTriggerEnter when they start to, OnTriggerExit when they stop.
+		// Trigger messages, once a frame: a trigger collider and another enabled collider whose boxes overlap
+		// in x and y (the game is 2D), one of them on an object with a Rigidbody, get OnTriggerEnter when they
+		// start to, OnTriggerExit when they stop.
 		static List<Collider[]> sTouching = new List<Collider[]>();
 
 		internal static void Step()
@@ -55,7 +56,8 @@ namespace UnityEngine
 				for (int j = 0; j < all.Length; ++j)
 				{
 					Collider t = all[i], o = all[j];
-					if (t.isTrigger && t.enabled && o.enabled && t.gameObject != o.gameObject && !(o.isTrigger && j < i) && Overlap(t.bounds, o.bounds))
+					if (t.isTrigger && t.enabled && o.enabled && t.gameObject != o.gameObject && !(o.isTrigger && j < i)
+						&& (t.GetComponent<Rigidbody>() != null || o.GetComponent<Rigidbody>() != null) && Overlap(t.bounds, o.bounds))
 						touching.Add(new Collider[] { t, o });
 				}
 			foreach (Collider[] pair in touching)
@@ -109,4 +111,7 @@ namespace UnityEngine
 
 	// Only compared by type by the scripts.
 	public class SphereCollider : Collider { }
+
+	// Scene content only: what makes a collider sense triggers.
+	public class Rigidbody : Component { }
 }

@@ -115,6 +115,7 @@ namespace Game.Tests
 
 				// The server keeps the log; the next run names it in the config and the scenes replay it.
 				string data = World.Start();
+				GameConfiguration.GetInstance();
 				Directory.CreateDirectory(Path.Combine(data, "inputLog"));
 				File.WriteAllText(Path.Combine(data, "inputLog", "session.log"), log);
 				GameConfiguration.SetString(InputMgrPlayer.kLogFileString, "session.log");

@@ -492,7 +492,8 @@ namespace Game.Tests
 					video.SetActive(false);
 					video.AddComponent<Camera>();
 					video.AddComponent<AudioSource>();
-					video.AddComponent<VideoPlayer>().mVideos = new VideoPlayer.VideoSetup[] { new VideoPlayer.VideoSetup { mName = "AZOTEA 3", mVideo = new MovieTexture { name = "AZOTEA 3" } } };
+					video.AddComponent<VideoPlayer>().mVideos = new VideoPlayer.VideoSetup[] {
+						new VideoPlayer.VideoSetup { mName = "AZOTEA 3", mVideo = new MovieTexture { name = "AZOTEA 3" } } };
 					video.SetActive(true);
 				}
 				else
