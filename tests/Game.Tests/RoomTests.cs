@@ -292,6 +292,27 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
+		// Job 16: the player walking into an exit trigger leaves the room for the trigger's level.
+		[Fact]
+		public void ExitTrigger()
+		{
+			Start(level => {
+				if (level != "opening")
+					return;
+				GameObject exit = new GameObject("Exit");
+				exit.transform.position = new Vector3(300f, -250f, 0f);
+				BoxCollider box = exit.AddComponent<BoxCollider>();
+				box.size = new Vector3(100f, 400f, 1f);
+				box.isTrigger = true;
+				exit.AddComponent<RoomChangeTrigger>().mSceneLevel = "street";
+			});
+			Engine.Run(2f);
+			Assert.Equal("opening", Application.loadedLevelName);
+			Click(new Vector3(600f, -250f, 0f));
+			Engine.Run(10f);
+			Assert.Equal("street", Application.loadedLevelName);
+		}
+
 		// Job 16 (issue 6's Portal): a click on a door walks the player to it and fades out with the door opening; GameData
 		// loads the door's next level, where the door closes, the fade goes and the player stands at the spawn point kept
 		// for the level he came from.

@@ -62,7 +62,7 @@ public class EventCondition : Condition
     {
         if (Inventory.IsOpen())
         {
-            return (Persistence.GetInventoryEvent(mOwnerEvent).mTimesExecuted < 1);
+            return (Persistence.GetInventoryEvent(mOwnerEvent).mTimesExecuted < mTimes);
         }
         else
         {
