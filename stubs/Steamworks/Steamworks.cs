@@ -37,11 +37,11 @@ namespace Steamworks
 
 	public static class SteamAPI
 	{
-		// True would mean "quit, Steam starts the game again": the game already runs under this local
-		// client, for any app id (AppId_t.Invalid included), so no restart is needed.
+		// True means "quit, Steam starts the game again". Nothing here is started by a Steam client: a real
+		// app id would have to restart through Steam; the invalid id (the game's) asks for no check.
 		public static bool RestartAppIfNecessary(AppId_t unOwnAppID)
 		{
-			return false;
+			return unOwnAppID.m_AppId != AppId_t.Invalid.m_AppId;
 		}
 
 		public static bool Init()
