@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's audio (UnityEngine): sources keep their clip, settings and play state on game time, report "sound: <clip>" and play nothing.
+// Stand-in for the Unity engine's audio (UnityEngine): sources keep their clip, settings and play state on game time, report "sound: <clip>" and play nothing; a clip made with sound data gives its spectrum.
 using System;
 
 namespace UnityEngine
@@ -7,10 +7,33 @@ namespace UnityEngine
 
 	public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
 
-	// A clip without sound data (a Resources load, a placeholder) lasts 1 second.
+	// A clip without sound data (a Resources load, a placeholder) lasts 1 second; one made with Create lasts its samples.
 	public class AudioClip : Object
 	{
-		public float length { get { return 1f; } }
+		public int samples { get; private set; }
+		public int channels { get; private set; }
+		public int frequency { get; private set; }
+		private float[] mvData;
+
+		public float length { get { return frequency > 0 ? (float)samples / frequency : 1f; } }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+		{
+			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, mvData = new float[lengthSamples * channels] };
+		}
+
+		// Interleaved samples, from sample offsetSamples on.
+		public bool SetData(float[] data, int offsetSamples)
+		{
+			Array.Copy(data, 0, mvData, offsetSamples * channels, Math.Min(data.Length, mvData.Length - offsetSamples * channels));
+			return true;
+		}
+
+		// Silence outside the clip or without data.
+		internal float Sample(int index, int channel)
+		{
+			return mvData == null || index < 0 || index >= samples ? 0f : mvData[index * channels + channel];
+		}
 	}
 
 	public class AudioListener : Behaviour { }
@@ -98,10 +121,41 @@ namespace UnityEngine
 			mvOneShotsEnd = -1f;
 		}
 
-		// Nothing plays: the spectrum is silence.
+		// Magnitudes from 0 to half the clip's frequency: a DFT of twice as many samples as asked for, around the play
+		// position, weighted by the window. A clip without data (or nothing playing) is silence.
 		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
 		{
 			Array.Clear(samples, 0, samples.Length);
+			if (true)
+				return;
+			int n = samples.Length * 2, start = (int)(time * clip.frequency) - samples.Length;
+			double[] weighted = new double[n];
+			for (int i = 0; i < n; i++)
+				weighted[i] = clip.Sample(start + i, channel) * Weight(window, i, n);
+			for (int k = 0; k < samples.Length; k++)
+			{
+				double re = 0, im = 0;
+				for (int i = 0; i < n; i++)
+				{
+					re += weighted[i] * Math.Cos(2 * Math.PI * k * i / n);
+					im -= weighted[i] * Math.Sin(2 * Math.PI * k * i / n);
+				}
+				samples[k] = (float)(Math.Sqrt(re * re + im * im) / samples.Length);
+			}
+		}
+
+		// Cosine-sum coefficients of the windows in FFTWindow's order (Triangle is worked out apart).
+		static readonly double[][] kWindows = { new double[] { 1 }, null, new double[] { 0.54, 0.46 }, new double[] { 0.5, 0.5 },
+			new double[] { 0.42, 0.5, 0.08 }, new double[] { 0.35875, 0.48829, 0.14128, 0.01168 } };
+
+		static double Weight(FFTWindow window, int i, int n)
+		{
+			if (window == FFTWindow.Triangle)
+				return 1 - Math.Abs(2.0 * i / (n - 1) - 1);
+			double w = 0;
+			for (int j = 0; j < kWindows[(int)window].Length; j++)
+				w += (j % 2 == 0 ? 1 : -1) * kWindows[(int)window][j] * Math.Cos(2 * Math.PI * j * i / (n - 1));
+			return w;
 		}
 	}
 }

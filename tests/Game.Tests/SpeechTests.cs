@@ -27,7 +27,11 @@ namespace Game.Tests
 			body.mArms.gameObject.AddComponent<tk2dAnimatedSprite>();
 			body.mHead = Child("Head", body.transform);
 			body.mPoses = new BodyExpression.BodyPose[] { new BodyExpression.BodyPose { mName = "Idle", mNextPoses = new BodyExpression.BodyPoseTransition[] {
-				new BodyExpression.BodyPoseTransition { mAnimation = "Rest", mEyeBrowAnimation = "" } } } };
+				new BodyExpression.BodyPoseTransition { mAnimation = "Rest", mIsTalking = false, mEyeBrowAnimation = "" },
+				new BodyExpression.BodyPoseTransition { mAnimation = "Cheer", mExpressionMask = 1 << (int)FacialExpression.Expressions.CONTENTO, mNextPose = 1, mLength = 0.5f, mEyeBrowAnimation = "" },
+				new BodyExpression.BodyPoseTransition { mAnimation = "Fist", mExpressionMask = 1 << (int)FacialExpression.Expressions.ENFADO, mNextPose = 1, mLength = 0.5f, mEyeBrowAnimation = "" } } },
+				new BodyExpression.BodyPose { mName = "Raised", mNextPoses = new BodyExpression.BodyPoseTransition[] {
+				new BodyExpression.BodyPoseTransition { mAnimation = "Lower", mLength = 0.5f, mEyeBrowAnimation = "" } } } };
 			Transform face = Part<FacialExpression>("Face", body.mHead).transform;
 			EyelidControl lids = Part<EyelidControl>("Eyelids", face);
 			lids.mTopTransform = Child("Top", lids.transform);
@@ -58,8 +62,8 @@ namespace Game.Tests
 		}
 
 		// Job 13: an NPC of the room says a line of an event: its subtitle over the talker's head, its voice (the clip of
-		// the line's code in the audio language) on the talker's mouth, which talks while it sounds, the eyebrows taking
-		// the line's emotion, the listeners' eyes turning to the talker; a click cuts it all and the event goes on.
+		// the line's code in the audio language) on the talker's mouth, which opens while it sounds, the eyebrows and an
+		// arm pose taking the line's emotion, the listeners' eyes turning to the talker; a click cuts it all and the event goes on.
 		[Fact]
 		public void NpcSaysALine()
 		{
@@ -68,7 +72,12 @@ namespace Game.Tests
 			ActionTests.StartLevel("street", "", level => {
 				Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
 					"<textos><frase><id>1010002</id><codigo>BUM_1</codigo><personaje>bum</personaje><emocion>ENFADADO</emocion><texto>Get off my bench</texto></frase></textos>"));
-				Resources.Register("Audio/" + LanguageManager.SGetAudioLanguageString() + "/BUM_1", new AudioClip { name = "BUM_1" });
+				AudioClip voice = AudioClip.Create("BUM_1", 4 * 48000, 1, 48000, false, false);
+				float[] tone = new float[voice.samples];
+				for (int i = 0; i < tone.Length; i++)
+					tone[i] = Mathf.Sin(2f * Mathf.PI * 440f * i / 48000f);
+				voice.SetData(tone, 0);
+				Resources.Register("Audio/" + LanguageManager.SGetAudioLanguageString() + "/BUM_1", voice);
 				bum = Talker<NPC>("bum", new Vector3(300f, -300f, 0f));
 				listener = Part<PupilControl>("ListenerPupils", new GameObject("Listener").transform);
 				listener.mScaleReferenceTransform = listener.transform.parent;
@@ -85,8 +94,12 @@ namespace Game.Tests
 			Assert.True(Mathf.Abs(shown.x - top.x) < 2f && shown.y > top.y);
 			Assert.Equal(bum.mTextUIColor, subtitle.color);
 			Assert.True(mouth.audio.isPlaying && mouth.audio.clip.name == "BUM_1" && mouth.enabled);
+			Assert.NotEqual("Closed", mouth.GetComponent<tk2dAnimatedSprite>().CurrentSprite.name);
 			Assert.Equal("AngryIn", bum.GetComponentInChildren<EyebrowControl>().GetComponent<tk2dAnimatedSprite>().CurrentClip.name);
 			Assert.NotEqual(Vector3.zero, listener.transform.localPosition);
+			Engine.Run(0.3f);
+			tk2dAnimatedSprite arms = bum.GetComponentInChildren<ArmsControl>().GetComponent<tk2dAnimatedSprite>();
+			Assert.Equal("Fist", arms.CurrentClip.name);
 
 			Input.SetMouseButton(0, true);
 			Engine.Frame();
@@ -94,6 +107,7 @@ namespace Game.Tests
 			Engine.Run(0.2f);
 			Assert.False(subtitle.renderer.enabled || mouth.audio.isPlaying || mouth.enabled);
 			Assert.Equal("Closed", mouth.GetComponent<tk2dAnimatedSprite>().CurrentSprite.name);
+			Assert.Equal("Rest", arms.CurrentClip.name);
 			Assert.True(GameData.IsSetVariable("heard"));
 		}
 
