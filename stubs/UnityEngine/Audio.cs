@@ -126,7 +126,7 @@ namespace UnityEngine
 		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
 		{
 			Array.Clear(samples, 0, samples.Length);
-			if (true)
+			if (clip == null || clip.frequency == 0 || !isPlaying)
 				return;
 			int n = samples.Length * 2, start = (int)(time * clip.frequency) - samples.Length;
 			double[] weighted = new double[n];
