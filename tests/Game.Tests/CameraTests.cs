@@ -82,8 +82,8 @@ namespace Game.Tests
 			Assert.Equal(scrollZoom, camera.position.y > start.y + 250f);
 		}
 
-		// Crossing a goal trigger sends the camera to its goal; leaving a side zoom trigger on its far side zooms in,
-		// leaving it back resets the zoom. (The stand-in's physics sends no trigger messages: they are sent as it would.)
+		// The player crossing a goal trigger sends the camera to its goal; leaving a side zoom trigger on its far side
+		// zooms in, leaving it back resets the zoom.
 		[Fact]
 		public void ZoomAndGoalTriggersMoveTheCamera()
 		{
@@ -91,19 +91,18 @@ namespace Game.Tests
 			CameraZoomTrigger zoom = null;
 			ActionTests.StartLevel("triggers", "", level => {
 				RoomCamera().mBounds = new Vector2(-2000f, 2000f);
-				GameObject.Find("Randal").AddComponent<SphereCollider>();
-				goal = ActionTests.Place<CameraGoalTrigger>("Goal", Vector3.zero, g => { g.gameObject.AddComponent<BoxCollider>().isTrigger = true; g.mGoalMode = CameraGoalTrigger.GoalMode.ABSOLUTE; g.mMode = CameraGoalTrigger.SidesMode.BOTH; g.mGoal = 600f; });
-				zoom = ActionTests.Place<CameraZoomTrigger>("Zoom", new Vector3(800f, 0f, 0f), z => { z.gameObject.AddComponent<BoxCollider>().isTrigger = true; z.mMode = CameraZoomTrigger.SidesMode.RIGHT; z.mGoal = 300f; z.mSpeed = 1f; z.mAcceleration = 0.5f; });
+				goal = ActionTests.Place<CameraGoalTrigger>("Goal", Vector3.zero, g => { Trigger(g); g.mGoalMode = CameraGoalTrigger.GoalMode.ABSOLUTE; g.mMode = CameraGoalTrigger.SidesMode.BOTH; g.mGoal = 600f; });
+				zoom = ActionTests.Place<CameraZoomTrigger>("Zoom", new Vector3(800f, 0f, 0f), z => { Trigger(z); z.mMode = CameraZoomTrigger.SidesMode.RIGHT; z.mGoal = 300f; z.mSpeed = 1f; z.mAcceleration = 0.5f; });
 			});
 			Transform randal = CharacterController2D.GetCharacter().transform;
-			Collider body = randal.GetComponent<SphereCollider>();
 			Camera camera = Camera2D.sInstance.camera;
 			float baseSize = camera.orthographicSize;
 			Action<Component, float, float> cross = (trigger, from, to) => {
-				randal.position = new Vector3(from, -250f, 0f);
-				trigger.SendMessage("OnTriggerEnter", body);
-				randal.position = new Vector3(to, -250f, 0f);
-				trigger.SendMessage("OnTriggerExit", body);
+				foreach (float x in new float[] { from, trigger.transform.position.x + (from - trigger.transform.position.x) * 0.3f, to })
+				{
+					randal.position = new Vector3(x, -250f, 0f);
+					Engine.Frame();
+				}
 				Engine.Run(3f);
 			};
 			cross(goal, -150f, 150f);
@@ -112,6 +111,14 @@ namespace Game.Tests
 			Assert.Equal(300f, camera.orthographicSize);
 			cross(zoom, 900f, 700f);
 			Assert.Equal(baseSize, camera.orthographicSize);
+		}
+
+		// A trigger box 100 wide over the room's height.
+		static void Trigger(Component trigger)
+		{
+			BoxCollider box = trigger.gameObject.AddComponent<BoxCollider>();
+			box.size = new Vector3(100f, 2000f, 1f);
+			box.isTrigger = true;
 		}
 
 		// The metro ride: the wagon video plays with a line of the ride's phrases and ends with its callback;

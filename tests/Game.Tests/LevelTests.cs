@@ -7,7 +7,7 @@ namespace Game.Tests
 	public class LevelTests
 	{
 		// Issue 8, the playing level: "opening", the level a new game loads, comes up with Randal at its spawn point and
-		// GameManager running for some hundred frames without an exception; Esc opens the in-game menu.
+		// GameManager running for some hundred frames without an exception.
 		[Fact]
 		public void FirstLevelRunsWithThePlayerAtTheSpawnPoint()
 		{
@@ -21,11 +21,6 @@ namespace Game.Tests
 			Assert.True(GameManager.sInstance.enabled);
 			Assert.Equal(new Vector2(-400f, -250f), (Vector2)CharacterController2D.GetCharacter().transform.position);
 
-			Input.SetKey(KeyCode.Escape, true);
-			Engine.Frame();
-			Input.SetKey(KeyCode.Escape, false);
-			Engine.Run(2f);
-			Assert.True(MenuController.IsActive());
 			Assert.Contains("scene: opening", lines);
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}

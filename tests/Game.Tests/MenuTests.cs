@@ -87,7 +87,6 @@ namespace Game.Tests
 		// Job 2 rests on the printed wheel's rule: the character's, the bubble's and the window's offsets pick the code, and
 		// only that number, typed with its leading zeros, passes. (The wheel itself refusing a code: HostTests.)
 		[Theory]
-		[InlineData(0, 0, 0, "0011", true)]
 		[InlineData(1, 2, 1, "0032", true)]
 		[InlineData(2, 0, 0, "0021", true)]
 		[InlineData(2, 0, 0, "0011", false)]

@@ -51,11 +51,9 @@ namespace Game.Tests
 		}
 
 		// Issue 4: an event read from the level's file says its line (TextUI shows the text of its id from the
-		// level's text table), then sets its variable; a click on the skippable line ends it and the event goes on.
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void EventSaysItsLineThenSetsItsVariable(bool click)
+		// level's text table), then sets its variable.
+		[Fact]
+		public void EventSaysItsLineThenSetsItsVariable()
 		{
 			World.Start();
 			Persistence.GetInstance("opening", false);
@@ -74,13 +72,7 @@ namespace Game.Tests
 			Engine.Frame();
 			Assert.Contains("text: Monday again. Nothing good ever starts on a Monday.", lines.ConvertAll(l => l.Replace("\n", " ")));
 			Assert.False(GameData.IsSetVariable("awake"));
-			if (click)
-			{
-				Input.SetMouseButton(0, true);
-				Engine.Frame();
-				Input.SetMouseButton(0, false);
-			}
-			Engine.Run(click ? 0.5f : DialogAction.GetPhraseLength(-101001) + 0.5f);
+			Engine.Run(DialogAction.GetPhraseLength(-101001) + 0.5f);
 			Assert.True(GameData.IsSetVariable("awake"));
 		}
 

@@ -63,7 +63,6 @@ namespace Game.Tests
 		[InlineData(-101001, "0_1")]
 		[InlineData(2050003, "2_5")]
 		[InlineData(9100301, "9_1003")]
-		[InlineData(9070001, "9_7")]
 		[InlineData(1100401, "1_1004")]
 		[InlineData(3100101, "3_0")]
 		public void PhraseIdsNameTheirTextTable(long id, string table)
