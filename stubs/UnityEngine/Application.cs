@@ -94,6 +94,12 @@ namespace UnityEngine
 			sResolution.height = height;
 			fullScreen = fullscreen;
 		}
+
+		internal static void Reset()
+		{
+			SetResolution(1280, 720, false);
+			showCursor = true;
+		}
 	}
 
 	// Kept in a text file, one "key<TAB>value" line each, under Engine.DataPath.

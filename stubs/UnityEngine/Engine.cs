@@ -80,6 +80,7 @@ namespace UnityEngine
 			Time.sFrameCount = 0;
 			Time.timeScale = 1f;
 			Input.Reset();
+			Screen.Reset();
 			PlayerPrefs.sPrefs = null;
 			Resources.sAssets.Clear();
 			SceneBuilder = null;

@@ -32,14 +32,12 @@ namespace Game.Tests
 			World.Start();
 			List<string> lines = new List<string>();
 			Engine.Output = lines.Add;
-			Host.LevelScene.RegisterPrefabs();
 			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
 				"<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>" + narration + "</texto></frase></textos>"));
 			Persistence file = Persistence.GetInstance(level, false);
 			foreach (IEvent e in events)
 				Persistence.AddEvent(e);
 			Resources.Register("events/" + level, new TextAsset(file.WriteAll()));
-			ActionManager.Reset();
 			Host.LevelScene.Content = content;
 			Application.LoadLevel(level);
 			Engine.Frame();
@@ -122,7 +120,6 @@ namespace Game.Tests
 			Engine.Frame();
 			Assert.True(GameData.IsSetVariable("skipped") && GameData.IsSetVariable("after") && ended);
 			Assert.False(ActionManager.ActiveActionsExecuting());
-			ActionManager.Reset();
 		}
 	}
 }

@@ -6,11 +6,9 @@ namespace Game.Tests
 	// Issue 10, job 18, and issue 7's test: the hint book in the inventory, read from "pistas_<lang>" by HintReader.
 	public class HintTests
 	{
-		// HintReader keeps the table it read in statics that outlast a level load.
 		static void FirstLevel()
 		{
 			World.Start();
-			HintReader.sHints = HintReader.sCurrentHints = null;
 			Application.LoadLevel("opening");
 			Engine.Frame();
 			Engine.Run(3f);
@@ -74,7 +72,6 @@ namespace Game.Tests
 			Assert.False(day[1].AllHintsActive() || HintConfig.GetStatus(0, 2));
 			GameData.SetVariable(HintsSystem.kDonePrefix + "_0_2");
 			Assert.True(HintConfig.GetStatus(0, 2));
-			HintReader.sHints = HintReader.sCurrentHints = null;
 		}
 	}
 }

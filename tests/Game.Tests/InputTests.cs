@@ -29,30 +29,6 @@ namespace Game.Tests
 			}
 		}
 
-		// The recorder's and the player's steps and the log mode are statics that outlast level loads.
-		class Recorder : InputMgrLogger
-		{
-			Recorder() : base(false) { }
-			public static void Clear() { mvSteps = null; }
-		}
-
-		class Player : InputMgrPlayer
-		{
-			Player() : base(null) { }
-			public static void Clear() { mpSteps = null; mpLastStep = 0; mpLastFile = string.Empty; }
-		}
-
-		static void Fresh()
-		{
-			Recorder.Clear();
-			Player.Clear();
-			InputManager.sInstance = null;
-			InputManager.mInputMode = GameManager.InputLogMode.NORMAL;
-			GameConfiguration.GetInstance();
-			GameConfiguration.SetString(InputMgrPlayer.kLogFileString, string.Empty);
-			GameConfiguration.SetString(NetworkLogClient.kServerIPString, string.Empty);
-		}
-
 		// A session over two scenes: each starts its input manager as BoxController, NoteController and MetroController do.
 		static void Session(System.Action nextScene)
 		{
@@ -96,46 +72,39 @@ namespace Game.Tests
 		public void ASessionIsRecordedSentToTheLogServerAndReplayed()
 		{
 			World.Start();
-			Fresh();
-			try
-			{
-				// In the normal mode the scenes start the recorder.
-				int handOn = 0;
-				System.Action startScene = () => {
-					Assert.True(InputManager.IsDebugInstance() && !InputManager.IsDebugReaderInstance());
-					new InputMgrLogger(true);
-					handOn = Time.frameCount;
-				};
-				startScene();
-				SceneReader recorded = new GameObject("Scene").AddComponent<SceneReader>();
-				Session(startScene);
-				int frames = Time.frameCount;
-				string log = QuitAndReceive(IPAddress.Loopback);
-				Assert.NotNull(log);
+			GameConfiguration.GetInstance();
+			// In the normal mode the scenes start the recorder.
+			int handOn = 0;
+			System.Action startScene = () => {
+				Assert.True(InputManager.IsDebugInstance() && !InputManager.IsDebugReaderInstance());
+				new InputMgrLogger(true);
+				handOn = Time.frameCount;
+			};
+			startScene();
+			SceneReader recorded = new GameObject("Scene").AddComponent<SceneReader>();
+			Session(startScene);
+			int frames = Time.frameCount;
+			string log = QuitAndReceive(IPAddress.Loopback);
+			Assert.NotNull(log);
 
-				// The server keeps the log; the next run names it in the config and the scenes replay it.
-				string data = World.Start();
-				GameConfiguration.GetInstance();
-				Directory.CreateDirectory(Path.Combine(data, "inputLog"));
-				File.WriteAllText(Path.Combine(data, "inputLog", "session.log"), log);
-				GameConfiguration.SetString(InputMgrPlayer.kLogFileString, "session.log");
-				Assert.True(InputManager.IsDebugInstance() && InputManager.IsDebugReaderInstance());
-				new InputMgrPlayer(null);
-				SceneReader replayed = new GameObject("Scene").AddComponent<SceneReader>();
-				while (Time.frameCount < handOn)
-					Engine.Frame();
-				Assert.True(InputManager.IsDebugInstance() && InputManager.IsDebugReaderInstance());
-				new InputMgrPlayer(null);
-				while (Time.frameCount < frames)
-					Engine.Frame();
+			// The server keeps the log; the next run names it in the config and the scenes replay it.
+			string data = World.Start();
+			GameConfiguration.GetInstance();
+			Directory.CreateDirectory(Path.Combine(data, "inputLog"));
+			File.WriteAllText(Path.Combine(data, "inputLog", "session.log"), log);
+			GameConfiguration.SetString(InputMgrPlayer.kLogFileString, "session.log");
+			Assert.True(InputManager.IsDebugInstance() && InputManager.IsDebugReaderInstance());
+			new InputMgrPlayer(null);
+			SceneReader replayed = new GameObject("Scene").AddComponent<SceneReader>();
+			while (Time.frameCount < handOn)
+				Engine.Frame();
+			Assert.True(InputManager.IsDebugInstance() && InputManager.IsDebugReaderInstance());
+			new InputMgrPlayer(null);
+			while (Time.frameCount < frames)
+				Engine.Frame();
 
-				Assert.Equal(5, recorded.mSeen.Count);
-				Assert.Equal(recorded.mSeen, replayed.mSeen);
-			}
-			finally
-			{
-				Fresh();
-			}
+			Assert.Equal(5, recorded.mSeen.Count);
+			Assert.Equal(recorded.mSeen, replayed.mSeen);
 		}
 
 		// The server's address is a setting; when no server answers the log is written to a file instead.
@@ -143,27 +112,20 @@ namespace Game.Tests
 		public void TheLogGoesToTheSetServerOrElseToAFile()
 		{
 			string data = World.Start();
-			Fresh();
-			try
-			{
-				GameConfiguration.SetString(NetworkLogClient.kServerIPString, "127.0.0.2");
-				new InputMgrLogger(false);
-				new GameObject("Scene").AddComponent<SceneReader>();
-				Input.SetMouseButton(0, true);
-				Engine.Frame();
-				Input.SetMouseButton(0, false);
-				Engine.Frame();
+			GameConfiguration.GetInstance();
+			GameConfiguration.SetString(NetworkLogClient.kServerIPString, "127.0.0.2");
+			new InputMgrLogger(false);
+			new GameObject("Scene").AddComponent<SceneReader>();
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+			Engine.Frame();
 
-				string sent = QuitAndReceive(IPAddress.Parse("127.0.0.2"));
-				Assert.NotNull(sent);
-				GameData.Quit();
-				string[] files = Directory.GetFiles(Path.Combine(data, "inputLog"), "InputLog_*.log");
-				Assert.Equal(sent.Split('\n'), File.ReadAllLines(Assert.Single(files)));
-			}
-			finally
-			{
-				Fresh();
-			}
+			string sent = QuitAndReceive(IPAddress.Parse("127.0.0.2"));
+			Assert.NotNull(sent);
+			GameData.Quit();
+			string[] files = Directory.GetFiles(Path.Combine(data, "inputLog"), "InputLog_*.log");
+			Assert.Equal(sent.Split('\n'), File.ReadAllLines(Assert.Single(files)));
 		}
 
 		// A log written then read gives back its steps and the screen it was taken on; a short line is an empty step.
@@ -174,21 +136,14 @@ namespace Game.Tests
 			List<LoggedStep> steps = new List<LoggedStep> {
 				new LoggedStep(0.1f, new Vector3(1.5f, 2.25f, 0f), new bool[] { true, true, false }, false, true, false),
 				new LoggedStep(2.7f, new Vector3(640f, 360f, 0f), new bool[] { false, false, true }, true, false, true) };
-			try
-			{
-				Screen.SetResolution(1024, 768, true);
-				InputLogIO.WriteDown(steps, true);
-				File.AppendAllText(Path.Combine(data, "inputLog", "InputLog__auto.log"), "3.5 1\n");
-				Screen.SetResolution(1280, 720, false);
+			Screen.SetResolution(1024, 768, true);
+			InputLogIO.WriteDown(steps, true);
+			File.AppendAllText(Path.Combine(data, "inputLog", "InputLog__auto.log"), "3.5 1\n");
+			Screen.SetResolution(1280, 720, false);
 
-				List<LoggedStep> read = InputLogIO.ReadFile("InputLog__auto.log");
-				Assert.Equal(steps.Select(s => s.GetString()).Append("0 0 0 0 0 0 0 0 0"), read.Select(s => s.GetString()));
-				Assert.True(Screen.width == 1024 && Screen.height == 768 && Screen.fullScreen);
-			}
-			finally
-			{
-				Screen.SetResolution(1280, 720, false);
-			}
+			List<LoggedStep> read = InputLogIO.ReadFile("InputLog__auto.log");
+			Assert.Equal(steps.Select(s => s.GetString()).Append("0 0 0 0 0 0 0 0 0"), read.Select(s => s.GetString()));
+			Assert.True(Screen.width == 1024 && Screen.height == 768 && Screen.fullScreen);
 		}
 
 		[Fact]
@@ -288,32 +243,23 @@ namespace Game.Tests
 		public void ThePathFindingTestWalksToTheClick()
 		{
 			World.Start();
-			if (Resources.Load("CursorPrefab") == null)
-				Host.LevelScene.RegisterPrefabs();
 			GameObject walker = null;
 			Host.LevelScene.Content = level => {
 				walker = new GameObject("PathTest");
 				walker.transform.position = new Vector3(-400f, -250f, 0f);
 				walker.AddComponent<TestController>();
 			};
-			try
-			{
-				Application.LoadLevel("opening");
-				Engine.Run(3f);
-				Input.SetMousePosition(new Vector3(900f, 200f, 0f));
-				Engine.Frame();
-				Input.SetMouseButton(0, true);
-				Engine.Frame();
-				Input.SetMouseButton(0, false);
-				Vector3 target = Camera2D.sInstance.GetRealWorldClick(Vector3.zero);
-				Engine.Run(10f);
+			Application.LoadLevel("opening");
+			Engine.Run(3f);
+			Input.SetMousePosition(new Vector3(900f, 200f, 0f));
+			Engine.Frame();
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+			Vector3 target = Camera2D.sInstance.GetRealWorldClick(Vector3.zero);
+			Engine.Run(10f);
 
-				Assert.True(Vector2.Distance(walker.transform.position, target) < 5f);
-			}
-			finally
-			{
-				Host.LevelScene.Content = null;
-			}
+			Assert.True(Vector2.Distance(walker.transform.position, target) < 5f);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using RuletaData;
 using UnityEngine;
@@ -8,28 +7,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class MenuTests : System.IDisposable
+	public class MenuTests
 	{
-		// The configuration, the languages and the screen as a new start of the program finds them; the tests after these
-		// find them so too.
-		public static void Forget()
-		{
-			typeof(GameConfiguration).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			LanguageManager.sInstance = null;
-			Screen.SetResolution(1280, 720, false);
-		}
-
-		public void Dispose() { Forget(); }
-
 		// The program started afresh on a data folder (a new one when null): the configuration is read again from it. A
 		// level's scene content is placed by content at each load.
 		public static List<string> Start(string scene, string data = null, string config = null, System.Action<string> content = null)
 		{
-			if (data == null)
-				data = World.Start();
-			else
-				Host.Scenes.Setup(Path.Combine(World.Root, "src", "Assets", "Resources"), data);
-			Forget();
+			World.Start(data);
 			if (config != null)
 				File.WriteAllText(ConfigFile(), config);
 			List<string> lines = new List<string>();

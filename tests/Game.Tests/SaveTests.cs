@@ -6,10 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class SaveTests : IDisposable
+	public class SaveTests
 	{
-		public void Dispose() { MenuTests.Forget(); }
-
 		// A level whose inventory holds that many items, the ones given carried in the book's slot 5 + their index, with the
 		// menu once opened and closed (MenuController, which SaveGameWriter asks for the screen).
 		static List<string> StartLevel(int items, params int[] carried)

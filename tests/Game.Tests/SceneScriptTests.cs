@@ -304,7 +304,6 @@ namespace Game.Tests
 		// Loads a playing level whose events file holds these events and whose scene content these objects are.
 		static void LoadLevel(string name, Action content, params IEvent[] events)
 		{
-			Host.LevelScene.RegisterPrefabs();
 			Persistence file = Persistence.GetInstance(name, false);
 			foreach (IEvent e in events)
 				Persistence.AddEvent(e);

@@ -21,13 +21,16 @@ namespace Game.Tests
 		// The game's static fields as a new process has them, restored at each start.
 		static List<KeyValuePair<FieldInfo, object>> sStatics;
 
-		// A fresh engine pointed at the game's Resources and at an empty data folder, and the game's
-		// static state as at a program start.
-		public static string Start()
+		// A fresh engine pointed at the game's Resources and at a data folder (a new empty one when none is
+		// given), and the game's static state as at a program start.
+		public static string Start(string data = null)
 		{
 			RestoreStatics();
-			string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(data);
+			if (data == null)
+			{
+				data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(data);
+			}
 			Host.Scenes.Setup(Path.Combine(Root, "src", "Assets", "Resources"), data);
 			return data;
 		}
