@@ -124,8 +124,8 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			// as a scene object deserialized by Unity: its serialized arrays and lists are empty, not null
 			if (c is MonoBehaviour)
-				foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && f.GetValue(c) == null
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (IsSerialized(f) && f.GetValue(c) == null
 						&& ((f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
 						f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 			c.mGameObject = go;
@@ -363,8 +363,14 @@ namespace UnityEngine
 		{
 			bool all = t.Assembly == typeof(Object).Assembly;
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (all || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false))
+				if (all || IsSerialized(f))
 					f.SetValue(copy, CopyValue(f.GetValue(source), map, depth));
+		}
+
+		// Unity serializes a script's public fields and the ones marked SerializeField, unless marked NonSerialized.
+		static bool IsSerialized(FieldInfo f)
+		{
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false);
 		}
 
 		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
