@@ -112,13 +112,13 @@ public class SaveGameManager : MonoBehaviour
 
 	public static Vector3 GetVector3(string key)
 	{
-		string[] lValues = GetString(key).Split(' ');
-		if (lValues.Length < 3)
+		string lValue = GetString(key);
+		if (lValue == string.Empty)
 		{
 			return Vector3.zero;
 		}
 
-		return new Vector3(float.Parse(lValues[0]), float.Parse(lValues[1]), float.Parse(lValues[2]));
+		return SaveGameReader.ParseVector3(lValue);
 	}
 
 	public static void SetVector3(string key, Vector3 v)

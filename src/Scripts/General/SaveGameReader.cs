@@ -330,7 +330,7 @@ public class SaveGameReader
         }
     }
 
-    protected static Vector3 ParseVector3(string vector3)
+    public static Vector3 ParseVector3(string vector3)
     {
         string[] vector = vector3.Split(' ');
         return new Vector3(float.Parse(vector[0]), float.Parse(vector[1]), float.Parse(vector[2]));
