@@ -74,7 +74,6 @@ namespace Host
 			inventory.mShowHideAcceleration = 600f;
 			inventory.mOpenSound = new AudioClip { name = "inventory open" };
 			inventory.mCloseSound = new AudioClip { name = "inventory close" };
-			inventory.mInventoryObjects = new InventoryObject[0];
 			inventory.mBGFrames = new tk2dSprite[Inventory.kMaxPages * Inventory.kBGPerPage];
 			for (int i = 0; i < inventory.mBGFrames.Length; i++)
 			{
@@ -119,7 +118,6 @@ namespace Host
 			hints.mTextCamera.enabled = hints.mCursorCamera.enabled = false;
 			hints.mRects = new Rect[5];
 			hints.mZooms = new float[] { kHalfHeight, kHalfHeight, kHalfHeight, kHalfHeight, kHalfHeight };
-			hints.mDayHeaders = new int[0];
 
 			Transform meshes = Scenes.Add("Meshes", root.transform).transform;
 			hints.mMeshesRoot = meshes;

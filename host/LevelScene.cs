@@ -32,7 +32,7 @@ namespace Host
 			GameObject root = Scenes.Add("GameManager", null);
 			SpawnPointData spawn = root.AddComponent<SpawnPointData>();
 			spawn.mSpawnPoints = new SpawnPointData.SpawnPointConfig[] { new SpawnPointData.SpawnPointConfig { mLevelFrom = "", mSpawnPoint = kSpawnPoint } };
-			root.AddComponent<LoadEventsHolder>().mEventIDs = new int[0];
+			root.AddComponent<LoadEventsHolder>();
 			AudioSetup audioSetup = root.AddComponent<AudioSetup>();
 			if (Content != null)
 				Content(level);
@@ -41,8 +41,6 @@ namespace Host
 			GameManager manager = root.AddComponent<GameManager>();
 			manager.mAudioSetup = audioSetup;
 			manager.mLevelNumber = LevelNumber(level);
-			manager.mResetVariables = new string[0];
-			manager.mLevelsFlipData = new string[0];
 			root.SetActive(true);
 		}
 
@@ -90,7 +88,7 @@ namespace Host
 			theater.tag = "CinematicsTheater";
 			theater.transform.position = new Vector3(0f, -5000f, -100f);
 			theater.AddComponent<Camera>().enabled = false;
-			theater.AddComponent<CinematicsTheater>().mConfigs = new CinematicsTheater.CinematicConfig[0];
+			theater.AddComponent<CinematicsTheater>();
 			theater.SetActive(true);
 
 			GameObject sound = Scenes.Root("SoundSystem");

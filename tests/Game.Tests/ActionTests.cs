@@ -53,8 +53,8 @@ namespace Game.Tests
 			List<string> lines = StartLevel("actions", "Once upon a time", level => {
 				Place<AnimationMux>("Mux", Vector3.zero, m => m.mAnimationConfigs = new AnimationConfig[] {
 					new AnimationConfig { mCode = "wait", mMode = AnimationConfig.Mode.MuxWait, mParameters = "0.5" } });
-				Place<InteractiveZone>("Door", new Vector3(500f, 0f, 0f), z => { z.mID = "door"; z.mShowAid = false; z.mEventsID = new int[0]; z.gameObject.AddComponent<BoxCollider>(); });
-				Place<NPC>("Bum", new Vector3(-300f, -100f, 0f), n => { n.mID = "bum"; n.mShowAid = false; n.mEventsID = new int[0]; n.gameObject.AddComponent<BoxCollider>(); });
+				Place<InteractiveZone>("Door", new Vector3(500f, 0f, 0f), z => { z.mID = "door"; z.mShowAid = false; z.gameObject.AddComponent<BoxCollider>(); });
+				Place<NPC>("Bum", new Vector3(-300f, -100f, 0f), n => { n.mID = "bum"; n.mShowAid = false; n.gameObject.AddComponent<BoxCollider>(); });
 				Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
 					new SoundReference.SoundConfigs { mCode = "clang", mClip = new AudioClip { name = "clang.wav" } } });
 			}, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(

@@ -45,11 +45,10 @@ namespace Game.Tests
 			CharacterCinematicInterface sally = null;
 			List<string> lines = ActionTests.StartLevel("mux", "", level => {
 				NPC murray = Place<NPC>("Murray", new Vector3(200f, -100f, 0f), n => {
-					n.mID = "murray"; n.mShowAid = false; n.mEventsID = new int[0];
+					n.mID = "murray"; n.mShowAid = false;
 					n.gameObject.AddComponent<BoxCollider>();
 					n.gameObject.AddComponent<BotellazoPrimerPlano>().mAnimation = n.gameObject.AddComponent<tk2dAnimatedSprite>();
 				});
-				((Inventory)UnityEngine.Object.FindObjectOfType(typeof(Inventory))).mSoundConfigs = new SoundReference.SoundConfigs[0];
 				GameObject theater = GameObject.Find("CinematicsTheater");
 				theater.AddComponent<AudioListener>();
 				theater.GetComponent<CinematicsTheater>().mConfigs = new CinematicsTheater.CinematicConfig[] {
@@ -68,9 +67,7 @@ namespace Game.Tests
 				GameObject book = new GameObject("ExplosivesBook");
 				book.SetActive(false);
 				book.AddComponent<Camera>().enabled = false;
-				ExplosivesBook explosives = book.AddComponent<ExplosivesBook>();
-				explosives.mObjectTransforms = new Transform[0];
-				explosives.mLabels = new TheaterLabel[0];
+				book.AddComponent<ExplosivesBook>();
 				Resources.Register(ExplosivesBook.kPath, book);
 				Place<AnimationMux>("Mux", Vector3.zero, m => m.mAnimationConfigs = new AnimationConfig[] {
 					Config("all", AnimationConfig.Mode.MuxMacro, "theater class keys sway randal puppet pickup sound wait steam default book"),

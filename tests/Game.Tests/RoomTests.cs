@@ -422,7 +422,6 @@ namespace Game.Tests
 				map.SetActive(false);
 				MetroController metro = map.AddComponent<MetroController>();
 				metro.mVertices = Square(0f, 0f, 600f, 300f);
-				metro.mYouAreHerePos = new MetroController.YouAreHerePosition[0];
 				metro.mMetroMusic = new AudioClip { name = "metro" };
 				map.SetActive(true);
 			});

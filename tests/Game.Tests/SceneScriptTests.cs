@@ -151,7 +151,6 @@ namespace Game.Tests
 				b.mTaserFrame = Sprite("Taser", b.transform);
 				b.mTedNPC = Npc("ted");
 				b.mNedNPC = Npc("ned");
-				b.mTaserConv0 = b.mTaserConv1 = b.mTaserConv2 = new int[0];
 				b.mThrowPosition = new Vector3(-350f, -250f, 0f);
 			}), Event(706651, Set("phrase1")), Event(80165201, Set("phrase2")), Event(706653, Set("options")),
 				Event(80165501, Set("missed")), Event(706656, Set("taserTalk")), Event(706657, Set("trigger")), Event(706658, Set("drop")));
@@ -234,7 +233,6 @@ namespace Game.Tests
 					s.mPotTurnsToToxicEventID = 9;
 					s.mToxicEnabledVariableName = "toxic";
 					s.mKonamiCodePhrase = 1010001;
-					s.mNavmeshZonesToEnableIndexes = new int[0];
 					s.mBrunoAnimation = Sprite("Bruno", s.transform);
 					s.mBrunoPelandoPatatasAnimation = Sprite("BrunoPeeling", s.transform);
 				});
@@ -273,7 +271,6 @@ namespace Game.Tests
 				t.mPavingStones = stones.Split(' ').Select((s, i) => Place<PavingStoneZone>("stone" + i, z => {
 					z.mID = "stone" + i;
 					z.mShowAid = false;
-					z.mEventsID = new int[0];
 					z.mContainsObject = (PavingStoneZone.ContainedObjects)Enum.Parse(typeof(PavingStoneZone.ContainedObjects), s);
 				})).ToArray();
 				t.mWinEventID = 1;
@@ -351,7 +348,6 @@ namespace Game.Tests
 			return Place<NPC>(id, n => {
 				n.mID = id;
 				n.mShowAid = false;
-				n.mEventsID = new int[0];
 				n.gameObject.AddComponent<BoxCollider>();
 			});
 		}
@@ -378,7 +374,6 @@ namespace Game.Tests
 			return Place<InteractiveZone>(id, z => {
 				z.mID = id;
 				z.mShowAid = false;
-				z.mEventsID = new int[0];
 				z.mStatus = z.mVisibility = visible;
 				z.gameObject.AddComponent<BoxCollider>();
 			});

@@ -54,7 +54,7 @@ namespace Game.Tests
 		static T Talker<T>(string id, Vector3 at) where T : NPC
 		{
 			return ActionTests.Place<T>(id, at, n => {
-				n.mID = id; n.mShowAid = false; n.mEventsID = new int[0]; n.mDontScale = true;
+				n.mID = id; n.mShowAid = false; n.mDontScale = true;
 				n.gameObject.AddComponent<tk2dSprite>();
 				n.gameObject.AddComponent<BoxCollider>();
 				n.mEyeTransform = Body(n.transform).mHead.Find("Face").Find("Pupils");

@@ -25,7 +25,6 @@ namespace Game.Tests
 					z.gameObject.AddComponent<BoxCollider>().size = new Vector3(100f, 200f, 1f);
 					z.mID = "door";
 					z.mHoverPhrase = 101;
-					z.mEventsID = new int[0];
 				});
 				sign = ActionTests.Place<TextMeshUpdater>("Sign", Vector3.zero, s => {
 					s.mTextMeshA = Host.Scenes.Add<tk2dTextMesh>("Front", s.transform);
