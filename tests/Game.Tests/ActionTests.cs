@@ -8,7 +8,7 @@ namespace Game.Tests
 	public class ActionTests
 	{
 		// Actions that run one after the other, each when the one before has ended.
-		static IAction Chain(params IAction[] actions)
+		public static IAction Chain(params IAction[] actions)
 		{
 			for (int i = 0; i < actions.Length - 1; i++)
 				actions[i].mNextActions = new IAction[] { actions[i + 1] };
@@ -34,6 +34,15 @@ namespace Game.Tests
 			Engine.Output = lines.Add;
 			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
 				"<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>" + narration + "</texto></frase></textos>"));
+			Load(level, content, events);
+			Host.LevelScene.Content = null;
+			Engine.Run(3f);
+			return lines;
+		}
+
+		// Loads a playing level whose file, written by Persistence, holds these events and whose scene content this is.
+		public static void Load(string level, Action<string> content, params IEvent[] events)
+		{
 			Persistence file = Persistence.GetInstance(level, false);
 			foreach (IEvent e in events)
 				Persistence.AddEvent(e);
@@ -41,9 +50,6 @@ namespace Game.Tests
 			Host.LevelScene.Content = content;
 			Application.LoadLevel(level);
 			Engine.Frame();
-			Host.LevelScene.Content = null;
-			Engine.Run(3f);
-			return lines;
 		}
 
 		// Job 19: an event of the level's file with an action of every kind, read back as written and run to its end.

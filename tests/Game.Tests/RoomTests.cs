@@ -16,22 +16,14 @@ namespace Game.Tests
 			World.Start();
 			sLines = new List<string>();
 			Engine.Output = sLines.Add;
-			Persistence file = Persistence.GetInstance("opening", false);
-			foreach (IEvent e in events)
-				Persistence.AddEvent(e);
-			Resources.Register("events/opening", new TextAsset(file.WriteAll()));
-			Host.LevelScene.Content = content;
-			Application.LoadLevel("opening");
-			Engine.Frame();
+			ActionTests.Load("opening", content, events);
 			Engine.Run(2f);
 		}
 
 		// An event whose actions run one after the other, under these conditions.
 		static IEvent Event(int id, Condition[] conditions, params IAction[] actions)
 		{
-			for (int i = 0; i < actions.Length - 1; i++)
-				actions[i].mNextActions = new IAction[] { actions[i + 1] };
-			return new IEvent { mID = id, mConditions = conditions, mSimultaneousActions = new IAction[] { actions[0] } };
+			return new IEvent { mID = id, mConditions = conditions, mSimultaneousActions = new IAction[] { ActionTests.Chain(actions) } };
 		}
 
 		static LevelAction Set(string variable)

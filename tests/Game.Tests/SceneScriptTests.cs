@@ -301,13 +301,7 @@ namespace Game.Tests
 		// Loads a playing level whose events file holds these events and whose scene content these objects are.
 		static void LoadLevel(string name, Action content, params IEvent[] events)
 		{
-			Persistence file = Persistence.GetInstance(name, false);
-			foreach (IEvent e in events)
-				Persistence.AddEvent(e);
-			Resources.Register("events/" + name, new TextAsset(file.WriteAll()));
-			Host.LevelScene.Content = level => content();
-			Application.LoadLevel(name);
-			Engine.Frame();
+			ActionTests.Load(name, level => content(), events);
 			Host.LevelScene.Content = null;
 			Engine.Run(0.5f);
 		}
@@ -315,9 +309,7 @@ namespace Game.Tests
 		// An event whose actions run one after the other.
 		static IEvent Event(int id, params IAction[] actions)
 		{
-			for (int i = 0; i < actions.Length - 1; i++)
-				actions[i].mNextActions = new IAction[] { actions[i + 1] };
-			return new IEvent { mID = id, mSimultaneousActions = new IAction[] { actions[0] } };
+			return new IEvent { mID = id, mSimultaneousActions = new IAction[] { ActionTests.Chain(actions) } };
 		}
 
 		static LevelAction Set(string variable)
