@@ -14,7 +14,7 @@ namespace Game.Tests
 		}
 
 		// An item of the book: a sprite under the inventory, carried in slot bg (-1: not carried).
-		static InventoryObject Item(int id, int bg)
+		internal static InventoryObject Item(int id, int bg)
 		{
 			tk2dSprite sprite = new GameObject("Item" + id).AddComponent<tk2dSprite>();
 			sprite.transform.parent = Book().transform;

@@ -290,6 +290,51 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// Mortimer's wing: the log turns and Randal says the room's first line; any other drop than the ceremonial dagger on
+		// the turning base turns it back and he says the sixth line; the dagger is dropped from the book and solves it.
+		// Each try calls its event back.
+		[Fact]
+		public void OnlyTheDaggerOnTheBaseSolvesMortimersWing()
+		{
+			List<string> lines = Start();
+			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/7_7", new TextAsset("<textos>"
+				+ "<frase><id>7070001</id><codigo>M_1</codigo><personaje></personaje><texto>A dagger would fit</texto></frase>"
+				+ "<frase><id>7070006</id><codigo>M_6</codigo><personaje></personaje><texto>Not with that</texto></frase></textos>"));
+			InteractiveZone chimney = null;
+			InventoryObject dagger = null, key = null;
+			LoadLevel("mortimer7", () => {
+				dagger = InventoryTests.Item((int)InventoryData.eInventory.DAGA_CEREMONIAL, 1);
+				key = InventoryTests.Item(10, 2);
+				foreach (string id in new[] { "madero_7", "EmptyChimney_7", "DagaCeremonial_7", "ChimneyGum_7", "aladeestatua_7", "aladeestatuaAbajo_7" })
+					Zone(id, false);
+				chimney = Zone("BaseGiratoriaChimenea_7", false);
+				Place<MortimersRoom7>("Room", r => {
+					r.mRandalSprite = Sprite("Randal", r.transform);
+					r.mRandalSprite.anim.clips = new[] { Clip("RandalMueveAla", "girarIda"), Clip("RandalSueltaAla", "girarVuelta") };
+					r.mWingSprite = Sprite("Wing", r.transform);
+					r.mLogSprite = Sprite("Log", r.transform);
+					r.mGum = Sprite("Gum", r.transform);
+					r.mDaggerSprite = Sprite("Dagger", r.transform);
+				});
+			});
+
+			int[] calls = Run("Room/StartWing");
+			Engine.Run(6f);
+			Cursor.GetCursor().SendDropEventToListener(chimney, key);
+			Engine.Run(8f);
+			Assert.Equal(1, calls[0]);
+			Assert.Equal(new[] { "text: A dagger would fit", "text: Not with that" }, lines.Where(l => l.StartsWith("text: ")).ToArray());
+
+			calls = Run("Room/StartWing");
+			Engine.Run(3f);
+			Cursor.GetCursor().SendDropEventToListener(chimney, dagger);
+			Engine.Run(3f);
+			Assert.Equal(1, calls[0]);
+			Assert.True(GameData.IsSetVariable("PuzleChimeneaDagaCompletado_7"));
+			Assert.False(Inventory.GetInstance().GotObject(dagger.mID));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();

@@ -421,7 +421,7 @@ public class HintsSystem : MonoBehaviour
 
     private void EndCloseInventory()
     {
-        MenuDaemon.ShowMenuAt(2);
+        MenuDaemon.ShowMenuAt((int)MenuDaemon.Menu.LEVEL);
     }
 
 

@@ -84,7 +84,7 @@ public class Ruleta : MonoBehaviour {
         SetRenderers(mBubbles[bubble].mTransform, true);
 
         // Enable question
-        mQuestion.text = MenuInternationalization.GetPhrase(1122);
+        mQuestion.text = MenuInternationalization.GetPhrase((int)PhrasesEnum.kRuletaQuestion);
 
         mQuestion.text = mQuestion.text.Replace("$0", mConfig.mCharacter).Replace("$2", mConfig.mBubble).Replace("$1", mConfig.mSlot);
         mQuestion.Commit();
@@ -179,7 +179,7 @@ public class Ruleta : MonoBehaviour {
                     {
 
                         enabled = false;
-                        mConfirmationWindow.SetActive(MenuInternationalization.GetPhrase(1123), WrongAnswerModal);
+                        mConfirmationWindow.SetActive(MenuInternationalization.GetPhrase((int)PhrasesEnum.kRuletaError), WrongAnswerModal);
 
                         StopAllCoroutines();
                         StartCoroutine("ButtonCheck");

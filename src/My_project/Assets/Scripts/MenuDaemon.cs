@@ -3,6 +3,9 @@ using System.Collections;
 
 public class MenuDaemon : MonoBehaviour
 {
+	// The menu's camera positions that ShowMenuAt opens on (MenuController.mCameraPositions)
+	public enum Menu { LEVEL = 2 }
+
 	protected bool mpLock = false;
 	protected Texture2D mpLastScreenshot;
 

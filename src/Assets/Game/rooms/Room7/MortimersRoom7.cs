@@ -139,7 +139,7 @@ public class MortimersRoom7 : CursorEventListener
 			mvIsFirst = true;
 			GameData.SetVariable(kChimneyVariable);
 			AudioSource source = null;
-			DialogAction.ShowPhrase(0, true, true, ref source, DaggerPhraseEnd, true, true);
+			DialogAction.ShowPhrase((long)TextConstants.MORTIMER7_PHRASE_1, true, true, ref source, DaggerPhraseEnd, true, true);
 		}
 	}
 	
@@ -179,7 +179,7 @@ public class MortimersRoom7 : CursorEventListener
 	public void RandalReadyToTalkFail()
 	{
 		AudioSource source = null;
-		DialogAction.ShowPhrase(0, true, true, ref source, FailPhraseSaid, true, true);
+		DialogAction.ShowPhrase((long)TextConstants.MORTIMER7_PHRASE_6, true, true, ref source, FailPhraseSaid, true, true);
 	}
 	
 	public void FailPhraseSaid()
@@ -223,7 +223,7 @@ public class MortimersRoom7 : CursorEventListener
 		base.NotifyDropEvent(zone, inventoryObject);
 		InputManager.Pop();
 		
-		if (zone.mID != "BaseGiratoriaChimenea_7" || inventoryObject.mID != 0)
+		if (zone.mID != "BaseGiratoriaChimenea_7" || inventoryObject.mID != (int)InventoryData.eInventory.DAGA_CEREMONIAL)
 		{
 			mRandalSprite.Play("RandalSueltaAla");
 			mRandalSprite.animationCompleteDelegate = LogBackwardFinish;
@@ -231,7 +231,7 @@ public class MortimersRoom7 : CursorEventListener
 		}
 		else
 		{
-			Inventory.GetInstance().DropObject(0);
+			Inventory.GetInstance().DropObject((int)InventoryData.eInventory.DAGA_CEREMONIAL);
 		
 			mRandalSprite.Play("RandalChicle");
 			mRandalSprite.animationCompleteDelegate = RandalPuzzleSolved;
