@@ -229,13 +229,13 @@ namespace Game.Tests
 		}
 
 		// Job 15: an NPC breathes and fidgets (NPCIdleControl) until Talk starts its event: the idle sprite gives way to
-		// the talking body once the idle clip ends, the line is shown, and the idle comes back after the event.
+		// the talking body once the idle clip ends, the line starts on that frame, and the idle comes back after the event.
 		[Fact]
 		public void NpcTalksAndIdles()
 		{
 			NPCIdleControl idle = null;
 			NPC ned = null;
-			List<string> lines = ActionTests.StartLevel("bar", "", level => {
+			ActionTests.StartLevel("bar", "", level => {
 				Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
 					"<textos><frase><id>1010002</id><codigo>NED_1</codigo><personaje>ned</personaje><texto>Howdy stranger, what brings you to this old bar</texto></frase></textos>"));
 				idle = new GameObject("NedIdle").AddComponent<NPCIdleControl>();
@@ -250,10 +250,11 @@ namespace Game.Tests
 			Assert.True(idle.mAnimatedSprite.renderer.enabled && idle.mAnimatedSprite.Playing);
 			Assert.False(ned.renderer.enabled);
 
+			bool withBody = false;
+			Engine.Output += l => withBody |= l.StartsWith("text: Howdy stranger") && ned.renderer.enabled;
 			Verb(Room(ned.transform.position), "Talk");
 			Engine.Run(1f);
-			Assert.Contains(lines, l => l.StartsWith("text: Howdy stranger"));
-			Assert.True(ned.ReadyToTalk() && ned.renderer.enabled);
+			Assert.True(withBody && ned.ReadyToTalk());
 
 			Engine.Run(4f);
 			Assert.True(idle.mAnimatedSprite.renderer.enabled && idle.mAnimatedSprite.Playing);

@@ -7,6 +7,7 @@ public interface CharacterInterface
 	string GetName();
 	Transform GetEyeTransform();
 	Vector3 GetTopPosition();
+	bool ReadyToTalk();
 	void GetReadyToTalk();
 	AudioSource GetAudioSource();
 	Color GetTextColor();

@@ -68,11 +68,7 @@ public class DialogAction : IAction
         if (mCanSkip)
             ActionManager.SetSkipStatus(ActionManager.kCLICK_SKIP);
 
-        AudioSource source = null;
-        if (mMode == Mode.FOREGROUND_PHRASE)
-            Say(mID, true, false, false, ref source, PhraseEnd, false, false, false, false, 0f, false, this);
-        else
-            Say(mID, false, mRaiseAsNewSpeaker, mSendAudioToCharacter, ref source, PhraseEnd, false, false, true, false, 0f, true, this);
+        DialogActionHelper.GetInstance().StartCoroutine(SayWhenReady());
 
         if (mWaitForActionEnd)
             return;
@@ -81,6 +77,21 @@ public class DialogAction : IAction
             GameData.sInstance.RegisterDelayedActionEnd(this, mEndWaitSeconds);
         else
             OnFinish();
+    }
+
+    // The line is said once its talker is ready: a talker that the event got ready (an NPC leaving its idle) first shows
+    // its talking body; one that it didn't (Randal out of his talk mode) says it at once.
+    protected IEnumerator SayWhenReady()
+    {
+        CharacterInterface talker = mMode == Mode.PHRASE ? GetTalker(mID) : null;
+        while (!mvSkipped && talker != null && !talker.ReadyToTalk() && IEvent.IsCharacterInEvent((MonoBehaviour)talker))
+            yield return null;
+
+        AudioSource source = null;
+        if (mMode == Mode.FOREGROUND_PHRASE)
+            Say(mID, true, false, false, ref source, PhraseEnd, false, false, false, false, 0f, false, this);
+        else
+            Say(mID, false, mRaiseAsNewSpeaker, mSendAudioToCharacter, ref source, PhraseEnd, false, false, true, false, 0f, true, this);
     }
 
     public override void OnAbort(IAction.SkipMode mode)
