@@ -95,7 +95,7 @@ namespace Game.Tests
 			Assert.True(locked);
 		}
 
-		// The skip key ends a skippable line at once unless DISABLE_SKIP locked skipping; a scene skip (ActionRemoval
+		// The skip key ends a skippable (timed) line at once unless DISABLE_SKIP locked skipping; a scene skip (ActionRemoval
 		// in a scene) ends what runs, applies what it skips and goes on from the scene's end marker to the event's end.
 		[Theory]
 		[InlineData(false)]
@@ -105,7 +105,7 @@ namespace Game.Tests
 			StartLevel("skips", "Once upon a time there was a detective who had lost his way home", null,
 				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(
 					new ControlAction(skipLocked ? ControlAction.Mode.DISABLE_SKIP : ControlAction.Mode.ENABLE_SKIP),
-					new DialogAction(1010001, "N_1", true, true) { mMode = DialogAction.Mode.FOREGROUND_PHRASE },
+					new DialogAction(1010001, "N_1", true, false) { mMode = DialogAction.Mode.FOREGROUND_PHRASE, mEndWaitSeconds = 2f },
 					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "heard" },
 					new ControlAction(ControlAction.Mode.WAIT) { mEndWaitSeconds = 10f },
 					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "skipped" },

@@ -96,10 +96,13 @@ public class DialogAction : IAction
 
     public override void OnAbort(IAction.SkipMode mode)
     {
-        // A click ends a skippable line at once, and the next actions go on
+        // A click ends a skippable line at once, and the next actions go on; a timed line, whose delayed end the click
+        // has dropped, ends now
         if (mode == IAction.SkipMode.CLICK)
         {
             mvSkipped = mCanSkip && mMode != Mode.TREE;
+            if (mMode != Mode.TREE && !mWaitForActionEnd && mEndWaitSeconds > 0)
+                OnFinish();
             return;
         }
 
