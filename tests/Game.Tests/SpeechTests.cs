@@ -111,6 +111,28 @@ namespace Game.Tests
 			Assert.True(GameData.IsSetVariable("heard"));
 		}
 
+		// Job 14: an option without events has its own line said, then the tree closes, its event ends, and it opens again.
+		[Fact]
+		public void TreeWithAnOptionWithoutEventsEnds()
+		{
+			ActionTests.StartLevel("bar", "Howdy", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new DialogAction(3, "") { mMode = DialogAction.Mode.TREE } } });
+			DialogManager.GetInstance().Startup(new Dialog[] { new Dialog { mID = 3, mOptions = new DialogOption[] { new DialogOption { mPhraseID = 1010001, mIsActive = true } } } });
+			for (int i = 0; i < 2; i++)
+			{
+				bool ended = false;
+				Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.TALK, aborted => ended = true);
+				Engine.Frame();
+				Assert.True(DialogManager.IsDialogActive());
+				tk2dTextMesh option = System.Array.Find((tk2dTextMesh[])Object.FindObjectsOfType(typeof(tk2dTextMesh)), t => t.text == "- Howdy" && t.renderer.enabled);
+				Input.SetMousePosition(SecondaryCamera.sInstance.camera.WorldToScreenPoint(option.transform.position) + new Vector3(5f, 0f, 0f));
+				Input.SetMouseButton(0, true);
+				Engine.Frame();
+				Input.SetMouseButton(0, false);
+				Engine.Run(3f);
+				Assert.True(ended && !DialogManager.IsDialogActive());
+			}
+		}
+
 		// Job 15: Ned looks right; when the player stands left of his limit, a line first turns his head (the renderers of
 		// his left look come on at the turn's event frame), then his body says it.
 		[Fact]

@@ -78,7 +78,13 @@ public class Persistence {
 		sInstance = null;
 	}
 	
+	/// <summary>
+	/// Adds an event to the level; an event without an ID (-1) gets the first free one.
+	/// </summary>
 	public static void AddEvent( IEvent e ){
+		if( e.mID < 0 ){
+			e.mID = GetInstance().FreeEventID();
+		}
 		GetInstance().mvEvents[ e.mID ] = e;
 	}
 	
@@ -206,15 +212,20 @@ public class Persistence {
 	/// Starts an event element with its ID; an event without one (-1) gets the first free ID.
 	/// </summary>
 	public int StartIDEvent( string tag, int id ){
+		return StartIDObject( tag, id < 0 ? FreeEventID() : id );
+	}
+	
+	/// <summary>
+	/// The first ID that no event of the level uses.
+	/// </summary>
+	protected int FreeEventID(){
 		
-		if( id < 0 ){
-			id = 1;
-			while( mvEvents.ContainsKey( id ) ){
-				id++;
-			}
+		int id = 1;
+		while( mvEvents.ContainsKey( id ) ){
+			id++;
 		}
 		
-		return StartIDObject( tag, id );
+		return id;
 	}
 	
 	/// <summary>
