@@ -124,6 +124,24 @@ namespace Game.Tests
 			Assert.True(done);
 		}
 
+		// A macro whose first entry ends at once plays each entry once.
+		[Fact]
+		public void MacroPlaysEachEntryOnce()
+		{
+			World.Start();
+			List<string> lines = new List<string>();
+			Engine.Output = lines.Add;
+			Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
+				new SoundReference.SoundConfigs { mCode = "clang", mClip = new AudioClip { name = "clang.wav" } } });
+			Place<AnimationMux>("Mux", Vector3.zero, m => m.mAnimationConfigs = new[] { Config("macro", AnimationConfig.Mode.MuxMacro, "now clang"),
+				Config("now", AnimationConfig.Mode.MuxWait, "soon"), Config("clang", AnimationConfig.Mode.MuxSound, "clang") });
+			bool done = false;
+			AnimationMux.StaticPlay("macro", () => done = true);
+			Engine.Run(3f);
+			Assert.True(done);
+			Assert.Single(lines, "sound: clang.wav");
+		}
+
 		// A KeyableController plays all its elements and calls back once, when the longest one has ended.
 		[Fact]
 		public void KeyableControllerEndsWithItsLongestElement()

@@ -16,10 +16,9 @@ public class MuxMacro : MultiplexedAnimation
 			return;
 		}
 		mvPendingActions = parameters.Split(new char[] { ' ' });
+		mvIndex = 0;
 		AnimationMux.StaticPlay(mvPendingActions[0], 
 				new AnimationMux.Callback(EndCallback));
-		
-		mvIndex = 0;
 	}
 	
 	public void EndCallback()
