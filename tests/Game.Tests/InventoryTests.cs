@@ -191,6 +191,19 @@ namespace Game.Tests
 			Assert.False(key.mVisibility || key.GetStatus() || key.renderer.enabled);
 		}
 
+		// Issue 17: with no events, Use of the verb menu still picks it up.
+		[Fact]
+		public void PickableWithoutEventsIsUsed()
+		{
+			ActionTests.StartLevel("pick", "", level => {
+				Item(40, -1);
+				Zone<Pickable>("key", new Vector3(200f, -200f, 0f)).mObjectID = 40;
+			});
+			Verb(Room(new Vector3(200f, -200f, 0f)), "Use");
+			Engine.Run(8f);
+			Assert.True(Book().GotObject(40));
+		}
+
 		// Job 12, issue 6: LevelAction ENTER_DROP_MODE starts the pool drop mode, the player holds the cue over the table
 		// and clicks: the lamp wins the game, any zone the script doesn't accept cancels it; either way PoolDropScript
 		// plays its end, walks Randal off and the action goes on.

@@ -24,6 +24,12 @@ public class Pickable : InteractiveZone
 		return true;
 	}
 
+	// Use is always offered: LeftClickDown picks it up.
+	public override int GetPossibleActions(int droppedObject = -1)
+	{
+		return base.GetPossibleActions(droppedObject) | IEvent.kUSE_MASK;
+	}
+
 	public override bool LeftClickDown(IEvent.EventMode eventMode = IEvent.EventMode.NORMAL)
 	{
 		if (base.LeftClickDown(eventMode)) return true;
