@@ -206,13 +206,14 @@ namespace Game.Tests
 
 		// Job 12, issue 6: LevelAction ENTER_DROP_MODE starts the pool drop mode, the player holds the cue over the table
 		// and clicks: the lamp wins the game, any zone the script doesn't accept cancels it; either way PoolDropScript
-		// plays its end, walks Randal off and the action goes on.
+		// plays its end, walks Randal off and the action goes on. Issue 17: the mouse away, the hidden book icon hands the
+		// drop to the zone at once, and it ends with no exception.
 		[Theory]
 		[InlineData("lampara_3", true)]
 		[InlineData("mesa", false)]
 		public void PoolDropModeEndsThroughItsScript(string target, bool won)
 		{
-			ActionTests.StartLevel("pool", "", level => {
+			List<string> lines = ActionTests.StartLevel("pool", "", level => {
 				Item(50, 1);
 				Zone<InteractiveZone>("bolaBillarBlanca_3", new Vector3(-100f, 0f, 0f));
 				Zone<InteractiveZone>(target, new Vector3(100f, 200f, 0f));
@@ -230,6 +231,8 @@ namespace Game.Tests
 			}, new IEvent { mID = 5, mSimultaneousActions = new IAction[] { new LevelAction("pool", false) { mWaitForActionEnd = true,
 					mNextActions = new IAction[] { new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "poolDone" } } } } },
 				new IEvent { mID = 701896, mSimultaneousActions = new IAction[] { new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "royDown" } } });
+			Input.SetMousePosition(Room(new Vector3(100f, 200f, 0f)));
+			Engine.Run(8f);
 			Persistence.GetEvent(5).ExecuteActions(IEvent.EventMode.NORMAL);
 			Engine.Run(2f);
 			Assert.True(Book().IsInDropMode());
@@ -239,6 +242,7 @@ namespace Game.Tests
 			Assert.Equal(won, GameData.IsSetVariable(PoolDropScript.kJugadaExitosa) && GameData.IsSetVariable("royDown"));
 			Assert.Equal<Vector2>(new Vector2(-245f, 24f), CharacterController2D.GetCharacter().transform.position);
 			Assert.False(Book().IsInDropMode());
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception"));
 		}
 
 		// Job 15: an NPC breathes and fidgets (NPCIdleControl) until Talk starts its event: the idle sprite gives way to

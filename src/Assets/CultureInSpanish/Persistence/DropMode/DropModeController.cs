@@ -14,6 +14,7 @@ public class DropModeController : CursorEventListener
 
 	private Callback mvCallback = null;
 	private bool mvReady = false;
+	private bool mvDropping = false;
 
 	public static void StartDrop(string id, Callback callback)
 	{
@@ -51,7 +52,7 @@ public class DropModeController : CursorEventListener
 		{
 			Inventory.GetInstance().SetSceneToSceneDropMode(mObjectID);
 		}
-		else if (Inventory.GetInstance().IsInDropMode())
+		else if (!mvDropping && Inventory.GetInstance().IsInDropMode())
 		{
 			Inventory.GetInstance().SetSceneDropObjectMode(false);
 		}
@@ -90,7 +91,11 @@ public class DropModeController : CursorEventListener
 	public override bool NotifyDropEvent(InteractiveZone zone, InventoryObject inventoryObject)
 	{
 		base.NotifyDropEvent(zone, inventoryObject);
-		return SelectZone(zone);
+		// The inventory ends its drop mode itself once the drop is handed over (InventoryContents.DropModeUpdate).
+		mvDropping = true;
+		bool handled = SelectZone(zone);
+		mvDropping = false;
+		return handled;
 	}
 
 	private bool SelectZone(InteractiveZone zone)
