@@ -24,8 +24,8 @@ namespace Game.Tests
 			Engine.Run(1.5f);
 		}
 
-		// The book's hints tab, three yeses to opt in, then the day's first mission with no hint shown; each click on the
-		// button reveals the next hint, kept in the saved state, until all are shown and the button goes.
+		// The book's hints tab, three questions and yeses to opt in, then the day's first mission with no hint shown and the
+		// labelled button; each click on it reveals the next hint, kept in the saved state, until all are shown and it goes.
 		[Fact]
 		public void HintBookOptInReadAndReveal()
 		{
@@ -37,11 +37,16 @@ namespace Game.Tests
 			HintsSystem hints = Inventory.GetInstance().mHintSystem;
 			Click(Inventory.GetInstance().mHintsButton);
 			for (int i = 0; i < 3; i++)
+			{
+				Assert.NotEmpty(hints.mConfirmationWindow.mText.text);
 				Click(hints.mConfirmationWindow.buttons[0]);
+			}
 			Assert.True(GameData.IsSetVariable(HintsSystem.kHintsActive));
 			Assert.Equal("The first Monday", hints.mMission.text);
 			Assert.Equal("Get out of the flat.", hints.mMissionDesc.text);
 			Assert.Equal("", hints.mHintsText.text);
+			Assert.Equal("Next hint", hints.mButtonCollider.GetComponentInChildren<tk2dTextMesh>().text);
+			Assert.NotEmpty(hints.mCatsText.GetComponent<tk2dTextMesh>().text);
 
 			Click(hints.mButtonCollider);
 			Assert.Equal("Have a look around the room.", hints.mHintsText.text);
