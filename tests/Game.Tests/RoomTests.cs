@@ -432,7 +432,8 @@ namespace Game.Tests
 		}
 
 		// Job 16's note: an event's NOTE action takes the player to the note, which shows its text and reads it aloud;
-		// a click takes him back to the level, at the spawn point for the note.
+		// a click takes him back to the level, at the spawn point for the note. Issue 17: a replay log that can't be read
+		// leaves the note its ordinary input.
 		[Fact]
 		public void Note()
 		{
@@ -441,6 +442,7 @@ namespace Game.Tests
 				Spawn("nota", new Vector3(-700f, -300f, 0f));
 			}, Event(1, null, new LevelAction { mMode = LevelAction.Mode.NOTE, mString = "1010001" }));
 			Text("Meet me at midnight");
+			GameConfiguration.SetString(InputMgrPlayer.kLogFileString, "missing.log");
 			tk2dTextMesh text = null;
 			Scene(LevelAction.kNoteLevel, () => {
 				GameObject go = new GameObject("Note");

@@ -115,7 +115,8 @@ public class InputManager
 	
 	
 	public static bool IsDebugReaderInstance() {
-		return mInputMode == GameManager.InputLogMode.READER || GameConfiguration.GetString(InputMgrPlayer.kLogFileString) != string.Empty;
+		string log = GameConfiguration.GetString(InputMgrPlayer.kLogFileString);
+		return mInputMode == GameManager.InputLogMode.READER || (log != string.Empty && LogData.InputLogIO.ReadFile(log).Count > 0);
 	}
 	
 	
