@@ -115,6 +115,15 @@ namespace Game.Tests
 			Assert.True(Engine.QuitRequested);
 		}
 
+		// Issue 17: a first start behind the boot (no text language in the config) has the menus in English.
+		[Fact]
+		public void AFreshStartAtTheMenuIsInEnglish()
+		{
+			List<string> lines = Start("MenuTest");
+			Play("wait 3");
+			HasAll(lines, "text: New game", "text: English");
+		}
+
 		// Job 4: Esc in a level shows the menu over the paused game, Continue goes back to it; P pauses and P again goes on.
 		[Fact]
 		public void EscShowsTheMenuInALevelAndPPauses()
