@@ -28,12 +28,16 @@ namespace Game.Tests
 		}
 
 		// Issue 8: from the first scene through the intro to the code wheel, which refuses a wrong code (0000: never one of
-		// the drawn codes) with retry, then quit; from "MenuTest", new game, Esc in the level for the in-game menu, and quit.
+		// the drawn codes) with retry, then quit (issue 17: Backspace blanks the digit just typed); from "MenuTest", new game,
+		// Esc in the level for the in-game menu, and quit.
 		[Fact]
 		public void BootsToTheCodeWheelAndPlaysFromTheMenu()
 		{
 			List<string> boot = Play(null, "wait 20\nkey Alpha0\nkey Alpha0\nkey Alpha0\nkey Alpha0\nwait 1\nclick 540 160\nwait 1\n"
-				+ "key Alpha0\nkey Alpha0\nkey Alpha0\nkey Alpha0\nwait 1\nclick 740 160\n");
+				+ "key Alpha0\nkey Alpha5\nkey Backspace\n");
+			tk2dTextMesh[] typed = ((Ruleta)Object.FindObjectOfType(typeof(Ruleta))).mInput;
+			Assert.Equal("0_", typed[0].text + typed[1].text);
+			Host.Program.Run(new StringReader("key Alpha0\nkey Alpha0\nkey Alpha0\nwait 1\nclick 740 160\n"));
 			InOrder(boot, "scene: Startup", "scene: Intro", "video: Cyderix", "video: Logo", "scene: Ruleta", "text: 0", "text: Wrong code. Try again?", "text: _");
 			Assert.Contains(boot, l => l.StartsWith("text: Turn the wheel until"));
 			Assert.Equal("Ruleta", Application.loadedLevelName);

@@ -192,8 +192,8 @@ public class Ruleta : MonoBehaviour {
                 {
                     if (mvCurrentInput > 0)
                     {
-                        int tmpInput = mvCurrentInput;
                         mvCurrentInput--;
+                        int tmpInput = mvCurrentInput;
 
                         mInput[tmpInput].text = "_";
                         mInput[tmpInput].Commit();
