@@ -273,6 +273,9 @@ namespace UnityEngine
 				c.mWaitFrame = Time.sFrameCount;
 				if (wait is WaitForSeconds)
 					c.mResumeTime = Time.sTime + ((WaitForSeconds)wait).mSeconds;
+				// as in Unity, coroutines resume in the order they yielded, not in the order they started
+				sCoroutines.Remove(c);
+				sCoroutines.Add(c);
 				return;
 			}
 			c.mDone = true;

@@ -86,7 +86,8 @@ namespace Game.Tests
 		}
 
 		// Job 6: from the in-game menu, save into an empty slot (listed with its Monday and date below four earlier games),
-		// turn the page to it, load it (the menu closes and opens again on Esc), and erase an earlier game, confirmed.
+		// turn the page to it, load it (the menu closes and opens again on Esc), and erase an earlier game, confirmed; at the
+		// next start, load a game from the main menu (its menu goes, Esc brings the in-game one).
 		[Fact]
 		public void SaveListLoadAndEraseFromTheMenu()
 		{
@@ -114,6 +115,13 @@ namespace Game.Tests
 			Assert.Contains("text: Erase this saved game?", lines);
 			Assert.Equal(4, SaveGameManager.GetSavegameList().Length);
 			Assert.False(File.Exists(SavePath("earlier1.xml")));
+
+			lines = MenuTests.Start("MenuTest", Engine.DataPath);
+			MenuTests.Play("wait 3;click 640 400|click 280 520;click 640 260;wait 4");
+			Assert.False(MenuController.IsActive());
+			MenuTests.Play("key Escape;wait 2");
+			Assert.True(MenuController.IsActive());
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
 		// Job 6: a level's AUTOSAVE action writes the autosave, which stays out of the list, and GameData.LoadAutoSave brings
