@@ -12,8 +12,6 @@ namespace Host
 			GameObject root = Scenes.Root("Startup");
 			root.AddComponent<StartupResolution>();
 			root.SetActive(true);
-			// the Steam client's manager, kept for the whole run
-			new GameObject("SteamManager").AddComponent<SteamManager>();
 		}
 
 		// IntroScript plays the two videos, then BlendGameLogo (on the same object) shows the animated logo and, the code

@@ -46,9 +46,10 @@ namespace Host
 			return 0;
 		}
 
-		// Loads that scene (none: the first of the build order).
+		// Loads that scene (none: the first of the build order), with what the scenes before it leave running.
 		public static void Start(string scene)
 		{
+			Scenes.Before(scene ?? Engine.Scenes[0]);
 			Application.LoadLevel(scene ?? Engine.Scenes[0]);
 			Step();
 		}

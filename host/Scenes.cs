@@ -24,6 +24,27 @@ namespace Host
 			LevelScene.RegisterPrefabs();
 		}
 
+		// What the scenes before that one leave running for the whole program, held by a start there: the Steam client's
+		// manager (the first scene's), the first-run settings and the music player as IntroScript wakes them (not its videos),
+		// and in a playing level the main menu's controller, gone as a new game leaves it (SaveGameWriter asks it for the
+		// last screen), never shown.
+		public static void Before(string scene)
+		{
+			int index = Engine.Scenes.IndexOf(scene);
+			if (index < 0)
+				index = Engine.Scenes.Count;
+			new GameObject("SteamManager").AddComponent<SteamManager>();
+			if (index > Engine.Scenes.IndexOf("Intro"))
+				Object.DestroyImmediate(new GameObject("IntroScript").AddComponent<IntroScript>().gameObject);
+			if (index > Engine.Scenes.IndexOf("MenuTest"))
+			{
+				System.Action<string> output = Engine.Output;
+				Engine.Output = line => { };
+				Object.DestroyImmediate(Object.Instantiate(Resources.Load("Menu")));
+				Engine.Output = output;
+			}
+		}
+
 		public static void Build(string scene)
 		{
 			switch (scene)

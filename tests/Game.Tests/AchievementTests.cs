@@ -28,15 +28,12 @@ namespace Game.Tests
 			return done;
 		}
 
+		// Job 25: in a level started behind the code wheel, the start's SteamManager unlocks a mux entry's achievement.
 		[Fact]
 		public void AMuxEntryUnlocksTheAchievementOnSteam()
 		{
-			World.Start();
-			List<string> lines = new List<string>();
-			Engine.Output = lines.Add;
+			List<string> lines = MenuTests.Start("opening");
 			SteamUserStats.ClearAchievement("ACH_13_RING_SOLD");
-			new GameObject("SteamManager").AddComponent(kSteamManager);
-			Engine.Frame();
 
 			Assert.True(PlayMux("13"));
 			Assert.True(Achieved("ACH_13_RING_SOLD"));
@@ -50,23 +47,22 @@ namespace Game.Tests
 		public void NothingIsUnlockedWithoutSteamOrANumber(bool steam, string parameters)
 		{
 			World.Start();
-			SteamUserStats.ClearAchievement("ACH_13_RING_SOLD");
 			if (steam)
-				new GameObject("SteamManager").AddComponent(kSteamManager);
-			Engine.Frame();
+				Host.Program.Start("opening");
+			SteamUserStats.ClearAchievement("ACH_13_RING_SOLD");
 
 			Assert.True(PlayMux(parameters));
 			Assert.False(Achieved("ACH_13_RING_SOLD"));
 		}
 
-		// The boot scene's SteamManager outlives level loads; the copy of a later load of that scene removes itself.
+		// The start's SteamManager outlives level loads; the copy of a later scene that holds one removes itself.
 		[Fact]
 		public void OneSteamManagerOutlivesLevelLoads()
 		{
 			World.Start();
 			SteamUserStats.ClearAchievement("ACH_16_BOGS_PASSWORD_SAID");
-			new GameObject("SteamManager").AddComponent(kSteamManager);
-			Application.LoadLevel("Level");
+			Host.Program.Start("MenuTest");
+			Application.LoadLevel("opening");
 			Engine.Frame();
 			new GameObject("SteamManager").AddComponent(kSteamManager);
 			Engine.Frame();

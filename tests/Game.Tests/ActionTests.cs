@@ -40,7 +40,8 @@ namespace Game.Tests
 			return lines;
 		}
 
-		// Loads a playing level whose file, written by Persistence, holds these events and whose scene content this is.
+		// Starts the program at a playing level whose file, written by Persistence, holds these events and whose scene content
+		// this is.
 		public static void Load(string level, Action<string> content, params IEvent[] events)
 		{
 			Persistence file = Persistence.GetInstance(level, false);
@@ -48,8 +49,7 @@ namespace Game.Tests
 				Persistence.AddEvent(e);
 			Resources.Register("events/" + level, new TextAsset(file.WriteAll()));
 			Host.LevelScene.Content = content;
-			Application.LoadLevel(level);
-			Engine.Frame();
+			Host.Program.Start(level);
 		}
 
 		// Job 19: an event of the level's file with an action of every kind, read back as written and run to its end.

@@ -28,8 +28,8 @@ namespace Game.Tests
 		}
 
 		// Issue 8: from the first scene through the intro to the code wheel, which refuses a wrong code (0000: never one of
-		// the drawn codes) with retry, then quit (issue 17: Backspace blanks the digit just typed); from "MenuTest", new game,
-		// Esc in the level for the in-game menu, and quit.
+		// the drawn codes) with retry, then quit (issue 17: Backspace blanks the digit just typed); from "MenuTest", the
+		// credits left with Esc, new game, Esc in the level for the in-game menu, and quit.
 		[Fact]
 		public void BootsToTheCodeWheelAndPlaysFromTheMenu()
 		{
@@ -43,8 +43,8 @@ namespace Game.Tests
 			Assert.Equal("Ruleta", Application.loadedLevelName);
 			Assert.True(Engine.QuitRequested);
 
-			List<string> menu = Play("MenuTest", "wait 3\nclick 640 480\nwait 4\nkey Escape\nwait 2\nclick 640 240\nwait 1\nclick 540 160\n");
-			InOrder(menu, "scene: MenuTest", "text: New game", "scene: opening", "text: Continue", "text: Do you really want to quit?");
+			List<string> menu = Play("MenuTest", "wait 3\nclick 640 320\nwait 2\nkey Escape\nwait 1\nclick 640 480\nwait 4\nkey Escape\nwait 2\nclick 640 240\nwait 1\nclick 540 160\n");
+			InOrder(menu, "scene: MenuTest", "text: New game", "sound: credits intro", "scene: opening", "text: Continue", "text: Do you really want to quit?");
 			Assert.True(Engine.QuitRequested);
 		}
 	}

@@ -153,7 +153,7 @@ namespace Game.Tests
 				+ "click 840 220;click 840 150;click 740 80;click 640 290;wait 0.5;click 640 560;click 540 220;wait 0.5;click 810 240;wait 0.5;click 1680 120|wait 0.5");
 			HasAll(lines, "text: Español", "text: Opciones", "text: ¿Mantener esta resolución?");
 			Assert.Equal(1920, Screen.width);
-			HasAll(File.ReadAllLines(ConfigFile()), "VolMusic;0.5", "VolVoice;0", "Fullscreen;1", "ScrollInventory;1", "AIDEnabled;1",
+			HasAll(File.ReadAllLines(ConfigFile()), "VolMusic;0.5", "VolVoice;0", "Fullscreen;1", "ScrollInventory;0", "AIDEnabled;0",
 				"DeactivateSubtitles;1", "Resolution;1920 1080", "textLanguage;es", "audioLanguage;es", "CasualCursorActive;1", "ControlMode;2");
 		}
 

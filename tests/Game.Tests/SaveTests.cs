@@ -8,8 +8,7 @@ namespace Game.Tests
 {
 	public class SaveTests
 	{
-		// A level whose inventory holds that many items, the ones given carried in the book's slot 5 + their index, with the
-		// menu once opened and closed (MenuController, which SaveGameWriter asks for the screen).
+		// A level whose inventory holds that many items, the ones given carried in the book's slot 5 + their index.
 		static List<string> StartLevel(int items, params int[] carried)
 		{
 			List<string> lines = MenuTests.Start("opening", null, null, level => {
@@ -22,7 +21,7 @@ namespace Game.Tests
 						mBGFrameIndex = Array.IndexOf(carried, i) >= 0 ? 5 + i : -1 });
 				}
 			});
-			MenuTests.Play("wait 3;key Escape;wait 2;click 640 560;wait 1");
+			MenuTests.Play("wait 3");
 			return lines;
 		}
 
