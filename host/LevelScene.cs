@@ -88,6 +88,7 @@ namespace Host
 			theater.tag = "CinematicsTheater";
 			theater.transform.position = new Vector3(0f, -5000f, -100f);
 			theater.AddComponent<Camera>().enabled = false;
+			theater.AddComponent<AudioListener>().enabled = false;
 			theater.AddComponent<CinematicsTheater>();
 			theater.SetActive(true);
 

@@ -136,7 +136,6 @@ namespace Game.Tests
 				Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1004", new TextAsset(rides + "</textos>"));
 				ActionTests.Place<VideoPlayer>("Videos", Vector3.zero, v => {
 					v.gameObject.AddComponent<Camera>();
-					v.gameObject.AddComponent<AudioListener>();
 					v.mVideos = new VideoPlayer.VideoSetup[] { new VideoPlayer.VideoSetup { mName = "vagon", mVideo = new MovieTexture { name = "vagon.ogv" }, mAudio = new AudioClip { name = "vagon.wav" } } };
 				});
 				wagon = ActionTests.Place<WagonVideo>("Metro", Vector3.zero, w => w.mText = new GameObject("RideText").AddComponent<tk2dTextMesh>());

@@ -49,9 +49,7 @@ namespace Game.Tests
 					n.gameObject.AddComponent<BoxCollider>();
 					n.gameObject.AddComponent<BotellazoPrimerPlano>().mAnimation = n.gameObject.AddComponent<tk2dAnimatedSprite>();
 				});
-				GameObject theater = GameObject.Find("CinematicsTheater");
-				theater.AddComponent<AudioListener>();
-				theater.GetComponent<CinematicsTheater>().mConfigs = new CinematicsTheater.CinematicConfig[] {
+				GameObject.Find("CinematicsTheater").GetComponent<CinematicsTheater>().mConfigs = new CinematicsTheater.CinematicConfig[] {
 					new CinematicsTheater.CinematicConfig { mTransform = murray.transform, mAnimationCode = "Botellazo", mAnimationClass = "BotellazoPrimerPlano" } };
 				sign = Place<KeyableElement>("Sign", Vector3.zero, k => k.mKeyframes = new CustomAnimationKF { mCKF = new[] { Key(0f, 0f, 0f), Key(10f, 0f, 0f), Key(20f, 5f, 30f) } });
 				sally = CutOut<SallyIntroSwayBack>("Sally", "SwayBack", s => {
@@ -99,7 +97,7 @@ namespace Game.Tests
 			Engine.Run(2f);
 
 			Assert.True(ended && GameData.IsSetVariable("muxed"));
-			Assert.False(CinematicsTheater.IsEnabled());
+			Assert.False(CinematicsTheater.IsEnabled() || InputManager.IsLocked(int.MaxValue));
 			Assert.Equal(new Vector3(20f, 5f, 0f), sign.transform.localPosition);
 			Assert.Equal(new Vector3(2f, 4f, 0f), sally.transform.localPosition);
 			Assert.Equal(10f, sally.mBodyParts.mBody.rotation.eulerAngles.z, 3);
