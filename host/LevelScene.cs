@@ -116,7 +116,24 @@ namespace Host
 			controller.mCinematicControl = cinematic.AddComponent<CharacterCinematicControl>();
 			controller.mCinematicControl.mRandalSpeak = Scenes.Add("RandalSpeak", player.transform).transform;
 			controller.mCinematicControl.mRandalSpeakBack = Scenes.Add("RandalSpeakBack", player.transform).transform;
+			player.AddComponent<PlayerReport>();
 			player.SetActive(true);
+		}
+
+		// The screen shows the player walking, standing, talking: the host prints his clip and position when his clip changes
+		// ("player: <clip> (x, y, z)").
+		class PlayerReport : MonoBehaviour
+		{
+			string mvClip = string.Empty;
+
+			void LateUpdate()
+			{
+				CharacterAnimationManager animation = GetComponent<CharacterController2D>().mAnimationMgr;
+				tk2dSpriteAnimationClip clip = animation != null ? animation.mAnimatedSprite.CurrentClip : null;
+				if (clip != null && clip.name != mvClip)
+					Engine.Report("player: " + clip.name + " " + transform.position);
+				mvClip = clip != null ? clip.name : string.Empty;
+			}
 		}
 
 		const string kPhrasePrefab = "TextUIPhrase";

@@ -159,7 +159,7 @@ namespace Game.Tests
 		}
 
 		// Job 8: a click on the floor walks the player over the navmesh (two polygons joined by a portal, the straight
-		// line leaving it), in the walk animations, scaled by the depth zone, to the point clicked.
+		// line leaving it), in the walk animations that the host prints, scaled by the depth zone, to the point clicked.
 		[Fact]
 		public void ClickToWalk()
 		{
@@ -178,18 +178,16 @@ namespace Game.Tests
 			float startScale = player.transform.localScale.x;
 
 			Click(new Vector3(400f, 200f, 0f));
-			List<string> clips = new List<string>();
 			for (int i = 0; i < 450; i++)
 			{
 				Assert.NotEqual(-1, NavMeshStructure.IsPointOverPolygon(player.transform.position));
-				if (clips.Count == 0 || clips[clips.Count - 1] != player.mAnimatedSprite.CurrentClip.name)
-					clips.Add(player.mAnimatedSprite.CurrentClip.name);
 				Engine.Frame();
 			}
 
 			Near(new Vector2(400f, 200f));
-			Assert.Equal("IdleBack", clips[clips.Count - 1]);
-			Assert.All(clips.GetRange(0, clips.Count - 1), c => Assert.Matches("^(WalkRight|DiagonalUpRight)$", c));
+			List<string> walk = sLines.FindAll(l => l.StartsWith("player: "));
+			Assert.StartsWith("player: IdleBack (", walk[walk.Count - 1]);
+			Assert.All(walk.GetRange(0, walk.Count - 1), c => Assert.Matches("^player: (WalkRight|DiagonalUpRight) ", c));
 			Assert.Equal(1f - 0.5f * 134f / 768f, startScale, 3);
 			Assert.Equal(1f - 0.5f * 584f / 768f, player.transform.localScale.x, 3);
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
