@@ -119,6 +119,7 @@ public class GachasDudePuzle : CursorEventListener {
 		if (!mvStartedProcess) return;
 		GameData.UnsetVariable("TioGachasTiempoAdulterar_6");
 		StopAllCoroutines();
+		EndProcess();
 		StartCoroutine("WaitToRestore");
 	}
 	
@@ -136,11 +137,21 @@ public class GachasDudePuzle : CursorEventListener {
 	public void FastCancel() {
 		GameData.UnsetVariable("TioGachasTiempoAdulterar_6");
 		StopAllCoroutines();
+		EndProcess();
 
 		mGachasDudeScaredAnimatedSprite.animationCompleteDelegate = CancelAnimationEndDelegate;
 		mGachasDudeScaredAnimatedSprite.Play(mGachasDudeScaredInvAnimationName);
 	}
 	
+//===============================================================================================
+
+	// Deshace lo que la espera del puzle, ya parada, habría quitado al acabar
+	void EndProcess() {
+		Cursor.RemoveCursorEventListener();
+		ActionMenu.GetInstance().SetCallback((ActionMenu.ActionCallback) null);
+		mvStartedProcess = false;
+	}
+
 //===============================================================================================
 
 	public void CancelAnimationEndDelegate(tk2dAnimatedSprite sprite, int id) {

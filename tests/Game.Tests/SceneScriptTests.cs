@@ -335,6 +335,48 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// The gachas dude leaves for the puzzle's time: a click on a zone meanwhile, or the event's cancel message, brings him
+		// back once; then the puzzle is over and takes neither a later cancel message nor a later click.
+		[Fact]
+		public void CancelledGachasTimeBringsTheDudeBackOnce()
+		{
+			List<string> lines = Start();
+			GachasDudePuzle puzzle = null;
+			InteractiveZone shelf = null;
+			LoadLevel("gachas", () => {
+				shelf = Zone("shelf", true);
+				puzzle = Place<GachasDudePuzle>("Gachas", g => {
+					g.mGachasDudeScaredAnimatedSprite = Sprite("Dude", g.transform);
+					g.mGachasDudeScaredAnimationName = "Leaves";
+					g.mGachasDudeScaredInvAnimationName = "Returns";
+					g.mGachasDudePuppet = Zone("dude", true);
+					g.mGachasDudeTimeLapse = 3f;
+				});
+			});
+			tk2dAnimatedSprite dude = puzzle.mGachasDudeScaredAnimatedSprite;
+
+			foreach (bool byClick in new[] { true, false })
+			{
+				int[] calls = Run("Gachas/RunGachasDudeVagueTimeLapse");
+				Engine.Run(1.5f);
+				Assert.Equal(1, calls[0]);
+				if (byClick)
+					Cursor.GetCursor().SendEventToListener(shelf, IEvent.EventMode.NORMAL);
+				else
+					Assert.Equal(1, Run("Gachas/CancelMessage")[0]);
+				Engine.Run(4f);
+				Assert.True(puzzle.mGachasDudePuppet.mVisibility);
+				Assert.False(dude.renderer.enabled);
+				if (byClick)
+					Assert.Equal(1, Run("Gachas/CancelMessage")[0]);
+				else
+					Cursor.GetCursor().SendEventToListener(shelf, IEvent.EventMode.NORMAL);
+				Engine.Run(0.2f);
+				Assert.False(dude.IsPlaying("Returns"), byClick ? "cancel message" : "click");
+			}
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();
