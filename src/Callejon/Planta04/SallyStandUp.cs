@@ -12,36 +12,34 @@ public class SallyStandUp : CustomCinematicAnimation
     public override void Play(CinematicInterface.PlayParameters parameters, CustomCinematicAnimation.EndCallback endCallback)
     {
         base.Play(parameters, endCallback);
-        this.SwitchRenderers(false);
-        this.mCinematicSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.AnimationCompleteDelegate);
-        this.mCinematicSprite.Play(this.mAnimationName);
+        SwitchRenderers(false);
+        mCinematicSprite.animationCompleteDelegate = AnimationCompleteDelegate;
+        mCinematicSprite.Play(mAnimationName);
     }
 
     public void AnimationCompleteDelegate(tk2dAnimatedSprite sprite, int clipId)
     {
-        if (this.mvCallback != null)
+        if (mvCallback != null)
         {
-            this.mvCallback();
+            mvCallback();
         }
-        this.mCinematicSprite.animationCompleteDelegate = null;
-        base.StartCoroutine("Restore");
+        mCinematicSprite.animationCompleteDelegate = null;
+        StartCoroutine("Restore");
     }
 
     private IEnumerator Restore()
     {
         yield return new WaitForSeconds(2f);
-        this.SwitchRenderers(true);
-        yield break;
+        SwitchRenderers(true);
     }
 
     public void SwitchRenderers(bool puppet)
     {
-        this.mSallyRenderersRoot.renderer.enabled = puppet;
-        Renderer[] componentsInChildren = this.mSallyRenderersRoot.GetComponentsInChildren<Renderer>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        mSallyRenderersRoot.renderer.enabled = puppet;
+        foreach (Renderer r in mSallyRenderersRoot.GetComponentsInChildren<Renderer>())
         {
-            componentsInChildren[i].enabled = puppet;
+            r.enabled = puppet;
         }
-        this.mCinematicSprite.renderer.enabled = !puppet;
+        mCinematicSprite.renderer.enabled = !puppet;
     }
 }

@@ -21,7 +21,7 @@ public class SellRingController : MonoBehaviour
 		yield return null;
 		SecondaryCamera.sInstance.SetFadeValue(0);
 		yield return new WaitForSeconds(mStartWaitTime);
-		this.mKeyableControl.Play(new Keyframing.KeyableCallback(this.Callback));
+		mKeyableControl.Play(Callback);
 		yield return new WaitForSeconds(0.3f);
 		mKeyableControl.audio.volume *= SoundReference.GetVolume(SoundReference.SourceType.FX);
 		mKeyableControl.audio.PlayOneShot(mDeslizarClip);

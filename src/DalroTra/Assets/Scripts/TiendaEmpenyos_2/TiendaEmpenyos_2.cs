@@ -68,20 +68,20 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 	{
 		StopAllCoroutines();
 		
-		if(this.mvAudioSource == null)
+		if(mvAudioSource == null)
 		{
 			parameters.mCallback();
 			return;
 		}
-		this.mvAudioSource.Stop();
-		if(this.mvAudioSource.GetComponentInChildren<MouthControl>() != null)
+		mvAudioSource.Stop();
+		if(mvAudioSource.GetComponentInChildren<MouthControl>() != null)
 		{
-			this.mvAudioSource.GetComponentInChildren<MouthControl>().Cancel();
+			mvAudioSource.GetComponentInChildren<MouthControl>().Cancel();
 		}
-		TextUI.sInstance.SetStatusSingle(false, this.mvLastTextUI, false, false);
+		TextUI.sInstance.SetStatusSingle(false, mvLastTextUI, false, false);
 		GameData.StopNonSkippableCallbacks();
-		this.mvAudioSource = null;
-		this.mvLastTextUI = -1;
+		mvAudioSource = null;
+		mvLastTextUI = -1;
 		parameters.mCallback();
 	}
 	
@@ -347,7 +347,7 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 		CharacterController2D.GetCharacter().SetRendererStatus(true);
 		CharacterController2D.GetCharacter().SetStatus(true);
 		AnimationMux.StaticPlay("LadronAndaPuerta");
-		Persistence.GetEvent(701183).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedEvent), null);
+		Persistence.GetEvent(701183).ExecuteActions(IEvent.EventMode.NORMAL, FinishedEvent, null);
 		
 		mBall.renderer.enabled = false;
 	}
@@ -452,11 +452,11 @@ public class TiendaEmpenyos_2 : MonoBehaviour {
 	
 	public void CheckHumoReloj(MessageInfo.MessageParameters parameters)
 	{
-		if(this.mHumoRelojObject1 != null && mHumoReloj != null && this.mHumoRelojObject1.GetVisibility())
+		if(mHumoRelojObject1 != null && mHumoReloj != null && mHumoRelojObject1.GetVisibility())
 		{
 			mHumoReloj.Play();
 		}
-		if(this.mHumoRelojObject2 != null && mHumoReloj2 != null && this.mHumoRelojObject2.GetVisibility())
+		if(mHumoRelojObject2 != null && mHumoReloj2 != null && mHumoRelojObject2.GetVisibility())
 		{
 			mHumoReloj2.Play();
 		}
