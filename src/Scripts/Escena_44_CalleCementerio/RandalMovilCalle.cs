@@ -34,7 +34,7 @@ public class RandalMovilCalle : MonoBehaviour
 	IEnumerator FirstCoroutine()
 	{
 		mVagabundoPssst.SetLock(true);
-		InputManager.Push(1);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		SoundReference.Play("telefono");
 		CharacterController2D.GetCharacter().ForceDestination(mTargetPosition,false,false);
 		Transform randal = CharacterController2D.GetCharacter().transform;

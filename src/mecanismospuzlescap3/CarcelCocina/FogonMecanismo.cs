@@ -17,7 +17,7 @@ public class FogonMecanismo : MonoBehaviour
         
         MenuDaemon.SetLock(true);
 
-        InputManager.Push(100);
+        InputManager.Push(InputManager.LOCK_IZONE);
         Inventory.SetInstanceStatus(false);
         ActionMenu.GetInstance().SetStatus(false);
 

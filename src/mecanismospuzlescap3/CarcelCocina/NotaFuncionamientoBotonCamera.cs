@@ -18,7 +18,7 @@ public class NotaFuncionamientoBotonCamera : MonoBehaviour
             mLabels[i].UpdateText();
         }
 
-        InputManager.Push(100);
+        InputManager.Push(InputManager.LOCK_IZONE);
         Inventory.SetInstanceStatus(false);
         ActionMenu.GetInstance().SetStatus(false);
 

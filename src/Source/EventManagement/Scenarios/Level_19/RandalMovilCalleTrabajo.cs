@@ -38,7 +38,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
     public void StartMobile(MessageInfo.MessageParameters parameters)
     {   
 		mvCallback = parameters.mCallback;
-		InputManager.Lock(4);
+		InputManager.Lock(InputManager.LOCK_DIALOG);
 		Cursor.SetInstanceStatus(false);
 		Inventory.SetInstanceLockedStatus(false, true);
         
@@ -65,8 +65,8 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
     {   		
 		CharacterController2D.GetCharacter().SwitchToTalk(IEvent.EventMode.TALK);
 		yield return new WaitForSeconds(0.2f);
-		InputManager.Lock(4);
-		InputManager.Push(1);
+		InputManager.Lock(InputManager.LOCK_DIALOG);
+		InputManager.Push(InputManager.LOCK_ACTION);
 
 		AudioSource audioSourcePhrase = null;
 
@@ -78,7 +78,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
 		while(mvLock)
 			yield return null;
 		
-		if (InputManager.IsLeftButtonPressed(1))
+		if (InputManager.IsLeftButtonPressed(InputManager.LOCK_ACTION))
 		{
 			CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.TALK);
 		}
@@ -91,7 +91,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
 			yield return null;        
 				
 		InputManager.Pop();
-		InputManager.Lock(4);
+		InputManager.Lock(InputManager.LOCK_DIALOG);
 		
 		// Instantaneo 
 		CharacterController2D.GetCharacter().SetStatus(false);
@@ -180,7 +180,7 @@ public class RandalMovilCalleTrabajo : MonoBehaviour
 		
 		CharacterController2D.GetCharacter().SwitchToTalk(IEvent.EventMode.TALK);
 
-		InputManager.Lock(4);
+		InputManager.Lock(InputManager.LOCK_DIALOG);
 		yield return new WaitForSeconds(0.1f);
 				
         SaveGameManager.SetBool("MetroDest_Block_3", false);

@@ -589,7 +589,7 @@ public class HoleAnimations : MonoBehaviour
 	{
 		mvCallback = parameters.mCallback;
 		
-		InputManager.Push(1);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		
 		CharacterController2D.GetCharacter().SetVisiblity(false);
 		

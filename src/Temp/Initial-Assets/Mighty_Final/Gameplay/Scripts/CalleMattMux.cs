@@ -17,7 +17,7 @@ public class CalleMattMux : MonoBehaviour
 	private IEnumerator DelayedStart()
 	{
 		yield return null;
-		while(InputManager.IsLocked(1))
+		while(InputManager.IsLocked(InputManager.LOCK_ACTION))
 		{
 			yield return null;
 		}

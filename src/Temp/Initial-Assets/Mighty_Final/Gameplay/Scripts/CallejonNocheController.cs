@@ -52,7 +52,7 @@ public class CallejonNocheController : SpeakingEntityListener
 	
 	public void RunCallejonNoche(MessageInfo.MessageParameters parameters)
 	{
-		InputManager.Push(101);
+		InputManager.Push(InputManager.LOCK_IZONE_STATIC_CONV);
 		CharacterController2D.GetCharacter().SetStatus(false);
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true);
 		mvParameters = parameters;
@@ -67,10 +67,10 @@ public class CallejonNocheController : SpeakingEntityListener
 		
 		while(true)
 		{
-			if(InputManager.IsLeftButtonPressed(100) && !mvRandalTalks && !mvRandalNegationPhraseLocked)
+			if(InputManager.IsLeftButtonPressed(InputManager.LOCK_IZONE) && !mvRandalTalks && !mvRandalNegationPhraseLocked)
 			{
 				mvRandalNegationPhraseLocked = true;
-				InputManager.Push(1);
+				InputManager.Push(InputManager.LOCK_ACTION);
 				Vector2 phraseData = DialogAction.ShowPhrase(3354399, true, true, ref source, FinishRandalPhrase, true);
 				
 			}
@@ -92,7 +92,7 @@ public class CallejonNocheController : SpeakingEntityListener
 	
 		while(true)
 		{
-			if(!InputManager.IsLocked(100))
+			if(!InputManager.IsLocked(InputManager.LOCK_IZONE))
 			{
 				AudioSource source = null;
 				int randomPhrase = Random.Range(0, mPhrasesID.Length - 1);

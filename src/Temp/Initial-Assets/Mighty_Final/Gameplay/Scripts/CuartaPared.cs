@@ -14,7 +14,7 @@ public class CuartaPared : MonoBehaviour
 	public void Run4aPared(MessageInfo.MessageParameters parameters)
 	{
 		mvCallback = parameters.mCallback;
-		InputManager.Push(1);
+		InputManager.Push(InputManager.LOCK_ACTION);
 		CharacterController2D.GetCharacter().ForceDestination(mDestination, false, true, DestinationCallback);
 	}
 	
