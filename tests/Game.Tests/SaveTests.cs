@@ -143,7 +143,8 @@ namespace Game.Tests
 		}
 
 		// A saved game that can't be read is refused: loading it from the menu leaves the level as it was and gives the menu
-		// back; one listed but gone from the disk is refused as well.
+		// back; one listed but gone from the disk is refused as well, and from the main menu, which gives its menu back with
+		// no game started.
 		[Fact]
 		public void UnreadableSaveIsRefused()
 		{
@@ -159,6 +160,11 @@ namespace Game.Tests
 
 			File.Delete(SavePath(name + ".xml"));
 			Assert.False(GameData.sInstance.LoadGame(name));
+
+			lines = MenuTests.Start("MenuTest", Engine.DataPath);
+			MenuTests.Play("wait 3;click 640 400|click 280 520;click 640 260;wait 3");
+			Assert.True(MenuController.GetInstance().enabled);
+			Assert.True(GameData.sInstance == null);
 		}
 	}
 }

@@ -665,6 +665,7 @@ public class MenuController : MonoBehaviour
 		//1 seg de load
 		yield return new WaitForSeconds(1f);
 
+		bool tmpLoaded;
 		if(GameData.sInstance == null)
 		{
 			//desde el continuar
@@ -672,23 +673,29 @@ public class MenuController : MonoBehaviour
 			GameObject tmpDataObject = new GameObject("Game data");
 			GameData tmpGameData = tmpDataObject.AddComponent<GameData>();
 			tmpGameData.Startup();
-			tmpGameData.LoadGame(name, true);
-			
+			tmpLoaded = tmpGameData.LoadGame(name, true);
+			//the main menu stays without a game
+			if(!tmpLoaded)
+				DestroyImmediate(tmpDataObject);
 		}else
 		{
-			if(!GameData.sInstance.LoadGame(name, false))
-			{
+			tmpLoaded = GameData.sInstance.LoadGame(name, false);
+			//the level stays paused under the menu
+			if(!tmpLoaded)
 				Time.timeScale = 0;
-				//hubo un erro de carga, devuelvo el control
-				Screen.showCursor = false;
+		}
+		
+		if(!tmpLoaded)
+		{
+			//hubo un erro de carga, devuelvo el control
+			Screen.showCursor = false;
 	
-				FadeParameters tmpFp = new FadeParameters();
-				tmpFp.mTime = 0f;
-				tmpFp.mValue = 0.0f;
-				StartCoroutine("TimedFade", tmpFp);
-				enabled = true;
-				yield break;
-			}
+			FadeParameters tmpFp = new FadeParameters();
+			tmpFp.mTime = 0f;
+			tmpFp.mValue = 0.0f;
+			StartCoroutine("TimedFade", tmpFp);
+			enabled = true;
+			yield break;
 		}
 		
 		//once it is loaded hide the menu, as after a new game
