@@ -165,6 +165,11 @@ public class GameConfiguration
         for (int i = 0; i < lConfigStrings.Length; i++)
         {
             cfg = lConfigStrings[i].Split(kDelimiter);
+            if (cfg.Length < 2)
+            {
+                continue;
+            }
+
             this.mpDictionary.Add(cfg[0], cfg[1]);
         }
     }

@@ -158,7 +158,8 @@ namespace Game.Tests
 		}
 
 		// The configuration is read back at the next start: the resolution and window mode applied before the intro, the
-		// language kept, the options page showing the kept values; a broken resolution falls back to the screen's own.
+		// language kept, the options page showing the kept values; a broken resolution falls back to the screen's own, and a
+		// blank line (as a hand edit may leave) is passed over.
 		[Fact]
 		public void ConfigurationIsReadBackAtTheNextStart()
 		{
@@ -176,7 +177,7 @@ namespace Game.Tests
 			Assert.False(GameObject.Find("ScrollMenu").GetComponent<CheckboxButton>().mOverridenRenderer.enabled);
 			Assert.True(GameObject.Find("IZonesAid").GetComponent<CheckboxButton>().mOverridenRenderer.enabled);
 
-			Start("Startup", Engine.DataPath, "Resolution;wide\nFullscreen;0\n");
+			Start("Startup", Engine.DataPath, "Resolution;wide\n\nFullscreen;0\n");
 			Play("wait 1");
 			Assert.Equal(1280, Screen.width);
 			Assert.Contains("Resolution;1280 720", File.ReadAllLines(ConfigFile()));
