@@ -184,7 +184,7 @@ namespace Game.Tests
 		}
 
 		// Cancelled confirmations change nothing: a new game and quit from a level, erasing or loading a saved game, keeping a
-		// new resolution (the screen goes back, nothing is kept).
+		// new resolution (the screen goes back, and so does the resolution shown, nothing is kept).
 		[Fact]
 		public void CancelledConfirmationsChangeNothing()
 		{
@@ -201,6 +201,7 @@ namespace Game.Tests
 			Assert.True(GameData.IsSetVariable("unsaved"));
 			Assert.Single(SaveGameManager.GetSavegameList());
 			Assert.Equal(1280, Screen.width);
+			Assert.Equal("1280x720", GameObject.Find("Resolution").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal("Options", MenuController.GetPosition());
 			Assert.DoesNotContain("Resolution;1920 1080", File.ReadAllLines(ConfigFile()));
 		}

@@ -98,6 +98,8 @@ public class ResolutionChoser : LeftRightButton
 		if (!result)
 		{
 			Screen.SetResolution(mLastResolution.width, mLastResolution.height, Screen.fullScreen);
+			SetValue(mLastResolution.width + "x" + mLastResolution.height);
+			mApplyResolution.SetVisible(false);
 		}
 		else
 		{
