@@ -23,7 +23,7 @@ public class CreditsCameraNoRiders : MonoBehaviour
             if (SoundSystem.sInstance != null)
             {
 
-                if (mvWasPlayingMusic = SoundSystem.GetInstance().audio == null)
+                if (SoundSystem.GetInstance().audio == null)
                 {
                     AudioSource tmpSource = SoundSystem.GetInstance().gameObject.AddComponent<AudioSource>();
                     tmpSource.panLevel = 0.0f;

@@ -34,7 +34,7 @@ public class StartContinueButton : MenuButton
 
 		if ( mvRenderer == null )
 		{
-			AddPlane( GetVertices() , (Vector2)Vector2.zero , (Vector2)Vector2.one );
+			AddPlane( GetVertices() , Vector2.zero , Vector2.one );
 		}
 
 		mvRenderer.enabled = true;
