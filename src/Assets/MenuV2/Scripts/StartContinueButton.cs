@@ -83,12 +83,12 @@ public class StartContinueButton : MenuButton
 
 	private void OnDrawGizmosSelected()
 	{
-		Vector3[] wiseVertices = GetVertices();
+		Vector3[] vertices = GetVertices();
 
-		Gizmos.DrawLine( wiseVertices[ 0 ] , wiseVertices[ 1 ] );
-		Gizmos.DrawLine( wiseVertices[ 1 ] , wiseVertices[ 2 ] );
-		Gizmos.DrawLine( wiseVertices[ 2 ] , wiseVertices[ 3 ] );
-		Gizmos.DrawLine( wiseVertices[ 3 ] , wiseVertices[ 0 ] );
+		Gizmos.DrawLine( vertices[ 0 ] , vertices[ 1 ] );
+		Gizmos.DrawLine( vertices[ 1 ] , vertices[ 2 ] );
+		Gizmos.DrawLine( vertices[ 2 ] , vertices[ 3 ] );
+		Gizmos.DrawLine( vertices[ 3 ] , vertices[ 0 ] );
 	}
 
 	protected Vector3[] GetVertices()
@@ -97,29 +97,29 @@ public class StartContinueButton : MenuButton
 		Vector3 horizontalVector = new Vector3( Mathf.Cos( Mathf.Deg2Rad * mRotation ) , Mathf.Sin( Mathf.Deg2Rad * mRotation ) , 0.0f );
 		Vector3 verticalVector = new Vector3( -Mathf.Sin( Mathf.Deg2Rad * mRotation ) , Mathf.Cos( Mathf.Deg2Rad * mRotation ) , 0.0f );
 
-		Vector3[] wiseVertices = new Vector3[ 4 ];
+		Vector3[] vertices = new Vector3[ 4 ];
 		Vector3 displacement = transform.position - leftBottomVertices;
 		float horSize = displacement.x * 2.0f;
 		float verSize = displacement.y * 2.0f;
 
-		wiseVertices[ 0 ] = leftBottomVertices;
-		wiseVertices[ 1 ] = leftBottomVertices + horizontalVector * horSize;
-		wiseVertices[ 3 ] = leftBottomVertices + verticalVector * verSize;
-		wiseVertices[ 2 ] = wiseVertices[ 3 ] + horizontalVector * horSize;
+		vertices[ 0 ] = leftBottomVertices;
+		vertices[ 1 ] = leftBottomVertices + horizontalVector * horSize;
+		vertices[ 3 ] = leftBottomVertices + verticalVector * verSize;
+		vertices[ 2 ] = vertices[ 3 ] + horizontalVector * horSize;
 
-		wiseVertices[ 0 ].z = wiseVertices[ 1 ].z = wiseVertices[ 2 ].z = wiseVertices[ 3 ].z = 920;
+		vertices[ 0 ].z = vertices[ 1 ].z = vertices[ 2 ].z = vertices[ 3 ].z = 920;
 
-		return wiseVertices;
+		return vertices;
 	}
 
 	private void AddPlane( Vector3[] verticesIn , Vector2 minUV , Vector2 maxUV )
 	{
-		Vector3[] wiseVertices = new Vector3[ 4 ];
+		Vector3[] vertices = new Vector3[ 4 ];
 
-		wiseVertices[ 0 ] = verticesIn[ 0 ];
-		wiseVertices[ 1 ] = verticesIn[ 1 ];
-		wiseVertices[ 2 ] = verticesIn[ 2 ];
-		wiseVertices[ 3 ] = verticesIn[ 3 ];
+		vertices[ 0 ] = verticesIn[ 0 ];
+		vertices[ 1 ] = verticesIn[ 1 ];
+		vertices[ 2 ] = verticesIn[ 2 ];
+		vertices[ 3 ] = verticesIn[ 3 ];
 
 		GameObject plane = new GameObject( name + "renderer" );
 		plane.layer = LayerMask.NameToLayer( "MenuElements" );
@@ -133,20 +133,20 @@ public class StartContinueButton : MenuButton
 		uvMap[ 3 ] = new Vector2( minUV.x , maxUV.y );
 		uvMap[ 0 ] = new Vector2( minUV.x , minUV.y );
 
-		int[] wiseTriangles = new int[ 6 ];
+		int[] triangles = new int[ 6 ];
 
-		wiseTriangles[ 0 ] = 0;
-		wiseTriangles[ 1 ] = 1;
-		wiseTriangles[ 2 ] = 2;
+		triangles[ 0 ] = 0;
+		triangles[ 1 ] = 1;
+		triangles[ 2 ] = 2;
 
-		wiseTriangles[ 3 ] = 0;
-		wiseTriangles[ 4 ] = 2;
-		wiseTriangles[ 5 ] = 3;
+		triangles[ 3 ] = 0;
+		triangles[ 4 ] = 2;
+		triangles[ 5 ] = 3;
 
 		Mesh mesh = new Mesh();
-		mesh.vertices = wiseVertices;
+		mesh.vertices = vertices;
 		mesh.uv = uvMap;
-		mesh.triangles = wiseTriangles;
+		mesh.triangles = triangles;
 		mesh.RecalculateNormals();
 
 		MeshFilter meshFilter = plane.AddComponent<MeshFilter>();
