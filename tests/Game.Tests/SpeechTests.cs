@@ -20,7 +20,7 @@ namespace Game.Tests
 
 		// A talking body as a scene gives an NPC: arms in their idle pose, a head with the face (eyelids, eyebrows with
 		// their expression transitions, the mouth with its voice source, the pupils).
-		static BodyExpression Body(Transform owner)
+		internal static BodyExpression Body(Transform owner)
 		{
 			BodyExpression body = Part<BodyExpression>("Body", owner);
 			body.mArms = Part<ArmsControl>("Arms", body.transform).transform;
@@ -162,6 +162,17 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.True(ned.mIsLookingLeft && leftLook.enabled);
 			Assert.True(mouth.audio.isPlaying && mouth.audio.clip.name == "NED_1");
+		}
+
+		// PupilsFollow with no name (as the bar intro's end gives Sally's) stops the NPC's eyes following and looks nothing up.
+		[Fact]
+		public void NpcPupilsFollowNoName()
+		{
+			NPC bum = null;
+			ActionTests.StartLevel("bar", "", level => bum = Talker<NPC>("bum", new Vector3(300f, -300f, 0f)));
+			bum.PupilsFollow("Randal");
+			bum.PupilsFollow(null);
+			Engine.Frame();
 		}
 	}
 }

@@ -289,6 +289,7 @@ public class NPC : InteractiveZone, CharacterInterface
         }
         if( name == null ) {
             pupils.StopSpeak( this );
+            return;
         }
 
         GameObject go = GameObject.Find( name );
