@@ -20,6 +20,8 @@ public class CharacterController2D : Controller2D, CharacterInterface
         InputManager.Push(1);
         SetStatus(false);
         mpTargetSkin = skin;
+        mpWasBExpressionActive = false;
+        mpWasBExpressionBackActive = false;
         mAnimationMgr.mAnimatedSprite.renderer.enabled = false;
         mAnimationMgr.mEnabled = false;
         if (mBodyExpression.gameObject.activeSelf)

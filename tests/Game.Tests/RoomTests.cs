@@ -193,6 +193,46 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
+		// Skins: a hat put on while Randal talks; his talk ends, another comes and goes; the hat taken off as he walks
+		// shows his own walking sprite again, not his talking body.
+		[Fact]
+		public void SkinTakenOffAfterTalks()
+		{
+			Func<Transform, BodyExpression> Body = owner => {
+				BodyExpression body = SpeechTests.Body(owner);
+				body.GetComponentInChildren<FacialExpression>().mEyesTransform = body.GetComponentInChildren<PupilControl>().transform;
+				return body;
+			};
+			Start(level => {
+				CharacterController2D randal = GameObject.Find("Randal").GetComponent<CharacterController2D>();
+				randal.mBodyExpression = Body(randal.transform);
+				randal.mBodyExpressionBack = Body(randal.transform);
+				randal.gameObject.AddComponent<FootstepListener>();
+				tk2dAnimatedSprite hatSprite = new GameObject("HatSprite").AddComponent<tk2dAnimatedSprite>();
+				hatSprite.transform.parent = randal.transform;
+				randal.gameObject.AddComponent<SkinSwitch>().mSkins = new CharacterController2D.Skin[] { new CharacterController2D.Skin {
+					mName = "hat", mAnimName = "", mAnimNameInv = "", mAnimationSprite = hatSprite,
+					mBodyExpression = Body(randal.transform), mBodyExpressionBack = Body(randal.transform) } };
+			});
+			CharacterController2D player = CharacterController2D.GetCharacter();
+			BodyExpression body = player.mBodyExpression;
+			Renderer walk = player.mAnimationMgr.mAnimatedSprite.renderer;
+			player.FastPuppetSwitch(true);
+			player.GetComponent<SkinSwitch>().SetSkin("hat");
+			player.FastPuppetSwitch(false);
+			Engine.Run(0.5f);
+			player.FastPuppetSwitch(true);
+			Engine.Run(0.5f);
+			player.FastPuppetSwitch(false);
+			Engine.Run(0.5f);
+
+			player.GetComponent<SkinSwitch>().SetSkin("original");
+			Engine.Run(0.5f);
+			Assert.True(walk.enabled);
+			Assert.False(body.gameObject.activeSelf);
+			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
+		}
+
 		// Path finding around a forbidden area: the walk to a point behind it goes round it, and the walk to a point
 		// inside it stops at its border.
 		[Theory]
