@@ -150,13 +150,13 @@ public class NavMeshPolygon
             return;
         }
 
-        bool found = false;
+        int found = -1;
         // check if is present in the list
         for ( int i = 0; i < mLinkedPolygons.Length; i++ )
         {
             if ( mLinkedPolygons[i].mLinkedPolygon == x)
             {
-                found = true;
+                found = i;
             }
             else if ( mLinkedPolygons[i].mLinkedPolygon > x)
             {
@@ -164,7 +164,7 @@ public class NavMeshPolygon
              }
         }
 
-        if (!found)
+        if (found < 0)
             return;
 
         // if is present, reduce the list, without x
@@ -179,7 +179,7 @@ public class NavMeshPolygon
 
         for ( int i = 0, j = 0; i < mLinkedPolygons.Length && j < temp.Length; i++)
         {
-            if ( mLinkedPolygons[i].mLinkedPolygon != x)
+            if ( i != found)
             {
                 temp[j] = mLinkedPolygons[i];
                 j++;

@@ -193,6 +193,22 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
+		// Deleting a polygon of the navmesh (as the navmesh editor does) renumbers the links of the others: the floor,
+		// linked to the deleted polygon and to the one after it, keeps its link to that one.
+		[Fact]
+		public void DeletingANavMeshPolygonKeepsTheLinkAfterIt()
+		{
+			Start(null);
+			NavMeshStructure navMesh = NavMeshStructure.GetCurrent();
+			navMesh.AddPolygon(Square(0f, 500f, 100f, 100f));
+			navMesh.AddPolygon(Square(300f, 500f, 100f, 100f));
+			navMesh.AddLink(0, 1);
+			navMesh.AddLink(0, 2);
+			navMesh.DeletePolygon(1);
+			Assert.Equal(1, navMesh.mPolygons[0].GetNumberOfLinks());
+			Assert.Equal(1, navMesh.mPolygons[0].GetLinkAt(0));
+		}
+
 		// Skins: a hat put on while Randal talks; his talk ends, another comes and goes; the hat taken off as he walks
 		// shows his own walking sprite again, not his talking body.
 		[Fact]
