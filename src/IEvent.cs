@@ -654,8 +654,10 @@ public class IEvent {
 		}
 		
 		if( mpCallback != null ){
+			ActionBranchFinishCallback callback = mpCallback;
+			mpCallback = null;
 			int ex = mTimesExecuted;
-			mpCallback( aborted );
+			callback( aborted );
 			if( ex == mTimesExecuted ){
 				IncrementExecution();
 			}
