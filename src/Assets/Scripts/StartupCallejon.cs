@@ -41,8 +41,6 @@ public class StartupCallejon : MonoBehaviour
     {
         yield return null;
         int currentMonday = 1;
-        Vector3 newPosition = SecondaryCamera.sInstance.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0f));
-        newPosition.z = -9f;
         if (GameData.GetMondayNumber() > 0)
         {
             currentMonday = GameData.GetMondayNumber();
@@ -72,6 +70,5 @@ public class StartupCallejon : MonoBehaviour
             SaveGameManager.SetInt("Monday", 1);
             Application.LoadLevel(Application.loadedLevel + 1);
         }
-        yield break;
     }
 }

@@ -41,8 +41,7 @@ public class StartupCarcel : MonoBehaviour
     {
         SecondaryCamera.sInstance.FadeIn(0.8f, null);
         yield return new WaitForSeconds(0.7f);
-        VideoPlayer.PlayVideo("AZOTEA 3", new VideoPlayer.VideoCallback(this.Delegate2), 0f, true);
-        yield break;
+        VideoPlayer.PlayVideo("AZOTEA 3", this.Delegate2, 0f, true);
     }
 
     public void Delegate2()
@@ -85,6 +84,5 @@ public class StartupCarcel : MonoBehaviour
             SaveGameManager.SetInt("Monday", 1);
             Application.LoadLevel(this.mLevelName);
         }
-        yield break;
     }
 }
