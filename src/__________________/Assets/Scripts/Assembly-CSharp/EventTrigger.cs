@@ -11,21 +11,20 @@ public class EventTrigger : UnityEngine.MonoBehaviour {
 		{
 			return;
 		}
-		bool flag = false;
-		IEvent iEvent = null;
-		for (int i = 0; i < mEventsID.Length && !flag; i++)
+		bool executed = false;
+		for (int i = 0; i < mEventsID.Length && !executed; i++)
 		{
-			iEvent = Persistence.GetEvent(mEventsID[i]);
+			IEvent iEvent = Persistence.GetEvent(mEventsID[i]);
 			if (iEvent.CheckConditions(IEvent.EventMode.NORMAL))
 			{
 				if (mCancelPreviousActions)
 				{
 					ActionManager.GetActionManager().CancelDestinationActions();
 				}
-				flag = iEvent.ExecuteActions(IEvent.EventMode.NORMAL);
+				executed = iEvent.ExecuteActions(IEvent.EventMode.NORMAL);
 			}
 		}
-		if (flag)
+		if (executed)
 		{
 			mLastTime = UnityEngine.Time.time;
 			mExecuted = true;

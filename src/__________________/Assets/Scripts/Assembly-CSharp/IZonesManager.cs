@@ -58,12 +58,12 @@ public class IZonesManager
 
 		mInteractiveZones = new List<InteractiveZone>();
 
-		InteractiveZone[] array = Object.FindSceneObjectsOfType(typeof(InteractiveZone)) as InteractiveZone[];
+		InteractiveZone[] zones = Object.FindSceneObjectsOfType(typeof(InteractiveZone)) as InteractiveZone[];
 
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < zones.Length; i++)
 		{
-			mInteractiveZones.Add(array[i]);
-			array[i].Startup();
+			mInteractiveZones.Add(zones[i]);
+			zones[i].Startup();
 		}
 
 		mpIsAidAvailable = GameConfiguration.GetBool(kAIDString);
