@@ -146,10 +146,10 @@ public class InventoryObject {
     public int GetInventoryObjectEventMask() {
         int mask = (int)IEvent.EventMode.NORMAL;
         if (mLookTextID > -1) {
-            mask |= (int)IEvent.EventMode.LOOK;
+            mask |= IEvent.kLOOK_MASK;
         }
         if (mTalkTextID > -1) {
-            mask |= (int)IEvent.EventMode.TALK;
+            mask |= IEvent.kTALK_MASK;
         }
         if (mEventsID == null || mEventsID.Length == 0)
             return mask;

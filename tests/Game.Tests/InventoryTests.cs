@@ -129,6 +129,18 @@ namespace Game.Tests
 			Assert.True(GameData.IsSetVariable("opened"));
 		}
 
+		// An item with a talk line and no events offers Talk in the verb menu, not Use: Use leaves it in its slot.
+		[Fact]
+		public void ItemWithATalkLineOffersTalkNotUse()
+		{
+			List<string> lines = ActionTests.StartLevel("book", "It won't talk back", level => Item(10, 1).mTalkTextID = 1010001);
+			OpenBook();
+			Verb(Slot(10), "Use");
+			Assert.False(Book().IsDragging());
+			Verb(Slot(10), "Talk");
+			Assert.Contains("text: It won't talk back", lines);
+		}
+
 		// Item on item: a pair that combines by its data, a pair that combines by the inventory event of the one it is
 		// dropped on (read from the inventory's event file), and a bad pair, which gets the phrase its target has for it.
 		[Fact]
