@@ -164,6 +164,15 @@ namespace Game.Tests
 			Assert.True(mouth.audio.isPlaying && mouth.audio.clip.name == "NED_1");
 		}
 
+		// An NPC in a room without depth-scale zones (ScaleSystem answers -1) keeps its size.
+		[Fact]
+		public void NpcKeepsItsSizeWithoutScaleZones()
+		{
+			NPC bum = null;
+			ActionTests.StartLevel("bar", "", level => bum = ActionTests.Place<NPC>("bum", new Vector3(300f, -300f, 0f), n => { n.mID = "bum"; n.mShowAid = false; }));
+			Assert.Equal(Vector3.one, bum.transform.localScale);
+		}
+
 		// PupilsFollow with no name (as the bar intro's end gives Sally's) stops the NPC's eyes following and looks nothing up.
 		[Fact]
 		public void NpcPupilsFollowNoName()

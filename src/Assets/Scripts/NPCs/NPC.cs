@@ -167,6 +167,9 @@ public class NPC : InteractiveZone, CharacterInterface
         float tempZ             = Mathf.Abs(mvMinY - transform.position.y) * GameManager.sInstance.mZYRelation;
         transform.position      = new Vector3(transform.position.x, transform.position.y, tempZ);
         float scale             = mScaleSystem.GetScaleAt(transform.position);
+        if( scale == -1 ) {
+            return;
+        }
         transform.localScale    = new Vector3(scale, scale, transform.localScale.z);
     } // method
     public Vector3 GetTopPosition() {
