@@ -17,7 +17,7 @@ public class CharacterController2D : Controller2D, CharacterInterface
 
         float delay = 0.01f;
 
-        InputManager.Push(1);
+        InputManager.Push(InputManager.LOCK_ACTION);
         SetStatus(false);
         mpTargetSkin = skin;
         mpWasBExpressionActive = false;
@@ -188,7 +188,7 @@ public class CharacterController2D : Controller2D, CharacterInterface
         if (!mEnabled)
             return;
 
-        if (InputManager.IsLeftButtonPressed(7) && !mForcedDestination)
+        if (InputManager.IsLeftButtonPressed(InputManager.LOCK_CHARACTER) && !mForcedDestination)
         {
             Vector3 destination = Camera2D.sInstance.GetRealWorldClick(mvNotValidPoint);
 

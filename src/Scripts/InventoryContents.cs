@@ -23,7 +23,7 @@ public class InventoryContents {
 
 	public virtual bool Update(){
 		bool wasClicked = mvIsDragging;
-		if(InputManager.IsLeftButtonPressed(6)){
+		if(InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY)){
 
 			TextUI.sInstance.HideHoverText();
 
@@ -151,7 +151,7 @@ public class InventoryContents {
         mLastDragPosition = mousePosition;
         mousePosition.z = mDraggedOriginalPosition.z;
         mDraggedObjectCopy.position = mousePosition;
-        if(InputManager.IsLeftButtonPressed(6)){
+        if(InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY)){
             if ( IZonesManager.GetIZonesManager().DropInventoryObject( mDraggedObject, mCurrentObjectIndex)){
                 if ( mDraggedObject.mBGFrameIndex == -1){
                     GameData.DropObject( mCurrentObjectIndex);
@@ -161,7 +161,7 @@ public class InventoryContents {
             }
             
             CharacterController2D.GetCharacter().ForceDestination(Camera2D.sInstance.GetRealWorldClick(mLastDragPosition), true,true, null);
-        }else if (InputManager.IsRightButtonPressed(6)){
+        }else if (InputManager.IsRightButtonPressed(InputManager.LOCK_OPEN_INVENTORY)){
             Cursor.SetVisibility(true, true);
             EndDropMode();
             return false;

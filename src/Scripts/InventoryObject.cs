@@ -161,7 +161,7 @@ public class InventoryObject {
     }
 
     public void ShowPhrase(int phrase) {
-        InputManager.Push(3);
+        InputManager.Push(InputManager.LOCK_INVENTORY_PHRASE);
         DialogAction.ShowForegroundPhrase(phrase, PhraseCallback, false);
     }
     public void PhraseCallback() {
@@ -181,12 +181,12 @@ public class InventoryObject {
                 ev = Persistence.GetInventoryEvent(mEventsID[i]);
                 if (ev != null && ev.CheckConditions(mode)) {
 					if (IsCombination(ev.mSimultaneousActions)) {                        
-						InputManager.Push(3);
+						InputManager.Push(InputManager.LOCK_INVENTORY_PHRASE);
                         Inventory.GetInstance().SetCombinationMode(mBGFrameIndex);
                         ev.ExecuteActions(mode, FinishCombination);
                         Inventory.sInstance.ReorganizeObjects(-1);
                     } else if (IsForegroundPhraseWithoutInputLock(ev.mSimultaneousActions)) {
-                        InputManager.Push(3);
+                        InputManager.Push(InputManager.LOCK_INVENTORY_PHRASE);
                         ev.ExecuteActions(mode, FinishedForegroundSinglePhrase);
                     }
                     else
@@ -235,7 +235,7 @@ public class InventoryObject {
                     {
                         Inventory.GetInstance().SetExpansionMode(mBGFrameIndex);
                     }
-                    InputManager.Push(3);
+                    InputManager.Push(InputManager.LOCK_INVENTORY_PHRASE);
                     Persistence.GetInventoryEvent(mEventsID[i]).ExecuteActions(mode, FinishExpansion);
                 }else{
                     Persistence.GetInventoryEvent(mEventsID[i]).ExecuteActions(mode);

@@ -28,9 +28,9 @@ public class PavingStonePickable : Pickable
 
     public override int GetPossibleActions( int droppedObject ) {
         int retValue = 0;
-        retValue |= 2;
-        retValue |= 4;
-        retValue |= 1;
+        retValue |= IEvent.kUSE_MASK;
+        retValue |= IEvent.kLOOK_MASK;
+        retValue |= IEvent.kTALK_MASK;
         return retValue;
     }
 
