@@ -32,7 +32,7 @@ public class CocktailTrigger : MonoBehaviour
         {
             CharacterController2D.GetCharacter().FastPuppetSwitch(true);
             AudioSource phraseAudioSource = null;
-            DialogAction.ShowPhrase((long)2029867, true, true, ref phraseAudioSource, PhraseCallback);
+            DialogAction.ShowPhrase(2029867, true, true, ref phraseAudioSource, PhraseCallback);
         }
         else
         {
@@ -119,7 +119,7 @@ public class CocktailTrigger : MonoBehaviour
 
         yield return new WaitForSeconds(0.1f);
 
-        Vector2 phraseInfo = DialogAction.ShowPhrase((long)2022150, true, true, ref audioSource);
+        Vector2 phraseInfo = DialogAction.ShowPhrase(2022150, true, true, ref audioSource);
 
         yield return new WaitForSeconds(phraseInfo.y);
 
@@ -140,7 +140,7 @@ public class CocktailTrigger : MonoBehaviour
 
         GameData.SetVariable("padreRoyTumbado");
 
-        Vector2 phraseInfo = DialogAction.ShowPhrase((long)2022151, true, true, ref audioSource);
+        Vector2 phraseInfo = DialogAction.ShowPhrase(2022151, true, true, ref audioSource);
 
         yield return new WaitForSeconds(phraseInfo.y);
 
