@@ -741,13 +741,13 @@ public class Inventory : MonoBehaviour{
 	
 	public int GetFirstEmptyFrame(){
 		for(int i = 1; i < mBGFrames.Length; i++){
-			bool frameEmpty = false;
-			for(int j = mInventoryObjects.Length - 1; j >= 0 && !frameEmpty; j--){
+			bool frameTaken = false;
+			for(int j = mInventoryObjects.Length - 1; j >= 0 && !frameTaken; j--){
 				if(mInventoryObjects[j].mBGFrameIndex == i){
-					frameEmpty = true;
+					frameTaken = true;
 				}
 			}
-			if(!frameEmpty){
+			if(!frameTaken){
 				return i;
 			}
 		}
