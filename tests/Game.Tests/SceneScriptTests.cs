@@ -374,6 +374,46 @@ namespace Game.Tests
 				Engine.Run(0.2f);
 				Assert.False(dude.IsPlaying("Returns"), byClick ? "cancel message" : "click");
 			}
+		}
+
+		// The camping gas lit over the corn left on its stand: the corn pops and Randal says his line; the event that put the
+		// corn there was called back when it did, and is not called again when the popcorn is done.
+		[Fact]
+		public void GasLitOverLeftCornPopsItWithoutCallingThePutBackAgain()
+		{
+			List<string> lines = Start();
+			Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1",
+				new TextAsset("<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>Popcorn!</texto></frase></textos>"));
+			CampingGasZone stand = null;
+			InventoryObject matches = null;
+			LoadLevel("pawnshop", () => {
+				InventoryTests.Item(206, 1);
+				matches = InventoryTests.Item(283, 2);
+				foreach (string id in new[] { "botellaLlena_2", "botellaLlenaHirviendo_2", "bolRestosMaiz_2", "bolPalomitas_2", "fuego_empenyos2" })
+					Zone(id, false);
+				stand = Place<CampingGasZone>("Stand", s => {
+					s.mID = "stand";
+					s.mShowAid = false;
+					s.gameObject.AddComponent<BoxCollider>();
+					s.mHirviendo = Sprite("Boiling", s.transform);
+					s.mPopcorn = Sprite("Popcorn", s.transform);
+					s.mMakePopCornPhraseID = 1010001;
+					s.mGasCanister = Zone("gas", true);
+					s.mGasCanisterLit = Zone("gasLit", false);
+				});
+			}, Event(1, new LevelAction("Stand/CampingGasStandDropObjectTrigger/CornRests")));
+			GameData.SetVariable("loopMelLadron_2");
+
+			int ended = 0;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended++);
+			Engine.Run(0.5f);
+			Assert.Equal(1, ended);
+			Assert.True(stand.DropInventoryObject(matches, matches.GetInventoryIndex()));
+			Engine.Run(10f);
+
+			Assert.Equal(1, ended);
+			Assert.True(InteractiveZone.GetZoneVisibility("bolPalomitas_2"));
+			Assert.Contains("text: Popcorn!", lines);
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 

@@ -209,7 +209,8 @@ public class CampingGasZone : InteractiveZone
     {
         this.mPopcorn.animationCompleteDelegate = null;
         
-        this.mvCallback();
+        if (this.mvCallback != null)
+            this.mvCallback();
     }
     
     private IEnumerator RunPickUp()
@@ -246,6 +247,8 @@ public class CampingGasZone : InteractiveZone
             
             yield return new WaitForSeconds(1.0f);
             
+            // No event waits for this popcorn: the one that put the corn here was called back then.
+            this.mvCallback = null;
             this.StartCoroutine("PalomitasDelay");
             
             yield return new WaitForSeconds(0.2f);
