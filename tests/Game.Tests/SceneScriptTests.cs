@@ -376,8 +376,8 @@ namespace Game.Tests
 			}
 		}
 
-		// The camping gas lit over the corn left on its stand: the corn pops and Randal says his line; the event that put the
-		// corn there was called back when it did, and is not called again when the popcorn is done.
+		// The camping gas lit over the corn left on its stand: the corn pops and Randal says his line, then the player has the
+		// input back; the event that put the corn there was called back when it did, and is not called again.
 		[Fact]
 		public void GasLitOverLeftCornPopsItWithoutCallingThePutBackAgain()
 		{
@@ -414,6 +414,7 @@ namespace Game.Tests
 			Assert.Equal(1, ended);
 			Assert.True(InteractiveZone.GetZoneVisibility("bolPalomitas_2"));
 			Assert.Contains("text: Popcorn!", lines);
+			Assert.False(InputManager.IsLocked(InputManager.LOCK_CHARACTER));
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 

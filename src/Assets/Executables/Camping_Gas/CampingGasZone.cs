@@ -242,7 +242,6 @@ public class CampingGasZone : InteractiveZone
         }
         else if (IZonesManager.GetIZonesManager().GetZone("bolRestosMaiz_2").mStatus)
         {
-            InputManager.Push(InputManager.LOCK_ACTION);
             StartCoroutine("DelayedSound", "Palomitas_0.1");
             
             yield return new WaitForSeconds(1.0f);
