@@ -418,6 +418,32 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// The cat on the ladder swings for as long as the level lasts, its sound at each swing down played at the effects
+		// volume: the cat's own volume stays as the scene set it.
+		[Fact]
+		public void LadderCatSwingsAtTheEffectsVolume()
+		{
+			List<string> lines = Start();
+			GameConfiguration.GetInstance();
+			GameConfiguration.SetFloat(SliderButton.GetConfigString(SliderButton.ButtonMode.FX), 0.5f);
+			LadderCat cat = null;
+			LoadLevel("alleyCat", () => cat = Place<LadderCat>("Cat", c => {
+				c.mID = "cat";
+				c.mShowAid = false;
+				c.gameObject.AddComponent<BoxCollider>();
+				c.gameObject.AddComponent<AudioSource>().volume = 0.8f;
+				c.mSound = new AudioClip { name = "swing.wav" };
+				c.mHeadKeys = Keys("Head", c.transform);
+				c.mTailKeys = Keys("Tail", c.transform);
+				c.mMinRandom = c.mMaxRandom = 0.1f;
+			}));
+			Engine.Run(5f);
+
+			Assert.True(lines.Count(l => l == "sound: swing.wav") >= 3);
+			Assert.Equal(0.8f, cat.audio.volume);
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();
@@ -461,6 +487,17 @@ namespace Game.Tests
 			clip.frames[2].triggerEvent = true;
 			clip.frames[2].eventInfo = eventInfo;
 			return clip;
+		}
+
+		// Keyframes a keyable element plays in a quarter of a second.
+		static KeyableElement Keys(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			KeyableElement keys = go.AddComponent<KeyableElement>();
+			keys.mKeyframes = new Keyframing.CustomAnimationKF { mCKF = new[] {
+				new Keyframing.CustomKeyFrame { mScale = Vector3.one }, new Keyframing.CustomKeyFrame { mScale = Vector3.one }, new Keyframing.CustomKeyFrame { mRotation = new Vector3(0f, 0f, 10f), mScale = Vector3.one } } };
+			return keys;
 		}
 
 		static NPC Npc(string id)

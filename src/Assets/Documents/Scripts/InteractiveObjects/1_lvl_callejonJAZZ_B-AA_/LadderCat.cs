@@ -128,8 +128,7 @@ public class LadderCat : InteractiveZone
 				mHeadKeys.Play();
 				mTailKeys.Play(PlayAnimation);	
 			}
-			audio.volume *= SoundReference.GetVolume(SoundReference.SourceType.FX);
-			audio.PlayOneShot(mSound);
+			audio.PlayOneShot(mSound, SoundReference.GetVolume(SoundReference.SourceType.FX));
 		}
 		else
 		{
