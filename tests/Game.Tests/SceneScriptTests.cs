@@ -444,6 +444,30 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// Randal hands Bruno the measuring tape: Bruno takes it at the frame of Randal's clip marked for it and plays his own
+		// clip; the event is called back once, when both have ended.
+		[Fact]
+		public void BrunoTakesTheTapeAndTheEventIsCalledBackOnce()
+		{
+			List<string> lines = Start();
+			LoadLevel("prisonYard", () => Place<BrunosTest>("Bruno", b => {
+				b.mBrunoRandalAnimatedSprite = Sprite("RandalGives", b.transform);
+				b.mBrunoRandalAnimatedSprite.anim.clips = new[] { Clip("Give", "brunoMetro") };
+				b.mRandalGivesMeasureTapeAnimationName = "Give";
+				b.mBrunoAnimatedSprite = Sprite("BrunoTakes", b.transform);
+				b.mBrunoReceivesMeasureTapeAnimationName = "Take";
+				b.mBrunoNPC = Npc("bruno");
+			}), Event(1, new LevelAction("Bruno/RunRandalGivesMeasureTapeToBruno")));
+
+			int ended = 0;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended++);
+			Engine.Run(4f);
+
+			Assert.Equal(1, ended);
+			Assert.True(InteractiveZone.GetZoneVisibility("bruno"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();

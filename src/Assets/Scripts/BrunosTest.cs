@@ -23,6 +23,7 @@ public class BrunosTest : MonoBehaviour
 	private bool mvLuckTestVariableValue; // Si true, el test se ha superado
 
 	private MultiplexedAnimation.Callback mvCallback;
+	private int mvAnimationsEnded; // Randal's and Bruno's clips in a hand-over: the event goes on when both have ended
 
 	public void RunCheckBrunoTests(MessageInfo.MessageParameters parameters)
 	{
@@ -66,6 +67,7 @@ public class BrunosTest : MonoBehaviour
 	public void RunRandalGivesMeasureTapeToBruno(MessageInfo.MessageParameters parameters)
 	{
 		mvCallback = parameters.mCallback;
+		mvAnimationsEnded = 0;
 		CharacterController2D.GetCharacter().FastPuppetSwitch(false);
 		CharacterController2D.GetCharacter().SetRendererStatus(false);
 
@@ -113,12 +115,14 @@ public class BrunosTest : MonoBehaviour
 		mBrunoNPC.SetStatus(true);
 		mBrunoNPC.SetVisibility (true);
 
-		mvCallback();
+		if(++mvAnimationsEnded == 2)
+			mvCallback();
 	}
 	
 	public void RunRandalGivesLuckSoupToBruno(MessageInfo.MessageParameters parameters)
 	{
 		mvCallback = parameters.mCallback;
+		mvAnimationsEnded = 0;
 		CharacterController2D.GetCharacter().FastPuppetSwitch(false);
 		CharacterController2D.GetCharacter().SetRendererStatus(false);
 		
@@ -183,7 +187,8 @@ public class BrunosTest : MonoBehaviour
 		mBrunoNPC.SetStatus(true);
 		mBrunoNPC.SetVisibility (true);
 
-		mvCallback();
+		if(++mvAnimationsEnded == 2)
+			mvCallback();
 	}
 
 	private IEnumerator RotateRandal()
@@ -193,7 +198,8 @@ public class BrunosTest : MonoBehaviour
 
 		yield return new WaitForSeconds(0.1f);
 		CharacterController2D.GetCharacter().FastPuppetSwitch(true);
-		mvCallback();
+		if(++mvAnimationsEnded == 2)
+			mvCallback();
 	}
 
     public void VideoRocky(MessageInfo.MessageParameters parameters)
