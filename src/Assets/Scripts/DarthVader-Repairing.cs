@@ -19,11 +19,11 @@ public class DarthVaderRepairing : MonoBehaviour {
 
     public void RunDarthVaderRepairsTheRadio(MessageInfo.MessageParameters parameters)
     {
-        bool DestornilladorEntregado = GameData.IsSetVariable("SoldadorEntregadoVader_4");
-        bool PilasEntregadas = GameData.IsSetVariable("DestornilladorEntregadoVader_4");
+        bool SoldadorEntregado = GameData.IsSetVariable("SoldadorEntregadoVader_4");
+        bool DestornilladorEntregado = GameData.IsSetVariable("DestornilladorEntregadoVader_4");
 
         mCallback = parameters.mCallback;
-        if (DestornilladorEntregado && PilasEntregadas)
+        if (SoldadorEntregado && DestornilladorEntregado)
         {
             
             GameData.SetVariable("VaderNecesitaPilas_4");
