@@ -27,35 +27,35 @@ public class PsiquiatristAnimations : MonoBehaviour
 
     public void TakeBussinessCard(MessageInfo.MessageParameters parameters)
     {
-        this.mCardCallback = parameters.mCallback;
-        this.mRandalSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.TakeBussinessCardCompleted);
-        this.mRandalSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.TakeBussinessCardEvent);
-        this.mRandalSprite.renderer.enabled = true;
-        this.mRandalSprite.Play("PsiquiatraTarjeta");
-        this.mRandalNPC.SetActive(false);
-        this.mRandalSentado.SetActive(false);
+        mCardCallback = parameters.mCallback;
+        mRandalSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(TakeBussinessCardCompleted);
+        mRandalSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(TakeBussinessCardEvent);
+        mRandalSprite.renderer.enabled = true;
+        mRandalSprite.Play("PsiquiatraTarjeta");
+        mRandalNPC.SetActive(false);
+        mRandalSentado.SetActive(false);
     }
 
     public void TakeBussinessCardEvent(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
     {
-        this.mRandalSprite.animationEventDelegate = null;
-        SoundReference.Play("Coger", null);
+        mRandalSprite.animationEventDelegate = null;
+        SoundReference.Play("Coger");
     }
 
     public void TakeBussinessCardCompleted(tk2dAnimatedSprite sprite, int id)
     {
-        this.mRandalSprite.animationCompleteDelegate = null;
-        this.mRandalSprite.renderer.enabled = false;
-        this.mRandalSentado.SetActive(true);
-        this.mRandalNPC.SetActive(true);
-        this.mCardCallback();
+        mRandalSprite.animationCompleteDelegate = null;
+        mRandalSprite.renderer.enabled = false;
+        mRandalSentado.SetActive(true);
+        mRandalNPC.SetActive(true);
+        mCardCallback();
     }
 
     public void StartRorschach(MessageInfo.MessageParameters parameters)
     {
         InputManager.Push(0);
-        this.mCallback = new MultiplexedAnimation.Callback(this.ShowTestCallback);
-        this.ShowImage();
+        mCallback = new MultiplexedAnimation.Callback(ShowTestCallback);
+        ShowImage();
         parameters.mCallback();
     }
 
@@ -68,61 +68,61 @@ public class PsiquiatristAnimations : MonoBehaviour
     {
         IZonesManager.SetZoneVisibility("Dr Johnson_3", false);
         IZonesManager.SetZoneStatus("Dr Johnson_3", false);
-        this.PsiquiatraAnimations.renderer.enabled = true;
-        this.PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteDelegateShowImage);
-        this.PsiquiatraAnimations.Play("PsiquiatraSacarImagen");
-        SoundReference.Play("tarjetas", null);
+        PsiquiatraAnimations.renderer.enabled = true;
+        PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteDelegateShowImage);
+        PsiquiatraAnimations.Play("PsiquiatraSacarImagen");
+        SoundReference.Play("tarjetas");
     }
 
     private void CompleteDelegateShowImage(tk2dAnimatedSprite sprite, int id)
     {
-        if (this.mCallback == null)
+        if (mCallback == null)
         {
             return;
         }
-        this.mCallback();
-        this.mCallback = null;
-        this.PsiquiatraAnimations.animationCompleteDelegate = null;
+        mCallback();
+        mCallback = null;
+        PsiquiatraAnimations.animationCompleteDelegate = null;
     }
 
     public void RunPsiquiatraShowsRorschach(MessageInfo.MessageParameters parameters)
     {
-        this.mCallback = new MultiplexedAnimation.Callback(this.ShowTestCallback);
-        this.ShowImage();
+        mCallback = new MultiplexedAnimation.Callback(ShowTestCallback);
+        ShowImage();
         parameters.mCallback();
     }
 
     public void FinishedCallback(bool cancelled)
     {
         InputManager.Pop();
-        GameData.ChangeLevel(this.mNextLevel, true, null, 0f);
+        GameData.ChangeLevel(mNextLevel, true, null, 0f);
     }
 
     public void RunTakeAnotherImage(MessageInfo.MessageParameters parameters)
     {
-        this.mvIsWriting = false;
-        this.mCallback = parameters.mCallback;
-        this.roschachTest.ReturnMainCamera();
-        this.PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.RunTakeAnotherImageCallback);
-        this.PsiquiatraAnimations.Play("PsiquiatraSacarImagenInv");
+        mvIsWriting = false;
+        mCallback = parameters.mCallback;
+        roschachTest.ReturnMainCamera();
+        PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(RunTakeAnotherImageCallback);
+        PsiquiatraAnimations.Play("PsiquiatraSacarImagenInv");
     }
 
     public void RunTakeAnotherImageCallback(tk2dAnimatedSprite sprite, int id)
     {
-        this.PsiquiatraAnimations.renderer.enabled = false;
+        PsiquiatraAnimations.renderer.enabled = false;
         IZonesManager.SetZoneVisibility("Dr Johnson_3", true);
         IZonesManager.SetZoneStatus("Dr Johnson_3", true);
-        this.mCallback();
-        this.mCallback = null;
-        this.PsiquiatraAnimations.animationCompleteDelegate = null;
-        if (this.roschachTest.IsLastIndex())
+        mCallback();
+        mCallback = null;
+        PsiquiatraAnimations.animationCompleteDelegate = null;
+        if (roschachTest.IsLastIndex())
         {
             if (Inventory.GetInstance().GotObject(367))
             {
                 IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
                 IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
                 GameData.SetVariable("PisquiatraTerminadoTest_3");
-                Persistence.GetEvent(701340).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FinishedCallback), null);
+                Persistence.GetEvent(701340).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(FinishedCallback), null);
             }
             else
             {
@@ -133,31 +133,31 @@ public class PsiquiatristAnimations : MonoBehaviour
 
     public void RunDocWrites(MessageInfo.MessageParameters parameters)
     {
-        this.mvIsWriting = true;
-        this.mCallback = parameters.mCallback;
-        this.roschachTest.ReturnMainCamera();
-        this.roschachTest.RepeatTest();
-        this.mButtonSave.SetActive(false);
+        mvIsWriting = true;
+        mCallback = parameters.mCallback;
+        roschachTest.ReturnMainCamera();
+        roschachTest.RepeatTest();
+        mButtonSave.SetActive(false);
         InputManager.Push(InputManager.LOCK_GUI);
         IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
         IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
-        SpeakingEntityListener.SNewSpeaker(this.mPsyquiatrist);
-        this.PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.RunDocWritesCallback);
-        this.PsiquiatraAnimations.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.RunDocWritesEvent);
-        this.PsiquiatraAnimations.Play("PsiquiatraEscribir");
+        SpeakingEntityListener.SNewSpeaker(mPsyquiatrist);
+        PsiquiatraAnimations.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(RunDocWritesCallback);
+        PsiquiatraAnimations.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(RunDocWritesEvent);
+        PsiquiatraAnimations.Play("PsiquiatraEscribir");
     }
 
     public void RunDocWritesEvent(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
     {
         if (frame.eventInfo == "escribir")
         {
-            SoundReference.Play("TOMAR NOTAS", null);
+            SoundReference.Play("TOMAR NOTAS");
         }
     }
 
     public void RunDocWritesCallback(tk2dAnimatedSprite sprite, int id)
     {
-        base.StartCoroutine("RestartTest");
+        StartCoroutine("RestartTest");
     }
 
     private IEnumerator RestartTest()
@@ -178,15 +178,14 @@ public class PsiquiatristAnimations : MonoBehaviour
         TextUI.sInstance.SetStatus(false, true);
         ActionManager.AbortRunningActions(IAction.SkipMode.CLICK);
         yield return new WaitForSeconds(0.1f);
-        this.mButtonSave.SetActive(true);
+        mButtonSave.SetActive(true);
         InputManager.Pop();
-        this.PsiquiatraAnimations.renderer.enabled = false;
+        PsiquiatraAnimations.renderer.enabled = false;
         IZonesManager.SetZoneVisibility("Dr Johnson_3", true);
         IZonesManager.SetZoneStatus("Dr Johnson_3", true);
         yield return null;
-        this.mCallback();
-        this.mCallback = null;
-        this.PsiquiatraAnimations.animationCompleteDelegate = null;
-        yield break;
+        mCallback();
+        mCallback = null;
+        PsiquiatraAnimations.animationCompleteDelegate = null;
     }
 }

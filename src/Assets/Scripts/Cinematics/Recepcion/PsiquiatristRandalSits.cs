@@ -8,16 +8,16 @@ public class PsiquiatristRandalSits : MonoBehaviour
 
     public void RunRandalSit(MessageInfo.MessageParameters parameters)
     {
-        this.mCallback = parameters.mCallback;
+        mCallback = parameters.mCallback;
         CharacterController2D.GetCharacter().SetRendererStatus(false);
         CharacterController2D.GetCharacter().SetStatus(false);
         CharacterController2D.GetCharacter().SetSwitchLock(true);
-        if (this.RandalSienta != null)
+        if (RandalSienta != null)
         {
-            this.RandalSienta.renderer.enabled = true;
-            this.RandalSienta.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteDelegateRandalSienta);
-            this.RandalSienta.Play("PsiquiatraSentarse");
-            SoundReference.Play("SENTARSE EN SILLON", null);
+            RandalSienta.renderer.enabled = true;
+            RandalSienta.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteDelegateRandalSienta);
+            RandalSienta.Play("PsiquiatraSentarse");
+            SoundReference.Play("SENTARSE EN SILLON");
         }
     }
 
@@ -25,6 +25,6 @@ public class PsiquiatristRandalSits : MonoBehaviour
     {
         IZonesManager.SetZoneStatus("Randal_Psiquiatra3", true);
         IZonesManager.SetZoneVisibility("Randal_Psiquiatra3", true);
-        this.mCallback();
+        mCallback();
     }
 }

@@ -14,29 +14,26 @@ public class RorschachTest : AnimationClass
 
     public override void PlayAnimationClass(CharacterCinematicControl.Callback callback = null)
     {
-        this.mpCallback = callback;
+        mpCallback = callback;
         InputManager.FreeSuperLock("Theater");
-        int num = this.currentTest % 5;
-        this.currentTest = num;
-        UnityEngine.GameObject[] array = this.roscharchImages;
-        for (int i = 0; i < array.Length; i++)
+        currentTest = currentTest % 5;
+        foreach (GameObject image in roscharchImages)
         {
-            UnityEngine.GameObject gameObject = array[i];
-            gameObject.SetActive(false);
+            image.SetActive(false);
         }
-        this.roscharchImages[this.currentTest].SetActive(true);
-        this.ChangeNPCsToCinematic();
+        roscharchImages[currentTest].SetActive(true);
+        ChangeNPCsToCinematic();
         InputManager.Push(InputManager.LOCK_TOTAL);
-        DialogManager.ShowDialog(this.dialogIDs[this.currentTest], true, null);
-        this.currentTest++;
+        DialogManager.ShowDialog(dialogIDs[currentTest], true, null);
+        currentTest++;
     }
 
     public void ReturnMainCamera()
     {
-        this.ChangeNPCsToScene();
+        ChangeNPCsToScene();
         InputManager.SuperLock("Theater");
-        this.mpCallback();
-        this.mpCallback = null;
+        mpCallback();
+        mpCallback = null;
     }
 
     private void ChangeNPCsToCinematic()
@@ -57,16 +54,16 @@ public class RorschachTest : AnimationClass
         IZonesManager.SetZoneStatus("Dr Johnson_Rorschach_3", false);
         IZonesManager.SetZoneVisibility("Randal_Rorschach_3", false);
         IZonesManager.SetZoneStatus("Randal_Rorschach_3", false);
-        SpeakingEntityListener.SNewSpeaker(this.mRandalEyesTarget);
+        SpeakingEntityListener.SNewSpeaker(mRandalEyesTarget);
     }
 
     public void RepeatTest()
     {
-        this.currentTest--;
+        currentTest--;
     }
 
     public bool IsLastIndex()
     {
-        return this.currentTest == this.roscharchImages.Length;
+        return currentTest == roscharchImages.Length;
     }
 }
