@@ -24,45 +24,44 @@ public class SallyPasaBirras : MonoBehaviour
 
     private void Awake()
     {
-        this.SetPasaBirrasVisibility(false);
-        this.mSprite = base.GetComponent<tk2dAnimatedSprite>();
-        this.mFacialExpression.Startup();
+        SetPasaBirrasVisibility(false);
+        mSprite = GetComponent<tk2dAnimatedSprite>();
+        mFacialExpression.Startup();
     }
 
     public void SetPasaBirrasVisibility(bool visibility)
     {
-        base.renderer.enabled = visibility;
-        this.mHead.renderer.enabled = false;
-        Renderer[] componentsInChildren = base.GetComponentsInChildren<Renderer>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        renderer.enabled = visibility;
+        mHead.renderer.enabled = false;
+        foreach (Renderer r in GetComponentsInChildren<Renderer>())
         {
-            componentsInChildren[i].enabled = visibility;
+            r.enabled = visibility;
         }
     }
 
     public void Play(tk2dAnimatedSprite.AnimationCompleteDelegate callback)
     {
-        this.mFacialExpression.mEyelids.MoveTopEyelid(0.7f, 40f);
-        this.mvCallback = callback;
-        this.mSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteDelegate);
-        this.mSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.EventDelegate);
-        this.mSprite.Play();
-        this.mHead.GetComponent<KeyableElement>().Play(null);
-        this.mMattCogeBirra.Play(null);
-        this.mRandalCerveza.renderer.enabled = false;
-        this.mRandalCogeBirra.gameObject.SetActive(true);
-        this.mRandalCogeBirra.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.RandalComplete);
-        this.mRandalArms.renderer.enabled = false;
-        this.mRandalCogeBirra.Play();
-        this.mRandalBody.SetRenderStatus(false);
+        mFacialExpression.mEyelids.MoveTopEyelid(0.7f, 40f);
+        mvCallback = callback;
+        mSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteDelegate);
+        mSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(EventDelegate);
+        mSprite.Play();
+        mHead.GetComponent<KeyableElement>().Play(null);
+        mMattCogeBirra.Play(null);
+        mRandalCerveza.renderer.enabled = false;
+        mRandalCogeBirra.gameObject.SetActive(true);
+        mRandalCogeBirra.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(RandalComplete);
+        mRandalArms.renderer.enabled = false;
+        mRandalCogeBirra.Play();
+        mRandalBody.SetRenderStatus(false);
     }
 
     public void RandalComplete(tk2dAnimatedSprite sprite, int id)
     {
-        this.mRandalBody.SetRenderStatus(true);
-        this.mRandalCerveza.renderer.enabled = true;
-        this.mRandalCogeBirra.gameObject.SetActive(false);
-        this.mRandalCerveza.SetSprite("jarra llena");
+        mRandalBody.SetRenderStatus(true);
+        mRandalCerveza.renderer.enabled = true;
+        mRandalCogeBirra.gameObject.SetActive(false);
+        mRandalCerveza.SetSprite("jarra llena");
     }
 
     public void EventDelegate(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int nr)
@@ -70,16 +69,16 @@ public class SallyPasaBirras : MonoBehaviour
         if (frame.eventInfo == "deslizarJarra")
         {
             SoundReference.SoundConfigs config = SoundReference.GetConfig("deslizarJarra");
-            base.audio.clip = config.mClip;
-            base.audio.loop = false;
-            base.audio.volume = config.mVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
-            base.audio.Play();
+            audio.clip = config.mClip;
+            audio.loop = false;
+            audio.volume = config.mVolume * SoundReference.GetVolume(SoundReference.SourceType.FX);
+            audio.Play();
         }
     }
 
     public void CompleteDelegate(tk2dAnimatedSprite sprite, int id)
     {
-        base.audio.clip = null;
-        this.mvCallback(sprite, id);
+        audio.clip = null;
+        mvCallback(sprite, id);
     }
 }
