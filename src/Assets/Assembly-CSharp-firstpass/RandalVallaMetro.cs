@@ -23,46 +23,46 @@ public class RandalVallaMetro : AnimationClass
 
 	public void CinematicAnimationClassStartup()
 	{
-		this.mvSprite = base.GetComponent<tk2dAnimatedSprite>();
+		mvSprite = GetComponent<tk2dAnimatedSprite>();
 	}
 
 	public override void PlayAnimationClass(CharacterCinematicControl.Callback callback = null)
 	{
 		InputManager.Lock(0);
-		this.mvCallback = callback;
-		this.mvSprite.transform.localScale = new Vector3(this.mScale, this.mScale, this.mScale);
-		if (!GameData.IsSetVariable("PuzzleBettyPegamento"))
+		mvCallback = callback;
+		mvSprite.transform.localScale = new Vector3(mScale, mScale, mScale);
+		if (!GameData.IsSetVariable(kPuzzleVariable))
 		{
-			this.mvSprite.Play(RandalVallaMetro.kRandalIntentoVallaAnimationName);
-			this.mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteIntentoCallback);
+			mvSprite.Play(kRandalIntentoVallaAnimationName);
+			mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteIntentoCallback);
 			CharacterController2D.sInstance.SetTalkDirection(Controller2D.TalkDirection.FRONT_RIGHT, false);
-			base.StartCoroutine("IntentoCoroutine");
+			StartCoroutine("IntentoCoroutine");
 		}
 		else
 		{
 			Camera2D.sInstance.mBounds.y = 1103f;
 			Camera2D.sInstance.SwitchToCinematic();
-			CinematicCamera.sInstance.MoveWithEasing(new Vector3(1103f, 0f, -10f), 2f, default(Vector2), 0.1f, 0.7f, null);
-			this.mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.CompleteCallback);
-			this.mvSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.EventCallback);
-			this.mvSprite.Play(RandalVallaMetro.kRandalVallaAnimationName);
-			base.transform.position += this.mSpriteOffset;
+			CinematicCamera.sInstance.MoveWithEasing(new Vector3(1103f, 0f, -10f), 2f, Vector2.zero, 0.1f, 0.7f, null);
+			mvSprite.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteCallback);
+			mvSprite.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(EventCallback);
+			mvSprite.Play(kRandalVallaAnimationName);
+			transform.position += mSpriteOffset;
 		}
 	}
 
 	private IEnumerator IntentoCoroutine()
 	{
-		yield return new WaitForSeconds(this.mDelayForBettyComplaint);
+		yield return new WaitForSeconds(mDelayForBettyComplaint);
 		AudioSource source = null;
 		Vector2 phraseValues = DialogAction.ShowPhrase(112606L, true, true, ref source, null, false, true, true, false, 0.1f, true);
 		yield return new WaitForSeconds(phraseValues.y);
 		
 		TextUI.sInstance.SetStatusSingle(false, (int)phraseValues.x, true, true);
-		while (!this.mAnimationCompleted)
+		while (!mAnimationCompleted)
 		{
 			yield return null;
 		}
-		this.mAnimationCompleted = false;
+		mAnimationCompleted = false;
 		CharacterController2D.sInstance.SwitchToTalk(IEvent.EventMode.TALK, null, null);
 		yield return new WaitForSeconds(0.1f);
 		phraseValues = DialogAction.ShowPhrase(112607L, true, true, ref source, null, false, true, true, false, 0.1f, true);
@@ -72,7 +72,6 @@ public class RandalVallaMetro : AnimationClass
 		CharacterController2D.sInstance.SwitchToTalk(IEvent.EventMode.TALK, null, null);
 		yield return new WaitForSeconds(0.1f);
 		InputManager.FreeLock();
-		yield break;
 	}
 
 	public void EventCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
@@ -80,69 +79,66 @@ public class RandalVallaMetro : AnimationClass
 		string eventInfo = frame.eventInfo;
 		if (eventInfo == "saltar")
 		{
-			SoundReference.Play("SaltaMetro", null);
+			SoundReference.Play("SaltaMetro");
 		}
 		else if (eventInfo == "caer")
 		{
-			SoundReference.Play("CaerMetro", null);
+			SoundReference.Play("CaerMetro");
 		}
 		else
 		{
-			this.mDoorSprite.Play();
-			this.mMurrayDoor.Play();
-			SoundReference.Play("PuertaMurray", null);
-			base.StartCoroutine("MoveMurray");
-			base.StartCoroutine("MurrayTalk");
+			mDoorSprite.Play();
+			mMurrayDoor.Play();
+			SoundReference.Play("PuertaMurray");
+			StartCoroutine("MoveMurray");
+			StartCoroutine("MurrayTalk");
 		}
 	}
 
 	private IEnumerator MurrayTalk()
 	{
-		yield return new WaitForSeconds(this.mMurrayPhraseDelay);
+		yield return new WaitForSeconds(mMurrayPhraseDelay);
 		AudioSource source = null;
 		Vector2 parameters = DialogAction.ShowPhrase(112609L, true, true, ref source, null, false, true, true, false, 0.1f, true);
 		yield return new WaitForSeconds(parameters.y);
 		
-		yield break;
 	}
 
 	private IEnumerator MoveMurray()
 	{
-		Vector3 position = this.mMurrayDoor.transform.position;
+		Vector3 position = mMurrayDoor.transform.position;
 		while (position.z > 814f)
 		{
 			position.z -= Time.deltaTime * 10f;
-			this.mMurrayDoor.transform.position = position;
+			mMurrayDoor.transform.position = position;
 			yield return null;
 		}
-		yield break;
 	}
 
 	public void CompleteCallback(tk2dAnimatedSprite sprite, int id)
 	{
-		if (this.mvCallback != null)
+		if (mvCallback != null)
 		{
-			this.mvCallback();
+			mvCallback();
 		}
 		SecondaryCamera.sInstance.FadeOut(1f, null);
-		base.StartCoroutine("FinishCoroutine");
+		StartCoroutine("FinishCoroutine");
 	}
 
 	private IEnumerator FinishCoroutine()
 	{
 		yield return new WaitForSeconds(1f);
-		GameData.GetInstance().LoadLevel(this.mNextLevel, false);
-		yield break;
+		GameData.GetInstance().LoadLevel(mNextLevel, false);
 	}
 
 	public void CompleteIntentoCallback(tk2dAnimatedSprite sprite, int id)
 	{
-		if (this.mvCallback != null)
+		if (mvCallback != null)
 		{
-			this.mvCallback();
+			mvCallback();
 		}
-		this.mRandalRenderer.enabled = true;
-		this.mvSprite.renderer.enabled = false;
-		this.mAnimationCompleted = true;
+		mRandalRenderer.enabled = true;
+		mvSprite.renderer.enabled = false;
+		mAnimationCompleted = true;
 	}
 }
