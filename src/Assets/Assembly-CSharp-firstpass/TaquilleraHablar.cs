@@ -163,7 +163,7 @@ public class TaquilleraHablar : LevelChangeListener
 		{
 			position.x += Time.deltaTime * this.mSpeedX;
 			offsetY -= this.mSpeedY * Time.deltaTime;
-			position.y = originalY + Mathf.Sin(elapsedTime * this.mF + 3.1415927f) * this.mA + offsetY;
+			position.y = originalY + Mathf.Sin(elapsedTime * this.mF + Mathf.PI) * this.mA + offsetY;
 			base.transform.position = position;
 			yield return null;
 			elapsedTime = Time.time - startTime;
@@ -190,7 +190,7 @@ public class TaquilleraHablar : LevelChangeListener
 			offsetY += this.mSpeedY2 * Time.deltaTime;
 			if (position.y < originalY)
 			{
-				position.y =  originalY + Mathf.Sin(elapsedTime * this.mF + 3.1415927f) * this.mA + offsetY;
+				position.y =  originalY + Mathf.Sin(elapsedTime * this.mF + Mathf.PI) * this.mA + offsetY;
 			}
 			if (position.y > originalY)
 			{

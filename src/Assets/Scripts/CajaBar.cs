@@ -134,7 +134,7 @@ public class CajaBar : CursorEventListener
 	public void EnterFinished(tk2dAnimatedSprite sprite, int id)
 	{
 		InputManager.FreeSuperLock("EnterTheBox");
-		InputManager.Push(101);
+		InputManager.Push(InputManager.LOCK_IZONE_STATIC_CONV);
 		Cursor.SetCursorEventListener(this);
 		StartCoroutine("BoxControl");
 	}
