@@ -33,41 +33,41 @@ public class CinematicAnimations_BarToilet_5 : MonoBehaviour
 		}
 		else if (frame.eventInfo.Equals("manchaB"))
 		{
-			SoundReference.Play("SalpiconSuelo", null);
+			SoundReference.Play("SalpiconSuelo");
 			mManchaB.SetStatus(true);
 			mManchaB.SetVisibility(true);
 		}
 		else if (frame.eventInfo.Equals("sacudida"))
 		{
-			SoundReference.Play("sacudidaTarjeta", null);
+			SoundReference.Play("sacudidaTarjeta");
 		}
 		else if( frame.eventInfo == "ponerGuante")
 		{
-			SoundReference.Play("Poner guante", null);
+			SoundReference.Play("Poner guante");
 		}
 		else if( frame.eventInfo == "rebuscando")
 		{
-			SoundReference.Play("Rebuscar vomito", null);
+			SoundReference.Play("Rebuscar vomito");
 		}
 		else if( frame.eventInfo == "salpicon")
 		{
-			SoundReference.Play("Salpicon", null);
+			SoundReference.Play("Salpicon");
 		}
 		else if( frame.eventInfo == "quitarGuante")
 		{
-			SoundReference.Play("Quitar guante", null);
+			SoundReference.Play("Quitar guante");
 		}
 		else if( frame.eventInfo == "salpiconGuante")
 		{
-			SoundReference.Play("Salpicon guante", null);
+			SoundReference.Play("Salpicon guante");
 		}
 		else if( frame.eventInfo == "guardaTarjeta")
 		{
-			SoundReference.Play("guardaTarjeta", null);
+			SoundReference.Play("guardaTarjeta");
 		}
 		else if( frame.eventInfo == "sacarTarjeta")
 		{
-			SoundReference.Play("SacarTarjeta", null);
+			SoundReference.Play("SacarTarjeta");
 		}
 	}
 
@@ -95,7 +95,7 @@ public class CinematicAnimations_BarToilet_5 : MonoBehaviour
 	{
 		if (frame.eventInfo == "destornillador")
 		{
-			SoundReference.Play("Destornillador", null);
+			SoundReference.Play("Destornillador");
 		}
 		else if (frame.eventInfo == "finDestornillador")
 		{

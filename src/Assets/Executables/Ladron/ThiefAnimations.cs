@@ -39,7 +39,6 @@ public class ThiefAnimations : MonoBehaviour
     {
         ObjectMovement om = new ObjectMovement(this.mSprite.transform, this.mDestination, 100.0f, 10.0f, false);
 
-        float scale = this.mSprite.transform.localScale.x;
         float startScale = this.mSprite.transform.localScale.x;
 
         float scaleDifference = this.mTargetScale - this.mSprite.transform.localScale.x;

@@ -174,7 +174,7 @@ public class BarIntroScript : MonoBehaviour
 		}
 		StopAllCoroutines();
 		Finish(true);
-		base.enabled = false;
+		enabled = false;
 		GameData.StatesClean(false, true);
 		SoundSystem.GetInstance().Next();
 	}
@@ -208,9 +208,9 @@ public class BarIntroScript : MonoBehaviour
 
 	private IEnumerator WaitForInit()
 	{
-		base.enabled = false;
+		enabled = false;
 		yield return new WaitForSeconds(0.2f);
-		base.enabled = true;
+		enabled = true;
 	}
 
 	public void ServirCervezaEvents(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int clipId)
@@ -525,11 +525,10 @@ public class BarIntroScript : MonoBehaviour
 
 	private IEnumerator Third()
 	{
-		float length = 0f;
 		CinematicInterface.PlayParameters p = default(CinematicInterface.PlayParameters);
 		p.text = "2";
 		p.vector1 = new Vector3(1f, 0f, 0f);
-		length = mRandal.Talk(-102291, null);
+		float length = mRandal.Talk(-102291, null);
 		yield return new WaitForSeconds(length - 0.5f);
 		mRandal.mBodyParts.mEyebrowControl.Play("CejasB");
 		mRandal.mBodyParts.mEyelidControl.MoveTopEyelid(0.8f, 0f);
@@ -774,15 +773,13 @@ public class BarIntroScript : MonoBehaviour
 	public void ShowSittingSally()
 	{
 		mSally.gameObject.SetActive(true);
-		MeshRenderer[] componentsInChildren = mSally.GetComponentsInChildren<MeshRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		foreach (MeshRenderer r in mSally.GetComponentsInChildren<MeshRenderer>())
 		{
-			componentsInChildren[i].enabled = false;
+			r.enabled = false;
 		}
-		componentsInChildren = mSally.mBodyParts.mBody.GetComponentsInChildren<MeshRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		foreach (MeshRenderer r in mSally.mBodyParts.mBody.GetComponentsInChildren<MeshRenderer>())
 		{
-			componentsInChildren[i].enabled = true;
+			r.enabled = true;
 		}
 	}
 
@@ -1016,7 +1013,7 @@ public class BarIntroScript : MonoBehaviour
 
 	private IEnumerator FinishCoroutine(bool skipped)
 	{
-		base.enabled = false;
+		enabled = false;
 		mSally.gameObject.SetActive(false);
 		mTextPrefab.GetComponent<Renderer>().enabled = false;
 		mSallyNPC_Standing.SetStatus(false);
