@@ -41,7 +41,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
+		// From 0 to 1, as Unity clamps it.
+		public float volume { get { return mvVolume; } set { mvVolume = Mathf.Clamp01(value); } }
 		public bool loop;
 		public bool mute;
 		public float pan;
@@ -51,6 +52,7 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		public bool playOnAwake = true;
 
+		private float mvVolume = 1f;
 		private bool mvPlaying;
 		private bool mvPaused;
 		private float mvStart;
