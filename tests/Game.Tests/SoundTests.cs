@@ -82,6 +82,19 @@ namespace Game.Tests
 			Assert.True(music.isPlaying);
 		}
 
+		// At the effects' full volume (1.3 with the compensation, which the source holds as 1), a sound with a fade-in
+		// still ends and calls back.
+		[Fact]
+		public void FadeInAtFullEffectsVolumeEnds()
+		{
+			StartLevel(null, () => ActionTests.Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
+				new SoundReference.SoundConfigs { mCode = "creak", mClip = Clip("creak.wav"), mAudioSource = r.gameObject.AddComponent<AudioSource>(), mFadeIn = 0.2f } }));
+			bool creaked = false;
+			SoundReference.Play("creak", () => creaked = true);
+			Engine.Run(1.5f);
+			Assert.True(creaked);
+		}
+
 		// A stinger (SoundSystem.MusicEvent, as the intro music and the cinematics play it) fades the track out, plays,
 		// with a fade-in or at once, locked against other music, then gives the track back.
 		[Theory]

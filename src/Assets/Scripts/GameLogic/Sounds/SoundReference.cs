@@ -286,7 +286,7 @@ public class SoundReference : MonoBehaviour
         float speed = soundConfig.Volume / soundConfig.mFadeIn;
         soundConfig.mAudioSource.volume = 0.0f;
         
-        while (soundConfig.mAudioSource.volume < soundConfig.Volume)
+        while (soundConfig.mAudioSource.volume < Mathf.Min(soundConfig.Volume, 1.0f))
         {
             soundConfig.mAudioSource.volume += speed * Time.deltaTime;
             yield return null;
