@@ -95,6 +95,28 @@ namespace Game.Tests
 			Assert.True(creaked);
 		}
 
+		// A scene skip while a sound action of SoundReference's waits stops the sound and goes on to the event's end.
+		[Fact]
+		public void SoundActionsSkip()
+		{
+			ActionTests.StartLevel("sounds", "", level => {
+				ActionTests.Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
+					new SoundReference.SoundConfigs { mCode = "creak", mClip = Clip("creak.wav"), mAudioSource = r.gameObject.AddComponent<AudioSource>() } });
+			}, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { ActionTests.Chain(
+				new SoundSystemAction(-1, "creak") { mEndWaitSeconds = 10f },
+				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "skipped" },
+				new ControlAction(ControlAction.Mode.SKIP_SCENE_END),
+				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "after" }) } });
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = true);
+			Engine.Run(0.5f);
+			new GameObject("Removal").AddComponent<ActionRemoval>();
+			Engine.Frame();
+
+			Assert.False(GameObject.Find("Sounds").audio.isPlaying);
+			Assert.True(GameData.IsSetVariable("skipped") && GameData.IsSetVariable("after") && ended);
+		}
+
 		// A stinger (SoundSystem.MusicEvent, as the intro music and the cinematics play it) fades the track out, plays,
 		// with a fade-in or at once, locked against other music, then gives the track back.
 		[Theory]

@@ -200,13 +200,20 @@ public class SoundSystemAction : IAction
         
         switch(mMode)
         {
-            case Mode.SOUND:     ReferenceKeeper refKeeper = ReferenceKeeper.GetInstance();
+            case Mode.SOUND:     if(mAudioSourceRef<=-1)
+                                 {
+                                     SoundReference.Stop(mAudioClipRef);
+                                     break;
+                                 }
+                                 ReferenceKeeper refKeeper = ReferenceKeeper.GetInstance();
                                  AudioSource source = refKeeper.GetSceneElement(mAudioSourceRef).audio;
                                  source.Stop();
                                  break;
             case Mode.MUSIC:     SoundSystem.sInstance.StopMusic();
                                  break;
-            case Mode.STOPSOUND: ReferenceKeeper refKeeper2 = ReferenceKeeper.GetInstance();
+            case Mode.STOPSOUND: if(mAudioSourceRef<=-1)
+                                     break;
+                                 ReferenceKeeper refKeeper2 = ReferenceKeeper.GetInstance();
                                  AudioSource source2 = refKeeper2.GetSceneElement(mAudioSourceRef).audio;
                                  source2.Stop();                                 
                                  break;
