@@ -95,24 +95,32 @@ namespace Game.Tests
 			Assert.True(creaked);
 		}
 
-		// A scene skip while a sound action of SoundReference's waits stops the sound and goes on to the event's end.
+		// Sound actions of a level's event: one on a scene's source plays again as loud (the source keeps its volume at
+		// effects below 1), and a scene skip while one of SoundReference's waits stops it and goes on to the event's end.
 		[Fact]
-		public void SoundActionsSkip()
+		public void SoundActionsPlayAgainAsLoudAndSkip()
 		{
 			ActionTests.StartLevel("sounds", "", level => {
+				ActionTests.Place<AudioSource>("Radio", Vector3.zero, s => s.volume = 0.8f);
+				ActionTests.Place<ReferenceKeeper>("References", Vector3.zero, r => { r.mSceneReferences = new int[] { 0 }; r.mSceneElements = new string[] { "Radio" }; });
 				ActionTests.Place<SoundReference>("Sounds", Vector3.zero, r => r.mSoundConfigs = new SoundReference.SoundConfigs[] {
+					new SoundReference.SoundConfigs { mCode = "click", mClip = Clip("click.wav") },
 					new SoundReference.SoundConfigs { mCode = "creak", mClip = Clip("creak.wav"), mAudioSource = r.gameObject.AddComponent<AudioSource>() } });
 			}, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { ActionTests.Chain(
+				new SoundSystemAction(0, "click"),
+				new SoundSystemAction(0, "click"),
 				new SoundSystemAction(-1, "creak") { mEndWaitSeconds = 10f },
 				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "skipped" },
 				new ControlAction(ControlAction.Mode.SKIP_SCENE_END),
 				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "after" }) } });
+			GameConfiguration.SetFloat(SliderButton.GetConfigString(SliderButton.ButtonMode.FX), 0.5f);
 			bool ended = false;
 			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = true);
 			Engine.Run(0.5f);
 			new GameObject("Removal").AddComponent<ActionRemoval>();
 			Engine.Frame();
 
+			Assert.Equal(0.8f, GameObject.Find("Radio").audio.volume);
 			Assert.False(GameObject.Find("Sounds").audio.isPlaying);
 			Assert.True(GameData.IsSetVariable("skipped") && GameData.IsSetVariable("after") && ended);
 		}

@@ -106,8 +106,7 @@ public class SoundSystemAction : IAction
         {
             AudioSource source = refKeeper.GetSceneElement(mAudioSourceRef).audio;
             AudioClip clip = SoundReference.GetSound(mAudioClipRef);                        
-            source.volume*= SoundReference.GetVolume(SoundReference.SourceType.FX);
-            source.PlayOneShot(clip);            
+            source.PlayOneShot(clip, SoundReference.GetVolume(SoundReference.SourceType.FX));            
         }
         else 
         {
