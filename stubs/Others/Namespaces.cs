@@ -1,4 +1,4 @@
-// Stand-ins for third-party namespaces that scripts import but don't use (PathologicalGames, PixelCrushers.DialogueSystem, ZPathFind, WW.UI) and for the WW logger.
+// Stand-ins for third-party namespaces that scripts import but don't use (PathologicalGames, PixelCrushers.DialogueSystem, WW.UI) and for the WW logger.
 // A namespace without types doesn't reach the assembly, so each holds one internal placeholder type.
 #pragma warning disable CS8981 // the logger is named "debug" by its callers
 using UnityEngine;
@@ -6,8 +6,6 @@ using UnityEngine;
 namespace PathologicalGames { internal class Placeholder { } }
 
 namespace PixelCrushers.DialogueSystem { internal class Placeholder { } }
-
-namespace ZPathFind { internal class Placeholder { } }
 
 namespace WW.UI { internal class Placeholder { } }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ZPathFind;
 
 public class TestController : MonoBehaviour
 {
