@@ -12,7 +12,7 @@ namespace Game.Tests
 	public class InputTests
 	{
 		// Reads the input once a frame as the scene scripts do (BoxController, NoteController, GameManager...)
-		// and notes every move and click it sees.
+		// and notes every move, click and line skip it sees.
 		class SceneReader : MonoBehaviour
 		{
 			public List<string> mSeen = new List<string>();
@@ -23,8 +23,9 @@ namespace Game.Tests
 				InputManager.UpdateInput();
 				Vector2 at = InputManager.GetMousePosition();
 				bool pressed = InputManager.IsLeftButtonPressed(0), released = InputManager.IsLeftButtonReleased(0), right = InputManager.IsRightButtonPressed(0);
-				if (at != mvLast || pressed || released || right)
-					mSeen.Add(Time.frameCount + " " + at + " " + pressed + released + right);
+				bool skip = InputManager.IsSkipPhrasePressed(0);
+				if (at != mvLast || pressed || released || right || skip)
+					mSeen.Add(Time.frameCount + " " + at + " " + pressed + released + right + skip);
 				mvLast = at;
 			}
 		}
@@ -39,6 +40,10 @@ namespace Game.Tests
 			Engine.Frame();
 			Engine.Frame();
 			Input.SetMouseButton(0, false);
+			Engine.Frame();
+			Input.SetKey(KeyCode.Comma, true);
+			Engine.Frame();
+			Input.SetKey(KeyCode.Comma, false);
 			Engine.Frame();
 			nextScene();
 			Input.SetMousePosition(new Vector3(640f, 100f, 0f));
@@ -103,7 +108,7 @@ namespace Game.Tests
 			while (Time.frameCount < frames)
 				Engine.Frame();
 
-			Assert.Equal(5, recorded.mSeen.Count);
+			Assert.Equal(6, recorded.mSeen.Count);
 			Assert.Equal(recorded.mSeen, replayed.mSeen);
 		}
 

@@ -55,6 +55,9 @@ public class InputMgrPlayer : InputManager
 
 	// Update Mouse Button states
 	public override void Update() {
+		// A skip lasts the frame of its step
+		mSkipPhrase = mSkipScene = false;
+
 		// Avanzar el evento
 		if (mpLastStep < mpSteps.Count) {
 			if (Time.time >= mpSteps[mpLastStep].mSeconds) {
@@ -109,7 +112,7 @@ public class InputMgrPlayer : InputManager
 		if (_IsLocked(lockNumber))
 			return false;
 		
-		return mSkipPhrase;
+		return mSkipPhrase || mvLeftButtonStates[0];
 	}
 	
 	protected override bool IIsSkipScenePressed(int lockNumber) {
