@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -126,6 +127,26 @@ namespace Game.Tests
 			Engine.Frame();
 			Assert.True(GameData.IsSetVariable("skipped") && GameData.IsSetVariable("after") && ended);
 			Assert.False(ActionManager.ActiveActionsExecuting());
+		}
+
+		// A level file read where decimals are written with a comma (a Spanish or German system): its vectors read back as
+		// Persistence wrote them.
+		[Fact]
+		public void LevelFileVectorsReadBackUnderACommaCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+			try
+			{
+				World.Start();
+				Load("decimals", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new NPCAction("bum", new Vector3(300.5f, -100.25f, 0f)) } });
+				Engine.Run(1f);
+				Assert.Equal(new Vector3(300.5f, -100.25f, 0f), ((NPCAction)Persistence.GetEvent(1).mSimultaneousActions[0]).mPosition);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

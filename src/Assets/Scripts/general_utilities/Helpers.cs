@@ -1,18 +1,19 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class Helpers
 {
 	public static Vector3 ParseVector3( string parameter )
 	{
 		string[] splitted = parameter.Split(' ');
-		return new Vector3(float.Parse(splitted[0]), float.Parse(splitted[1]), float.Parse(splitted[2]));
+		return new Vector3(float.Parse(splitted[0], CultureInfo.InvariantCulture), float.Parse(splitted[1], CultureInfo.InvariantCulture), float.Parse(splitted[2], CultureInfo.InvariantCulture));
 	}
 	
 	public static Vector2 ParseVector2( string parameter )
 	{
 		string[] splitted = parameter.Split(' ');
-		return new Vector2(float.Parse(splitted[0]), float.Parse(splitted[1]));
+		return new Vector2(float.Parse(splitted[0], CultureInfo.InvariantCulture), float.Parse(splitted[1], CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>
