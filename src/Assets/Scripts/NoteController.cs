@@ -228,7 +228,7 @@ public class NoteController : MonoBehaviour
         RaycastHit lHit;
 
         bool lClickedIZone = Physics.Raycast(lMousePosition, new Vector3(0.0f, 0.0f, 1.0f), out lHit, 1000.0f, (int)mLayerMask);
-        if (InputManager.IsLeftButtonPressed(0) == true && lClickedIZone == false)
+        if (InputManager.IsLeftButtonPressed(InputManager.LOCK_TOTAL) == true && lClickedIZone == false)
         {
             this.enabled = false;
 

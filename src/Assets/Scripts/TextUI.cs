@@ -128,7 +128,7 @@ public class TextUI : MonoBehaviour
                         }
                     }
                     mvColorChanged = true;
-                    if (InputManager.IsLeftButtonPressed(4))
+                    if (InputManager.IsLeftButtonPressed(InputManager.LOCK_DIALOG))
                     {
                         mIsShowingDialog = false;
                         SetStatus(false);
@@ -201,7 +201,7 @@ public class TextUI : MonoBehaviour
             lUpperRight.x - lLowerLeft.x, lUpperRight.y - lLowerLeft.y);
         }
         SetStatus(true);
-        InputManager.Push(4);
+        InputManager.Push(InputManager.LOCK_DIALOG);
         mIsShowingDialog = true;
         mvDialogCallback = dialogCallback;
     }
@@ -432,7 +432,7 @@ public class TextUI : MonoBehaviour
         else
         {
             DisableRenderers();
-            InputManager.RemoveMouseButtonEvents(4);
+            InputManager.RemoveMouseButtonEvents(InputManager.LOCK_DIALOG);
         }
         mvEnabled = status;
     }
@@ -460,7 +460,7 @@ public class TextUI : MonoBehaviour
         else
         {
             DisableRenderer(id);
-            InputManager.RemoveMouseButtonEvents(4);
+            InputManager.RemoveMouseButtonEvents(InputManager.LOCK_DIALOG);
         }
         // Set the whole status for enabling TextUI
         for (int i = 0; i < textMeshes.Length; i++)

@@ -29,7 +29,7 @@ public class InputAction : IAction
         base.Execute(eventMode, parentEventID, zone);
 
         if (mvLock)
-            InputManager.Lock(0);
+            InputManager.Lock(InputManager.LOCK_TOTAL);
         else
             InputManager.FreeLock();
 
@@ -44,7 +44,7 @@ public class InputAction : IAction
         base.SkipExecute();
 
         if (mvLock)
-            InputManager.Lock(0);
+            InputManager.Lock(InputManager.LOCK_TOTAL);
         else
             InputManager.FreeLock();
     }
