@@ -9,12 +9,9 @@ public class ClipRetriever
 		Object o = Resources.Load(path);
 		
 		if(o == null) {
-			if(o == null) {
-				return null;
-			}
+			return null;
 		}
 		
-		AudioClip clip = (AudioClip)o;
-		return clip;
+		return (AudioClip)o;
 	}
 }

@@ -5,9 +5,7 @@ public class DistanceGizmo : MonoBehaviour
   public float distance = 10.0f;
   void OnDrawGizmos() 
   {
-    float actualDistance = distance;
-    
     Gizmos.color = new Color(1, 1, 1, 0.5f);
-    Gizmos.DrawSphere(transform.position, actualDistance);
+    Gizmos.DrawSphere(transform.position, distance);
   }
 }

@@ -20,7 +20,7 @@ public class FootstepListener : MonoBehaviour {
 		}
 		mvStartVolume = mvAudioSource.volume;
 		
-		tk2dAnimatedSprite animSprite = (tk2dAnimatedSprite)gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite animSprite = gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
 		if (animSprite == null) {
 			return;
 		}
@@ -29,7 +29,7 @@ public class FootstepListener : MonoBehaviour {
 	
 	public void ChangeAnimationDelegate(Transform newAnimSprite) {
 		
-		tk2dAnimatedSprite animSprite = (tk2dAnimatedSprite)newAnimSprite.GetComponentInChildren<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite animSprite = newAnimSprite.GetComponentInChildren<tk2dAnimatedSprite>();
 		if (animSprite == null) {
 			return;
 		}
@@ -48,7 +48,7 @@ public class FootstepListener : MonoBehaviour {
 	
 	public void Restore() {
 		
-		tk2dAnimatedSprite animSprite = (tk2dAnimatedSprite)gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite animSprite = gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
 		animSprite.animationEventDelegate = AnimationEventDelegate;
 	}
 }
