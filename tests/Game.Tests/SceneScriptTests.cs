@@ -465,6 +465,38 @@ namespace Game.Tests
 
 			Assert.Equal(1, ended);
 			Assert.True(InteractiveZone.GetZoneVisibility("bruno"));
+		}
+
+		// The newspaper that an event shows (ControlAction SHOW_NEWSPAPER), with two newspapers carried and the effects at half
+		// volume: a click on the left arrow turns the page at half volume, each time it is shown; a click beside it closes it.
+		[Fact]
+		public void NewspaperTurnsItsPagesAtTheEffectsVolume()
+		{
+			List<string> lines = Start();
+			LoadLevel("kiosk", () => { }, Event(1, new ControlAction(ControlAction.Mode.SHOW_NEWSPAPER)));
+			GameConfiguration.SetFloat(SliderButton.GetConfigString(SliderButton.ButtonMode.FX), 0.5f);
+			NewspaperSpawn.AddNewspaper(1);
+			NewspaperSpawn.AddNewspaper(2);
+			GameData.SetVariable("NewspaperRead_1");
+			for (int i = 0; i < 2; i++)
+			{
+				Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+				Engine.Run(1.5f);
+				NewspaperController newspaper = NewspaperController.GetNewspaperController();
+				Input.SetMousePosition(newspaper.mCamera.WorldToScreenPoint(newspaper.mLeftArrow.transform.position));
+				Engine.Frame();
+				Input.SetMouseButton(0, true);
+				Engine.Frame();
+				Input.SetMouseButton(0, false);
+				Engine.Run(0.5f);
+				Assert.Equal(0.5f, newspaper.audio.volume);
+				Input.SetMousePosition(new Vector3(Screen.width * 0.95f, Screen.height * 0.9f, 0f));
+				Input.SetMouseButton(0, true);
+				Engine.Frame();
+				Input.SetMouseButton(0, false);
+				Engine.Run(1.5f);
+				Assert.False(newspaper.mCamera.enabled);
+			}
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 

@@ -68,6 +68,11 @@ public class NewspaperController : MonoBehaviour
 
     public delegate void Callback();
 
+    void Awake()
+    {
+        this.mvStartVolume = this.audio.volume;
+    }
+
     void Start()
     {
         if (this.mvActiveNewspapers == null)
@@ -134,8 +139,6 @@ public class NewspaperController : MonoBehaviour
         this.mvMinNewspaper = lMin;
         this.mvMaxNewspaper = lMax;
         this.mvCurrentNewspaper = lMax;
-
-        this.mvStartVolume = this.audio.volume;
     }
 
     /////////////////
