@@ -500,6 +500,38 @@ namespace Game.Tests
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 
+		// The rooftop scene (EscenaCorchazo): after the video Randal turns and the first talk (event 80166301) runs; at its end
+		// the scene calls its event back and runs the follow-up talk (event 80166401), once: it doesn't start again at its end.
+		[Fact]
+		public void CorchazoRunsItsFollowUpTalkOnce()
+		{
+			List<string> lines = Start();
+			LoadLevel("rooftop", () => {
+				Place<VideoPlayer>("Videos", v => {
+					v.gameObject.AddComponent<Camera>();
+					v.mVideos = new[] { new VideoPlayer.VideoSetup { mName = "AZOTEA 1", mVideo = new MovieTexture { name = "AZOTEA 1" } } };
+				});
+				Place<EscenaCorchazo>("Corchazo", c => {
+					c.mOpenDoor = new GameObject("OpenDoor").transform;
+					c.mClosedDoor = new GameObject("ClosedDoor").transform;
+					c.mRandalC1 = Sprite("RandalTurns", c.transform);
+					c.mMattP1 = Npc("matt");
+					c.mRandalP1 = Npc("randal");
+					c.mRandalOjos = new GameObject("RandalEyes").transform;
+				});
+			}, Event(80166301, Set("first")), Event(80166401, new ControlAction(ControlAction.Mode.WAIT) { mEndWaitSeconds = 1f }, Set("second")));
+
+			int[] calls = Run("Corchazo/StartCorchazo");
+			Engine.Run(5f);
+			Assert.True(GameData.IsSetVariable("first") && GameData.IsSetVariable("second"));
+			GameData.UnsetVariable("second");
+			Engine.Run(3f);
+
+			Assert.Equal(1, calls[0]);
+			Assert.False(GameData.IsSetVariable("second"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
+		}
+
 		static List<string> Start()
 		{
 			World.Start();

@@ -195,7 +195,7 @@ public class EscenaCorchazo : MonoBehaviour
     public void FinishedEvent0(bool cancelled)
     {
         mvGlobalCallback();
-        Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL, FinishedEvent0);
+        Persistence.GetEvent(80166401).ExecuteActions(IEvent.EventMode.NORMAL);
     }
 
 
