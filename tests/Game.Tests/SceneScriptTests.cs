@@ -250,7 +250,7 @@ namespace Game.Tests
 
 		// The spitting test: the order of the pan, the pot and the wok on the three paving stones decides Randal's spit. Only
 		// pan-pot-wok hits the magazine and wins; the others land on the stands, far away or on a tile (their own events);
-		// with a stone empty it is a plain spit that loses the test.
+		// with a stone empty it is a plain spit that loses the test. After it a click on the floor walks Randal there.
 		[Theory]
 		[InlineData("Pan Pot Wok", "won")]
 		[InlineData("Pan Wok Pot", "stands")]
@@ -282,11 +282,17 @@ namespace Game.Tests
 
 			int[] calls = Run("Test/RunStartEscupitajosTest");
 			Engine.Run(6f);
+			Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(-300f, -250f, 0f)));
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+			Engine.Run(3f);
 
 			Assert.Equal(1, calls[0]);
 			foreach (string o in new[] { "won", "lost", "stands", "far", "tile" })
 				Assert.Equal(o == outcome, GameData.IsSetVariable(o));
 			Assert.Equal(outcome == "won", GameData.IsSetVariable("EscupitajosTestGanado_6"));
+			Assert.Equal(-300f, CharacterController2D.GetCharacter().transform.position.x, 0);
 			Assert.DoesNotContain(lines, l => l.StartsWith("log: exception:"));
 		}
 

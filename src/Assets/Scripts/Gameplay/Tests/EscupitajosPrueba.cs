@@ -296,9 +296,7 @@ public class EscupitajosPrueba : MonoBehaviour
     }
     void RandalBaseEnd(tk2dAnimatedSprite sprite, int id)
     {
-        CharacterController2D.GetCharacter().SetRendererStatus(true);
-        // ocultar RandalBaseAnimationSprite
-        mRandalEscupeRevistaAnimatedSprite.renderer.enabled = false;
+        RandalEscupeRevistaAnimationEndCallback(sprite, id);
 
         // sonido ReboteEscupitajoSarten
         SoundReference.Play("ReboteEscupitajoSarten");
