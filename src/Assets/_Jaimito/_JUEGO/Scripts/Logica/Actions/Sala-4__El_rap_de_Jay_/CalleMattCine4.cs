@@ -15,8 +15,8 @@ public class CalleMattCine4 : MonoBehaviour
     IZonesManager.SetZoneVisibility("Murray_Convencion_4", false);
     IZonesManager.SetZoneStatus("Murray_Convencion_4", false);
     mMurrayPlaca.renderer.enabled = true;
-    mMurrayPlaca.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.PlacaFinished);
-    mMurrayPlaca.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.PlacaEvent);
+    mMurrayPlaca.animationCompleteDelegate = PlacaFinished;
+    mMurrayPlaca.animationEventDelegate = PlacaEvent;
     mMurrayPlaca.Play("MurrayPlacaDar");
   }
 
@@ -25,7 +25,7 @@ public class CalleMattCine4 : MonoBehaviour
     if (frame.eventInfo == "StartPickupGet")
     {
       CharacterController2D.GetCharacter().FastPuppetSwitch(false, IEvent.EventMode.NORMAL, null);
-      CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_FRONT_RIGHT_PICKUP, new Controller2D.PickupCallback(this.FinishPickupRandal), null);
+      CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_FRONT_RIGHT_PICKUP, FinishPickupRandal, null);
     }
   }
 
@@ -56,7 +56,7 @@ public class CalleMattCine4 : MonoBehaviour
     IZonesManager.SetZoneVisibility("Murray_ConvencionSinPlaca4", false);
     IZonesManager.SetZoneStatus("Murray_ConvencionSinPlaca4", false);
     mMurrayPlaca.renderer.enabled = true;
-    mMurrayPlaca.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.PlacaRecibirFinished);
+    mMurrayPlaca.animationCompleteDelegate = PlacaRecibirFinished;
 
     mvChangingToFake = false;
     if (parameters.mParameters != null && parameters.mParameters.Length > 0)
@@ -77,7 +77,7 @@ public class CalleMattCine4 : MonoBehaviour
   IEnumerator DelayedPickup()
   {
     yield return new WaitForSeconds(0.49f);
-    CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_FRONT_RIGHT_PICKUP, new Controller2D.PickupCallback(this.FinishPickupRandal), null);
+    CharacterController2D.GetCharacter().PickUp(CharacterAnimationManager.EventMode.MED_FRONT_RIGHT_PICKUP, FinishPickupRandal, null);
   }
 
   public void PlacaRecibirFinished(tk2dAnimatedSprite sprite, int id)

@@ -63,8 +63,8 @@ public class JayDuel_5 : MonoBehaviour
     mvDoCallbackAfterFinishing = false;
     BobNPC.SetVisibility(false);
     BobNPC.SetStatus(false);
-    BobCigarro.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.BobCigarroAnimationEndCallback);
-    BobCigarro.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(this.BobCigarroAnimationEventCallback);
+    BobCigarro.animationCompleteDelegate = BobCigarroAnimationEndCallback;
+    BobCigarro.animationEventDelegate = BobCigarroAnimationEventCallback;
     BobCigarro.renderer.enabled = true;
     BobCigarro.Play(BobCigarroAnimationName);
 
@@ -141,11 +141,11 @@ public class JayDuel_5 : MonoBehaviour
       {
         StartCoroutine("ScratchAndMusic");
       }
-      JayRimasBucleInicio.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(JayRimasBucleInicioInvAnimationEndCallbackTest);
+      JayRimasBucleInicio.animationCompleteDelegate = JayRimasBucleInicioInvAnimationEndCallbackTest;
     }
     else
     {
-      JayRimasBucleInicio.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(JayRimasBucleInicioInvAnimationEndCallback);
+      JayRimasBucleInicio.animationCompleteDelegate = JayRimasBucleInicioInvAnimationEndCallback;
     }
     JayRimasBucleInicio.renderer.enabled = true;
     JayRimasBucleInicio.Play(JayRimasBucleInicioAnimationName + "Inv");
@@ -180,7 +180,7 @@ public class JayDuel_5 : MonoBehaviour
   {
     JayNPC.SetVisibility(false);
     JayNPC.SetStatus(false);
-    JayRimasBucleInicio.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.ChangeJayStillToDanceAnimationEndCallback);
+    JayRimasBucleInicio.animationCompleteDelegate = ChangeJayStillToDanceAnimationEndCallback;
     JayRimasBucleInicio.renderer.enabled = true;
     JayRimasBucleInicio.Play(JayRimasBucleInicioAnimationName);
   }
@@ -237,11 +237,11 @@ public class JayDuel_5 : MonoBehaviour
     JayRimasAtaque.renderer.enabled = false;
     if (mvInvokeFromTest)
     {
-      JayRimasVolver.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(ChangeJayAttackToDanceAnimationEndCallbackTest);
+      JayRimasVolver.animationCompleteDelegate = ChangeJayAttackToDanceAnimationEndCallbackTest;
     }
     else
     {
-      JayRimasVolver.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(ChangeJayAttackToDanceAnimationEndCallback);
+      JayRimasVolver.animationCompleteDelegate = ChangeJayAttackToDanceAnimationEndCallback;
     }
     JayRimasVolver.renderer.enabled = true;
     JayRimasVolver.Play(JayRimasVolverAnimationName);
@@ -284,7 +284,7 @@ public class JayDuel_5 : MonoBehaviour
     JayRimasNPC.SetVisibility(false);
     JayRimasAtaque.Stop();
     JayRimasAtaque.renderer.enabled = false;
-    JayRimasVolver.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(ChangeJayAttackToStillAnimationEndCallback);
+    JayRimasVolver.animationCompleteDelegate = ChangeJayAttackToStillAnimationEndCallback;
     JayRimasVolver.renderer.enabled = true;
     JayRimasVolver.Play(JayRimasVolverAnimationName);
   }
@@ -310,11 +310,11 @@ public class JayDuel_5 : MonoBehaviour
   {
     if (mvInvokeFromTest)
     {
-      JayRimasInicio.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(JayStartAttackAnimationEndCallbackTest);
+      JayRimasInicio.animationCompleteDelegate = JayStartAttackAnimationEndCallbackTest;
     }
     else
     {
-      JayRimasInicio.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(JayStartAttackAnimationEndCallback); 
+      JayRimasInicio.animationCompleteDelegate = JayStartAttackAnimationEndCallback; 
     }
   }
 
@@ -338,7 +338,7 @@ public class JayDuel_5 : MonoBehaviour
 
   private void ShowCurrentQuestion()
   {
-    if (mvCurrentQuestion == this.mDuelQuestionDialogs.Length)
+    if (mvCurrentQuestion == mDuelQuestionDialogs.Length)
     {
       if (mvNotFailed)
       {
@@ -363,12 +363,12 @@ public class JayDuel_5 : MonoBehaviour
 
   private void ShowFailEvent()
   {
-    Persistence.GetEvent(this.mDuelFailureEventID).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.FailureEventCallback), (InteractiveZone)null);
+    Persistence.GetEvent(mDuelFailureEventID).ExecuteActions(IEvent.EventMode.NORMAL, FailureEventCallback);
   }
 
   private void ShowWinEvent()
   {
-    Persistence.GetEvent(this.mDuelWinEventID).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.WinEventCallback), (InteractiveZone)null);
+    Persistence.GetEvent(mDuelWinEventID).ExecuteActions(IEvent.EventMode.NORMAL, WinEventCallback);
   }
 
   IEnumerator ScratchAndMusic()
@@ -389,7 +389,7 @@ public class JayDuel_5 : MonoBehaviour
     CharacterController2D.GetCharacter().SetTalkDirection(Controller2D.TalkDirection.BACK_RIGHT, false);
     yield return null;
     CharacterController2D.GetCharacter().FastPuppetSwitch(true, IEvent.EventMode.NORMAL, null);
-    phraseData = DialogAction.ShowPhrase(mDuelQuestionHeadlines[mvCurrentQuestion], true, true, ref audioSource, new DialogAction.PhraseDelegate(this.ShowCurrentQuestionCoroutine), true, false, true, false, 0.1f, true);
+    phraseData = DialogAction.ShowPhrase(mDuelQuestionHeadlines[mvCurrentQuestion], true, true, ref audioSource, ShowCurrentQuestionCoroutine, true, false, true, false, 0.1f, true);
   }
 
   public void ShowCurrentQuestionCoroutine()
@@ -400,7 +400,7 @@ public class JayDuel_5 : MonoBehaviour
   private void ShowDialogOptions()
   {
     CharacterController2D.GetCharacter().SetTalkDirection(Controller2D.TalkDirection.BACK_RIGHT, false);
-    DialogManager.ShowDialog(mDuelQuestionDialogs[mvCurrentQuestion], true, new DialogManager.EndDialogCallback(this.ShowCurrentQuestionDialogCallback));
+    DialogManager.ShowDialog(mDuelQuestionDialogs[mvCurrentQuestion], true, ShowCurrentQuestionDialogCallback);
   }
         
   private void ShowCurrentQuestionDialogCallback(int selectedOption)
@@ -466,16 +466,16 @@ public class JayDuel_5 : MonoBehaviour
 
   IEnumerator RotateRandalReject()
   {
-    int rejectEventID = this.mDuelRejectEventID;
+    int rejectEventID = mDuelRejectEventID;
     if (mvRejectedFirstTime)
     {
       mvRejectedFirstTime = false;
-      rejectEventID = this.mDuelRejectFirstTimeEventID;
+      rejectEventID = mDuelRejectFirstTimeEventID;
     }
     CharacterController2D.GetCharacter().SetTalkDirection(Controller2D.TalkDirection.BACK_RIGHT, false);
     yield return null;
     CharacterController2D.GetCharacter().FastPuppetSwitch(true, IEvent.EventMode.NORMAL, null);
-    Persistence.GetEvent(rejectEventID).ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.RejectEventCallback), (InteractiveZone)null);    
+    Persistence.GetEvent(rejectEventID).ExecuteActions(IEvent.EventMode.NORMAL, RejectEventCallback);    
   }
   #endregion
 
