@@ -91,7 +91,7 @@ public class ConvencionRinconAnimations : MonoBehaviour
 
 	public void CharlieShowsClawsAnimationEventCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
 	{
-		if(frame.eventInfo.Equals(("vendas")))
+		if(frame.eventInfo.Equals("vendas"))
 		{
 			BandagesAnimation();
 			SoundReference.Play("GarrasSalir");
@@ -164,15 +164,15 @@ public class ConvencionRinconAnimations : MonoBehaviour
 
 	public void RandalShowsMoneyAnimationEventCallback(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int id)
 	{
-		if(frame.eventInfo.Equals(("billetes1")))
+		if(frame.eventInfo.Equals("billetes1"))
 		{
 			SoundReference.Play("Billetes");
 		}
-		else if(frame.eventInfo.Equals(("billetes2")))
+		else if(frame.eventInfo.Equals("billetes2"))
 		{
 			SoundReference.Play("Billetes");
 		}
-		else if(frame.eventInfo.Equals(("billetes3")))
+		else if(frame.eventInfo.Equals("billetes3"))
 		{
 			SoundReference.Play("Billetes");
 		}
