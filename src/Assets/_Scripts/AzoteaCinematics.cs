@@ -45,7 +45,7 @@ public class AzoteaCinematics : MonoBehaviour
     {
         if (GameData.IsSetVariable("CornUsedPidgeons_2") && GameData.IsSetVariable("PopCornUsedPidgeons_2")) 
         {
-            SteamManager.UnlockAchievement(17);
+            SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_17_FEEDED_PIDGEONS_THREE_TIMES);
         }
         parameters.mCallback();
     }

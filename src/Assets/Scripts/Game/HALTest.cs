@@ -157,7 +157,7 @@ public class HALTest : MonoBehaviour {
 	//------------------------------------------
 	IEnumerator StartBrokeHALTimeLapse() {
 		if(!GameData.IsSetVariable("HallTestFail"))
-			SteamManager.UnlockAchievement(14);
+			SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_14_HALL_TEST_ONE_TRY);
 		
 		mvStartedProcess = true;
 				
