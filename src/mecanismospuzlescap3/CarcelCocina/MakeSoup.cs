@@ -27,7 +27,7 @@ public class MakeSoup : MonoBehaviour
             if (!GameData.IsSetVariable("JailKitchenHeaterFail"))
             {
                 GameData.SetVariable("Achievement18OK");
-                SteamManager.UnlockAchievement(18);
+                SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_18_COOCKING_MECHANISM_ONE_TRY);
             }
 		    SoundReference.Play("FogonEncendido");
 		    SoundReference.Play("AguaHirviendo");
@@ -52,7 +52,7 @@ public class MakeSoup : MonoBehaviour
             if (!GameData.IsSetVariable("JailKitchenHeaterFail") && !GameData.IsSetVariable("Achievement18OK"))
             {
                 GameData.SetVariable("Achievement18OK");
-                SteamManager.UnlockAchievement(18);
+                SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_18_COOCKING_MECHANISM_ONE_TRY);
             }
 		    SoundReference.Play("FogonEncendido");
             SoundReference.Play("AguaHirviendo");
@@ -77,7 +77,7 @@ public class MakeSoup : MonoBehaviour
             if (!GameData.IsSetVariable("JailKitchenHeaterFail") && !GameData.IsSetVariable("Achievement18OK"))
             {
                 GameData.SetVariable("Achievement18OK");
-                SteamManager.UnlockAchievement(18);
+                SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_18_COOCKING_MECHANISM_ONE_TRY);
             }
 		    SoundReference.Play("FogonEncendido");
 		    SoundReference.Play("AguaHirviendo");

@@ -150,7 +150,7 @@ public class ConversacionFinalBar : MonoBehaviour
 
 		if( !GameData.IsSetVariable("FalloConversacionFinal") )
 		{
-			SteamManager.UnlockAchievement(19);
+			SteamManager.UnlockAchievement((int)SteamManager.Achievement.ACH_19_FINAL_CONVERSATION_ONE_TRY);
 		}
 	}
 
