@@ -22,8 +22,8 @@ namespace Game.Tests
 			Input.SetMouseButton(0, false);
 		}
 
-		// Job 21: the level file's camera actions switch to the cinematic camera, move it with easing, zoom, fade out and in;
-		// then the cinematic camera shakes.
+		// Job 21: the level file's camera actions switch to the cinematic camera, move it with easing, zoom, fade out and in,
+		// the same when the event runs again; then the cinematic camera shakes.
 		[Fact]
 		public void EventDrivesTheCinematicCamera()
 		{
@@ -47,6 +47,10 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.True(ended);
 			Assert.Equal(0f, fade.color.a);
+
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(3.5f);
+			Assert.Equal(Camera2D.sInstance.mBaseOrthoSize / Camera2D.sInstance.mDesignOrtographicSize * 300f, camera.orthographicSize, 2);
 
 			CinematicCamera.sInstance.Shake(0.9f, 15f, 2.5f);
 			Engine.Run(0.2f);

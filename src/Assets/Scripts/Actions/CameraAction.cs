@@ -166,14 +166,14 @@ public class CameraAction : IAction
     
     private void ZoomMode()
     {
-        if ( mZoom > 0.0f ) mZoom = Camera2D.sInstance.mBaseOrthoSize / Camera2D.sInstance.mDesignOrtographicSize * mZoom;
+        float zoom = Camera2D.GetOrthoConvertRatio() * mZoom;
         
         if ( mWaitForActionEnd )
         {
             if ( mZoom < 0.0f )    // original 2d zoom
                 CinematicCamera.sInstance.RestoreZoomEasing( mTime, mVector3.x, mVector3.y, new CinematicCamera.EndActionCallback( OnFinish ) );
             else
-                CinematicCamera.sInstance.ZoomEasing( mZoom, mTime, mVector3.x, mVector3.y, new CinematicCamera.EndActionCallback( OnFinish ) );
+                CinematicCamera.sInstance.ZoomEasing( zoom, mTime, mVector3.x, mVector3.y, new CinematicCamera.EndActionCallback( OnFinish ) );
             return;
         }
         else
@@ -181,7 +181,7 @@ public class CameraAction : IAction
             if ( mZoom < 0.0f )    // original 2d zoom
                 CinematicCamera.sInstance.RestoreZoomEasing( mTime, mVector3.x, mVector3.y, null );
             else
-                CinematicCamera.sInstance.ZoomEasing( mZoom, mTime, mVector3.x, mVector3.y, null );
+                CinematicCamera.sInstance.ZoomEasing( zoom, mTime, mVector3.x, mVector3.y, null );
         }
         
         if ( mEndWaitSeconds > 0.0f )
@@ -293,7 +293,7 @@ public class CameraAction : IAction
         {
             case Mode.MOVE              : CinematicCamera.sInstance.SetPosition( mVector3 );          	break;
 		    case Mode.FADE				: SecondaryCamera.sInstance.SetFadeValue( mBoolean ? 0.0f : 1.0f );    break;
-		    case Mode.ZOOM              : CinematicCamera.sInstance.Zoom( mZoom, 0.0f, null ); 		  	break;
+		    case Mode.ZOOM              : CinematicCamera.sInstance.Zoom( Camera2D.GetOrthoConvertRatio() * mZoom, 0.0f, null ); break;
             case Mode.POSITION          : CinematicCamera.sInstance.SetPosition( mVector3 );			    break;
             case Mode.CINEMATIC         :
             
