@@ -58,6 +58,28 @@ namespace Game.Tests
 			Assert.InRange(camera.transform.position.y, 47.5f, 52.5f);
 		}
 
+		// A scene skip applies the camera actions that it skips: the book shows again.
+		[Fact]
+		public void SceneSkipAppliesTheSkippedCameraActions()
+		{
+			ActionTests.StartLevel("skipcamera", "", null,
+				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { ActionTests.Chain(
+					new CameraAction(true),
+					new CameraAction(true, CameraAction.Mode.INVENTORY_DISABLE),
+					new CameraAction(300f, 5f) { mWaitForActionEnd = true },
+					new CameraAction(-1f, 0.5f) { mWaitForActionEnd = true },
+					new CameraAction(false, CameraAction.Mode.INVENTORY_DISABLE),
+					new ControlAction(ControlAction.Mode.SKIP_SCENE_END)) } });
+			Renderer book = Inventory.GetInstance().renderer;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(1f);
+			Assert.False(book.enabled);
+			new GameObject("Removal").AddComponent<ActionRemoval>();
+			Engine.Frame();
+
+			Assert.True(book.enabled);
+		}
+
 		// The room's camera, plain or scrolling and zooming, follows Randal when he walks away from its middle:
 		// sideways, and for the scrolling one also up.
 		[Theory]

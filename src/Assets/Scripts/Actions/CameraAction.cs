@@ -303,6 +303,7 @@ public class CameraAction : IAction
 	               Camera2D.sInstance.SwitchToCamera2D();
 	            break;
 			case Mode.CURSOR_DISABLE	: Cursor.SetInstanceLockedStatus( !mBoolean, mBoolean );		 break;
+			case Mode.INVENTORY_DISABLE	: Inventory.SetInstanceLockedStatus( !mBoolean, mBoolean );	 break;
 			case Mode.NOTIFICATION_STATE: Inventory.GetInstance().SetNotificationStatus( mBoolean ); break;
 			case Mode.CAM_TEXT			: if ( mBoolean ) BlackScreenText.Show( (int)mZoom, 0.0f ); else BlackScreenText.Hide( 0.0f ); break;
         }
