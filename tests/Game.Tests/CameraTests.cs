@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.InRange(camera.transform.position.y, 47.5f, 52.5f);
 		}
 
-		// A scene skip applies the camera actions that it skips: the book shows again.
+		// A scene skip applies the camera actions that it skips: the book shows again, the zoom goes back to the room's size.
 		[Fact]
 		public void SceneSkipAppliesTheSkippedCameraActions()
 		{
@@ -70,14 +70,18 @@ namespace Game.Tests
 					new CameraAction(-1f, 0.5f) { mWaitForActionEnd = true },
 					new CameraAction(false, CameraAction.Mode.INVENTORY_DISABLE),
 					new ControlAction(ControlAction.Mode.SKIP_SCENE_END)) } });
+			Camera camera = Camera2D.sInstance.camera;
+			float baseSize = camera.orthographicSize;
 			Renderer book = Inventory.GetInstance().renderer;
 			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
 			Engine.Run(1f);
 			Assert.False(book.enabled);
+			Assert.NotEqual(baseSize, camera.orthographicSize);
 			new GameObject("Removal").AddComponent<ActionRemoval>();
 			Engine.Frame();
 
 			Assert.True(book.enabled);
+			Assert.Equal(baseSize, camera.orthographicSize);
 		}
 
 		// The room's camera, plain or scrolling and zooming, follows Randal when he walks away from its middle:

@@ -293,7 +293,7 @@ public class CameraAction : IAction
         {
             case Mode.MOVE              : CinematicCamera.sInstance.SetPosition( mVector3 );          	break;
 		    case Mode.FADE				: SecondaryCamera.sInstance.SetFadeValue( mBoolean ? 0.0f : 1.0f );    break;
-		    case Mode.ZOOM              : CinematicCamera.sInstance.Zoom( Camera2D.GetOrthoConvertRatio() * mZoom, 0.0f, null ); break;
+		    case Mode.ZOOM              : if ( mZoom < 0.0f ) CinematicCamera.sInstance.RestoreZoom( 0.0f ); else CinematicCamera.sInstance.Zoom( Camera2D.GetOrthoConvertRatio() * mZoom, 0.0f, null ); break;
             case Mode.POSITION          : CinematicCamera.sInstance.SetPosition( mVector3 );			    break;
             case Mode.CINEMATIC         :
             
