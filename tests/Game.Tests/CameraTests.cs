@@ -58,6 +58,24 @@ namespace Game.Tests
 			Assert.InRange(camera.transform.position.y, 47.5f, 52.5f);
 		}
 
+		// The cinematic camera moves and zooms at once (two branches of an event): both reach their end, and so does the event.
+		[Fact]
+		public void CinematicCameraMovesAndZoomsAtOnce()
+		{
+			ActionTests.StartLevel("movezoom", "", level => RoomCamera().mBounds = new Vector2(-2000f, 2000f),
+				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new CameraAction(true) { mNextActions = new IAction[] {
+					new CameraAction(300f, 0.5f) { mWaitForActionEnd = true },
+					new CameraAction(new Vector3(300f, 50f, 0f), 1f, 0f, 0f) { mWaitForActionEnd = true } } } } });
+			Camera camera = Camera2D.sInstance.camera;
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = !aborted);
+			Engine.Run(1.5f);
+
+			Assert.True(ended);
+			Assert.Equal(new Vector3(300f, 50f, -100f), camera.transform.position);
+			Assert.Equal(Camera2D.GetOrthoConvertRatio() * 300f, camera.orthographicSize, 2);
+		}
+
 		// A scene skip applies the camera actions that it skips: the book shows again, the zoom goes back to the room's size.
 		[Fact]
 		public void SceneSkipAppliesTheSkippedCameraActions()

@@ -56,7 +56,8 @@ public class CinematicCamera : BaseCamera
         vars.mValue = targetValue;
         vars.mCallback = callback;
 
-        StopAllCoroutines();
+        StopCoroutine("TimedZoom");
+        StopCoroutine("TimedZoomEasing");
         StartCoroutine("TimedZoom", vars);
     }
 
@@ -69,7 +70,8 @@ public class CinematicCamera : BaseCamera
         vars.mValue = mBaseOrthoSize;
         vars.mCallback = callback;
 
-        StopAllCoroutines();
+        StopCoroutine("TimedZoom");
+        StopCoroutine("TimedZoomEasing");
         StartCoroutine("TimedZoom", vars);
     }
 
