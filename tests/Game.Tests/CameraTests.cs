@@ -169,6 +169,28 @@ namespace Game.Tests
 			box.isTrigger = true;
 		}
 
+		// A video asked for while another plays ends the one before and plays for its own length.
+		[Fact]
+		public void VideoTakesThePlaceOfThePlayingOne()
+		{
+			ActionTests.StartLevel("videos", "", level => ActionTests.Place<VideoPlayer>("Videos", Vector3.zero, v => {
+				v.gameObject.AddComponent<Camera>();
+				v.mVideos = new VideoPlayer.VideoSetup[] {
+					new VideoPlayer.VideoSetup { mName = "first", mVideo = new MovieTexture { name = "first.ogv" }, mAudio = new AudioClip { name = "first.wav" } },
+					new VideoPlayer.VideoSetup { mName = "second", mVideo = new MovieTexture { name = "second.ogv" }, mAudio = new AudioClip { name = "second.wav" } } };
+			}));
+			float start = Time.time, firstEnd = -1f, secondEnd = -1f;
+			VideoPlayer.PlayVideo("first", () => firstEnd = Time.time);
+			Engine.Run(0.5f);
+			VideoPlayer.PlayVideo("second", () => secondEnd = Time.time);
+			Engine.Run(0.7f);
+			Assert.True(VideoPlayer.IsPlaying());
+			Engine.Run(1f);
+
+			Assert.InRange(firstEnd - start, 0.45f, 0.55f);
+			Assert.InRange(secondEnd - start, 1.45f, 1.55f);
+		}
+
 		// The metro ride: the wagon video plays with a line of the ride's phrases and ends with its callback;
 		// a click skips it, fading out at once.
 		[Theory]

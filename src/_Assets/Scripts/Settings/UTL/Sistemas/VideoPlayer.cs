@@ -359,6 +359,8 @@ public class VideoPlayer : MonoBehaviour {
 			return;
 		}
 
+		// a new video ends the wait for the end of the one before
+		StopAllCoroutines();
 		CheckListeners();
 
 		if (mvRenderer == null)
