@@ -103,11 +103,12 @@ namespace Game.Tests
 		}
 
 		// The room's camera, plain or scrolling and zooming, follows Randal when he walks away from its middle:
-		// sideways, and for the scrolling one also up.
+		// sideways, and for the scrolling one also up, in a room round the origin or far from it.
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void CameraFollowsThePlayer(bool scrollZoom)
+		[InlineData(false, 0f)]
+		[InlineData(true, 0f)]
+		[InlineData(true, -3000f)]
+		public void CameraFollowsThePlayer(bool scrollZoom, float room)
 		{
 			ActionTests.StartLevel("room", "", level => {
 				Camera2D camera = RoomCamera();
@@ -115,12 +116,20 @@ namespace Game.Tests
 				{
 					UnityEngine.Object.DestroyImmediate(camera);
 					ScrollZoomCamera scroll = GameObject.Find("Main Camera").AddComponent<ScrollZoomCamera>();
-					scroll.mVerticalBounds = new Vector2(-1500f, 1500f);
+					scroll.mVerticalBounds = new Vector2(room - 1500f, room + 1500f);
 					scroll.mZoomLimits = new Vector2(300f, 500f);
-					scroll.mZoomLimitPositions = new Vector2(-200f, 200f);
+					scroll.mZoomLimitPositions = new Vector2(room - 200f, room + 200f);
 					camera = scroll;
 				}
-				camera.mBounds = new Vector2(-2000f, 2000f);
+				camera.mBounds = new Vector2(room - 2000f, room + 2000f);
+				// the floor, the click plane and the spawn point of the host's room, moved by room in x and y
+				NavMeshStructure navMesh = (NavMeshStructure)UnityEngine.Object.FindObjectOfType(typeof(NavMeshStructure));
+				navMesh.mPolygons = null;
+				navMesh.AddPolygon(new Vector3[] { new Vector3(room - 915f, room - 384f, 0f), new Vector3(room + 915f, room - 384f, 0f),
+					new Vector3(room + 915f, room + 384f, 0f), new Vector3(room - 915f, room + 384f, 0f) });
+				navMesh.mPolygons[0].mLinkedPolygons = new NavMeshPolygonLink[0];
+				GameObject.Find("RaycastPlane").transform.position = new Vector3(room, room, 0f);
+				GameObject.Find("GameManager").GetComponent<SpawnPointData>().mSpawnPoints[0].mSpawnPoint = new Vector3(room - 400f, room - 250f, 0f);
 			});
 			Transform camera = Camera2D.sInstance.transform;
 			Vector3 start = camera.position;

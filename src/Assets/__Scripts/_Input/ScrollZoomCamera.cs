@@ -322,7 +322,7 @@ public class ScrollZoomCamera : Camera2D {
 		float position = mpTransform.position.x;
 		
 		// Determinate the camera offset
-		if((mTarget.position.x > mpZoomPercent * (mvTmpDistanceToMove + mpTransform.position.x)) &&
+		if((mTarget.position.x > mpTransform.position.x + mpZoomPercent * mvTmpDistanceToMove) &&
 			CharacterController2D.GetCharacter().mMovementDirection.x > 0) {
 			mpLastDirectionWasLeft = false;	
 			mpIsFollowing = true;
@@ -332,7 +332,7 @@ public class ScrollZoomCamera : Camera2D {
 			mpStartMovementTime.x = Time.time;
 				
 			position = GetCatchUpPositionX();
-		} else if((mTarget.position.x < mpZoomPercent * (mpTransform.position.x - mvTmpDistanceToMove)) &&
+		} else if((mTarget.position.x < mpTransform.position.x - mpZoomPercent * mvTmpDistanceToMove) &&
 			CharacterController2D.GetCharacter().mMovementDirection.x < 0) {
 			mpLastDirectionWasLeft = true;
 			mpIsFollowing = true;
@@ -374,7 +374,7 @@ public class ScrollZoomCamera : Camera2D {
 		float position = mpTransform.position.y;
 		
 		// Determinate the camera offset
-		if((characterMiddlePosition > mpZoomPercent * (mvTmpDistanceToMoveY + mpTransform.position.y)) &&
+		if((characterMiddlePosition > mpTransform.position.y + mpZoomPercent * mvTmpDistanceToMoveY) &&
 			CharacterController2D.GetCharacter().mMovementDirection.y > 0) {
 			mpLastDirectionWasUp = true;	
 			mpIsFollowingY = true;
@@ -384,7 +384,7 @@ public class ScrollZoomCamera : Camera2D {
 			mpStartMovementTime.y = Time.time;
 				
 			position = GetCatchUpPositionY();
-		} else if((characterMiddlePosition < mpZoomPercent * (mpTransform.position.y - mvTmpDistanceToMoveY)) &&
+		} else if((characterMiddlePosition < mpTransform.position.y - mpZoomPercent * mvTmpDistanceToMoveY) &&
 			CharacterController2D.GetCharacter().mMovementDirection.y < 0) {
 			mpLastDirectionWasUp = false;
 			mpIsFollowingY = true;
