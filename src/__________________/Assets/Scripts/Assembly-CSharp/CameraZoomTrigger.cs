@@ -67,48 +67,48 @@ public class CameraZoomTrigger : UnityEngine.MonoBehaviour {
 		{
 			return;
 		}
-		bool flag = c.transform.position.x < base.transform.position.x;
-		bool flag2 = c.transform.position.y < base.transform.position.y;
+		bool exitSideIsLeft = c.transform.position.x < base.transform.position.x;
+		bool exitSideIsBottom = c.transform.position.y < base.transform.position.y;
 		if (mMode == SidesMode.RIGHT)
 		{
-			if (mvEntranceSideWasLeft && !flag)
+			if (mvEntranceSideWasLeft && !exitSideIsLeft)
 			{
 				Camera2D.sInstance.ForceZoom(mGoal, mSpeed, mAcceleration);
 			}
-			else if (!mvEntranceSideWasLeft && flag && ZoomWasDone())
+			else if (!mvEntranceSideWasLeft && exitSideIsLeft && ZoomWasDone())
 			{
 				Camera2D.sInstance.ResetZoom(mSpeed, mAcceleration);
 			}
 		}
 		else if (mMode == SidesMode.LEFT)
 		{
-			if (!mvEntranceSideWasLeft && flag)
+			if (!mvEntranceSideWasLeft && exitSideIsLeft)
 			{
 				Camera2D.sInstance.ForceZoom(mGoal, mSpeed, mAcceleration);
 			}
-			else if (mvEntranceSideWasLeft && !flag && ZoomWasDone())
+			else if (mvEntranceSideWasLeft && !exitSideIsLeft && ZoomWasDone())
 			{
 				Camera2D.sInstance.ResetZoom(mSpeed, mAcceleration);
 			}
 		}
 		else if (mMode == SidesMode.DOWN)
 		{
-			if (!mvBottomEntrance && flag2)
+			if (!mvBottomEntrance && exitSideIsBottom)
 			{
 				Camera2D.sInstance.ForceZoom(mGoal, mSpeed, mAcceleration);
 			}
-			else if (mvBottomEntrance && !flag2 && ZoomWasDone())
+			else if (mvBottomEntrance && !exitSideIsBottom && ZoomWasDone())
 			{
 				Camera2D.sInstance.ResetZoom(mSpeed, mAcceleration);
 			}
 		}
 		else if (mMode == SidesMode.UP)
 		{
-			if (mvBottomEntrance && !flag2)
+			if (mvBottomEntrance && !exitSideIsBottom)
 			{
 				Camera2D.sInstance.ForceZoom(mGoal, mSpeed, mAcceleration);
 			}
-			else if (!mvBottomEntrance && flag2 && ZoomWasDone())
+			else if (!mvBottomEntrance && exitSideIsBottom && ZoomWasDone())
 			{
 				Camera2D.sInstance.ResetZoom(mSpeed, mAcceleration);
 			}
