@@ -153,7 +153,6 @@ public class PlayVideoOnAwake : MonoBehaviour {
 			}		
 		}
 
-		GameConfiguration config = GameConfiguration.GetInstance();
 		string language = GameConfiguration.GetString("audioLanguage");
 		for (int i = 0; i < mAlternatives.Length; ++i)
 		{

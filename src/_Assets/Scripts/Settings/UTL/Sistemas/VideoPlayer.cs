@@ -310,8 +310,6 @@ public class VideoPlayer : MonoBehaviour {
 		mvAudio.Stop();
 		if (mDisableAudioListener)
 		{
-			AudioListener audioList = GetComponent<AudioListener>();
-
 			if (mvAudioListener != null)
 			{
 				mvAudioListener.enabled = false;
@@ -477,8 +475,6 @@ public class VideoPlayer : MonoBehaviour {
 		camera.enabled = false;
 		if (mDisableAudioListener)
 		{
-			AudioListener audioList = GetComponent<AudioListener>();
-
 			if (mvAudioListener != null)
 			{
 				mvAudioListener.enabled = false;
