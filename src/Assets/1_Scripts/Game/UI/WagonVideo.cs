@@ -2,58 +2,41 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// Token: 0x020003F8 RID: 1016
 public class WagonVideo : MonoBehaviour
 {
-	// Token: 0x0400230B RID: 8971
 	public string mVideoName = "vagon";
 
-	// Token: 0x0400230C RID: 8972
 	public float mTextStart = 2f;
 
-	// Token: 0x0400230D RID: 8973
 	public float mTextEnd = 14f;
 
-	// Token: 0x0400230E RID: 8974
 	private WagonVideo.LoadLevelCallback mvCallback;
 
-	// Token: 0x0400230F RID: 8975
 	private string[] mChunks;
 
-	// Token: 0x04002310 RID: 8976
 	private float[] mChunkTimes;
 
-	// Token: 0x04002311 RID: 8977
 	private int mChunkIndex;
 
-	// Token: 0x04002312 RID: 8978
 	public int mGroupAStart = 110046876;
 
-	// Token: 0x04002313 RID: 8979
 	public int mGroupAEnd = 110046893;
 
-	// Token: 0x04002314 RID: 8980
 	public int mPhraseToAvoidUntilChapter3 = 110046878;
 
-	// Token: 0x04002315 RID: 8981
 	public int mGroupBStart = 110046894;
 
-	// Token: 0x04002316 RID: 8982
 	public int mGroupBEnd = 110046915;
 
-	// Token: 0x04002317 RID: 8983
 	public tk2dTextMesh mText;
 
-	// Token: 0x0200088B RID: 2187
 	public delegate void LoadLevelCallback();
 
-	// Token: 0x06003B79 RID: 15225 RVA: 0x001B94F7 File Offset: 0x001B78F7
 	private void Awake()
 	{
 		base.enabled = false;
 	}
 
-	// Token: 0x06003B7A RID: 15226 RVA: 0x001B9500 File Offset: 0x001B7900
 	private void Update()
 	{
 		if (InputManager.IsLeftButtonPressed(InputManager.LOCK_TOTAL))
@@ -63,7 +46,6 @@ public class WagonVideo : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06003B7B RID: 15227 RVA: 0x001B9524 File Offset: 0x001B7924
 	private IEnumerator Skip()
 	{
 		base.enabled = false;
@@ -74,10 +56,8 @@ public class WagonVideo : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		InputManager.Pop();
 		callback();
-		yield break;
 	}
 
-	// Token: 0x06003B7C RID: 15228 RVA: 0x001B953F File Offset: 0x001B793F
 	public void RunWagonAnimation(WagonVideo.LoadLevelCallback callback)
 	{
 		base.enabled = true;
@@ -86,7 +66,6 @@ public class WagonVideo : MonoBehaviour
 		base.StartCoroutine("DelayedText");
 	}
 
-	// Token: 0x06003B7D RID: 15229 RVA: 0x001B9560 File Offset: 0x001B7960
 	private IEnumerator DelayedText()
 	{
 		SecondaryCamera.sInstance.FadeOut(0.2f, null);
@@ -116,17 +95,14 @@ public class WagonVideo : MonoBehaviour
 		}
 		yield return new WaitForSeconds(this.mTextEnd - this.mTextStart);
 		this.HideText();
-		yield break;
 	}
 
-	// Token: 0x06003B7E RID: 15230 RVA: 0x001B957B File Offset: 0x001B797B
 	protected void HideText()
 	{
 		base.StopAllCoroutines();
 		base.StartCoroutine("FadeText", new Vector2(0f, 0.5f));
 	}
 
-	// Token: 0x06003B7F RID: 15231 RVA: 0x001B95A4 File Offset: 0x001B79A4
 	public void RatioCorrection(tk2dTextMesh textMesh, Vector2 dimensions)
 	{
 		float currentRatio = (float)Screen.width / (float)Screen.height;
@@ -136,14 +112,12 @@ public class WagonVideo : MonoBehaviour
 		}
 		float maxDimension = Camera2D.sInstance.mDesignOrtographicSize * 2.383838f;
 		float maxRatioDimension = maxDimension * (1f / Camera2D.sInstance.camera.aspect);
-		Vector3 vector = textMesh.transform.position + new Vector3(0f, (maxRatioDimension - Camera2D.sInstance.mDesignOrtographicSize) * 0.5f, 0f);
-		textMesh.transform.position = vector;
+		textMesh.transform.position += new Vector3(0f, (maxRatioDimension - Camera2D.sInstance.mDesignOrtographicSize) * 0.5f, 0f);
 		float displayedHeightRatio = SecondaryCamera.sInstance.camera.orthographicSize * SecondaryCamera.sInstance.camera.aspect;
 		float localScaleValue = textMesh.transform.localScale.x * (displayedHeightRatio / maxDimension);
 		textMesh.transform.localScale = new Vector3(localScaleValue, localScaleValue, 1f);
 	}
 
-	// Token: 0x06003B80 RID: 15232 RVA: 0x001B96B0 File Offset: 0x001B7AB0
 	protected int GetRandomPhrase()
 	{
 		int groupPercentage = UnityEngine.Random.Range(0, 100);
@@ -154,7 +128,6 @@ public class WagonVideo : MonoBehaviour
 		return this.GetValidPhrase(false);
 	}
 
-	// Token: 0x06003B81 RID: 15233 RVA: 0x001B96E8 File Offset: 0x001B7AE8
 	protected int GetValidPhrase(bool groupA)
 	{
 		int[] usedPhrases = this.GetUsedPhrases(groupA);
@@ -183,7 +156,6 @@ public class WagonVideo : MonoBehaviour
 		return newId;
 	}
 
-	// Token: 0x06003B82 RID: 15234 RVA: 0x001B9784 File Offset: 0x001B7B84
 	protected int GetNext(bool groupA, int index, int avoidValue, int[] phrases)
 	{
 		int minRange = (!groupA) ? this.mGroupBStart : this.mGroupAStart;
@@ -205,7 +177,6 @@ public class WagonVideo : MonoBehaviour
 		return avoidValue;
 	}
 
-	// Token: 0x06003B83 RID: 15235 RVA: 0x001B97F0 File Offset: 0x001B7BF0
 	protected bool PhrasesContains(int idValue, int[] phrases)
 	{
 		for (int i = 0; i < phrases.Length; i++)
@@ -218,7 +189,6 @@ public class WagonVideo : MonoBehaviour
 		return false;
 	}
 
-	// Token: 0x06003B84 RID: 15236 RVA: 0x001B9820 File Offset: 0x001B7C20
 	protected int[] GetUsedPhrases(bool groupA)
 	{
 		string groupKey = this.GetGroupString(groupA);
@@ -239,13 +209,11 @@ public class WagonVideo : MonoBehaviour
 		return uintIds;
 	}
 
-	// Token: 0x06003B85 RID: 15237 RVA: 0x001B989C File Offset: 0x001B7C9C
 	protected string GetGroupString(bool groupA)
 	{
 		return (!groupA) ? "GroupBPhrases" : "GroupAPhrases";
 	}
 
-	// Token: 0x06003B86 RID: 15238 RVA: 0x001B98B8 File Offset: 0x001B7CB8
 	protected void SaveUsedPhrases(bool groupA, int newValue, int[] usedOnes)
 	{
 		string stringToSave = string.Empty;
@@ -264,7 +232,6 @@ public class WagonVideo : MonoBehaviour
 		SaveGameManager.SetString(this.GetGroupString(groupA), stringToSave);
 	}
 
-	// Token: 0x06003B87 RID: 15239 RVA: 0x001B9944 File Offset: 0x001B7D44
 	private IEnumerator FadeChunks()
 	{
 		base.StartCoroutine("FadeText", new Vector2(1f, -1f));
@@ -283,10 +250,8 @@ public class WagonVideo : MonoBehaviour
 			yield return new WaitForSeconds(this.mChunkTimes[this.mChunkIndex]);
 			this.mChunkIndex++;
 		}
-		yield break;
 	}
 
-	// Token: 0x06003B88 RID: 15240 RVA: 0x001B9960 File Offset: 0x001B7D60
 	private IEnumerator FadeText(Vector2 p)
 	{
 		bool fadeIn = p.x == 1.0;
@@ -322,10 +287,8 @@ public class WagonVideo : MonoBehaviour
 				yield return null;
 			}
 		}
-		yield break;
 	}
 
-	// Token: 0x06003B89 RID: 15241 RVA: 0x001B997B File Offset: 0x001B7D7B
 	public void EndMethod()
 	{
 		if (this.mvCallback != null)
