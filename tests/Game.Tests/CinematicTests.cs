@@ -122,6 +122,17 @@ namespace Game.Tests
 			Assert.True(done);
 		}
 
+		// A pickup entry that lacks the height, side or hand of the pickup goes on at once.
+		[Fact]
+		public void MuxPickupWithoutItsPartsGoesOn()
+		{
+			ActionTests.StartLevel("pickup", "", level => Place<AnimationMux>("Mux", Vector3.zero, m => m.mAnimationConfigs = new[] {
+				Config("pickup", AnimationConfig.Mode.MuxPickup, "low front") }));
+			bool done = false;
+			AnimationMux.StaticPlay("pickup", () => done = true);
+			Assert.True(done);
+		}
+
 		// A macro whose first entry ends at once plays each entry once.
 		[Fact]
 		public void MacroPlaysEachEntryOnce()

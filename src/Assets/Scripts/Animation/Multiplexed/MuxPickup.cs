@@ -9,13 +9,12 @@ public class MuxPickup : MultiplexedAnimation
 	public override void Execute(string parameters, Transform t, MultiplexedAnimation.Callback callback = null)
 	{
 		string[] pickupInformation = parameters.Split(new char[] { ' ' });
+		mpCallback = callback;
 		
 		if(pickupInformation.Length < 3) {
 			EndCallback();
 			return;
 		}
-		
-		mpCallback = callback;
 		
 		CharacterController2D.GetCharacter().FastPuppetSwitch(false);
 		CharacterController2D.GetCharacter().PickUp(GetPickupMode(pickupInformation),
