@@ -76,7 +76,8 @@ namespace Game.Tests
 			Assert.Equal(Camera2D.GetOrthoConvertRatio() * 300f, camera.orthographicSize, 2);
 		}
 
-		// A scene skip applies the camera actions that it skips: the book shows again, the zoom goes back to the room's size.
+		// A scene skip applies the camera actions that it skips: the book shows again, the zoom goes back to the room's size,
+		// the camera goes to the end of its move.
 		[Fact]
 		public void SceneSkipAppliesTheSkippedCameraActions()
 		{
@@ -86,6 +87,7 @@ namespace Game.Tests
 					new CameraAction(true, CameraAction.Mode.INVENTORY_DISABLE),
 					new CameraAction(300f, 5f) { mWaitForActionEnd = true },
 					new CameraAction(-1f, 0.5f) { mWaitForActionEnd = true },
+					new CameraAction(new Vector3(300f, 50f, 0f), 1f, 0.25f, 0.25f) { mWaitForActionEnd = true },
 					new CameraAction(false, CameraAction.Mode.INVENTORY_DISABLE),
 					new ControlAction(ControlAction.Mode.SKIP_SCENE_END)) } });
 			Camera camera = Camera2D.sInstance.camera;
@@ -100,6 +102,7 @@ namespace Game.Tests
 
 			Assert.True(book.enabled);
 			Assert.Equal(baseSize, camera.orthographicSize);
+			Assert.Equal(new Vector3(300f, 50f, -100f), camera.transform.position);
 		}
 
 		// The room's camera, plain or scrolling and zooming, follows Randal when he walks away from its middle:

@@ -291,7 +291,7 @@ public class CameraAction : IAction
         
         switch ( mMode )
         {
-            case Mode.MOVE              : CinematicCamera.sInstance.SetPosition( mVector3 );          	break;
+            case Mode.MOVE              : CinematicCamera.sInstance.SetPosition( new Vector3( mVector3.x, mVector3.y, CinematicCamera.sInstance.transform.position.z ) ); break;
 		    case Mode.FADE				: SecondaryCamera.sInstance.SetFadeValue( mBoolean ? 0.0f : 1.0f );    break;
 		    case Mode.ZOOM              : if ( mZoom < 0.0f ) CinematicCamera.sInstance.RestoreZoom( 0.0f ); else CinematicCamera.sInstance.Zoom( Camera2D.GetOrthoConvertRatio() * mZoom, 0.0f, null ); break;
             case Mode.POSITION          : CinematicCamera.sInstance.SetPosition( mVector3 );			    break;
