@@ -96,6 +96,24 @@ namespace Game.Tests
 			Assert.True(locked);
 		}
 
+		// Zone actions on a zone of another room keep its animation and position for when that room loads, and the event
+		// goes on.
+		[Fact]
+		public void ZoneActionsOnAZoneOfAnotherRoom()
+		{
+			StartLevel("zones", "", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(
+				new IZoneAction("shutter", 2, null, IZoneAction.Mode.ANIMATION),
+				new IZoneAction("shutter", new Vector3(50f, 0f, 0f), 1f),
+				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "done" }) } });
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = !aborted);
+			Engine.Run(1f);
+
+			Assert.True(ended && GameData.IsSetVariable("done"));
+			Assert.Equal(2, InteractiveZone.GetZoneAnimation("shutter"));
+			Assert.Equal(new Vector3(50f, 0f, 0f), InteractiveZone.GetZonePosition("shutter"));
+		}
+
 		// The skip key ends a skippable (timed) line at once unless DISABLE_SKIP locked skipping; a scene skip (ActionRemoval
 		// in a scene) ends what runs, applies what it skips and goes on from the scene's end marker to the event's end.
 		[Theory]

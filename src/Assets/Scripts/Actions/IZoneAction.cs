@@ -157,6 +157,10 @@ public class IZoneAction : IAction
         if(zone == null)
         {
             IZonesManager.SetZoneAnimation(mID, mInt);
+            if (mEndWaitSeconds > 0)
+                GameData.sInstance.RegisterDelayedActionEnd(this, mEndWaitSeconds);
+            else
+                OnFinish();
             return;
         }
 
@@ -187,7 +191,7 @@ public class IZoneAction : IAction
         InteractiveZone zone = IZonesManager.GetIZonesManager().GetZone(mID);
         if (zone == null)
         {
-            IZonesManager.SetZonePosition(mID, mVector3);
+            PositionMode();
             return;
         }
         else
