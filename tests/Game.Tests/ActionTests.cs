@@ -166,5 +166,20 @@ namespace Game.Tests
 				CultureInfo.CurrentCulture = culture;
 			}
 		}
+
+		// A scene skipped while the player walks a path leaves him at the path's end.
+		[Fact]
+		public void SceneSkipDuringAPath()
+		{
+			StartLevel("path", "", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(
+				new CharacterAction(new Vector3[] { new Vector3(-100f, -250f, 0f), new Vector3(100f, -250f, 0f) }) { mEndWaitSeconds = 5f },
+				new ControlAction(ControlAction.Mode.SKIP_SCENE_END)) } });
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(0.2f);
+			new GameObject("Removal").AddComponent<ActionRemoval>();
+			Engine.Frame();
+
+			Assert.Equal<Vector2>(new Vector2(100f, -250f), CharacterController2D.GetCharacter().transform.position);
+		}
 	}
 }

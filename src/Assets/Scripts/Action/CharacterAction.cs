@@ -658,7 +658,7 @@ public class CharacterAction : IAction
 				break;
 			case Mode.PATH:
 				CharacterController2D.sInstance.CancelPath();
-				CharacterController2D.sInstance.SetPosition(mPositions[0]);
+				CharacterController2D.sInstance.SetPosition(mPositions[mPositions.Length - 1]);
 				break;
 			case Mode.DESTINATION:
 				CharacterController2D.sInstance.CancelPath();
