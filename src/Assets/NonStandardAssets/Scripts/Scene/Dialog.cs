@@ -38,50 +38,48 @@ public class Dialog
     }
     protected static void ReadCharacters()
     {
-        UnityEngine.Object @object = Resources.Load("charactersID", typeof(TextAsset));
+        UnityEngine.Object asset = Resources.Load("charactersID", typeof(TextAsset));
         Dialog.sCharacters = new Dialog.CharacterDialogID[0];
-        if (@object == null)
+        if (asset == null)
         {
             return;
         }
-        string[] array = ((TextAsset)@object).text.Split(new char[]
+        string[] lines = ((TextAsset)asset).text.Split(new char[]
         {
             '\n'
         });
-        string[] array2 = null;
-        int num = 0;
-        for (int i = 0; i < array.Length; i++)
+        string[] parts = null;
+        int count = 0;
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (array[i].Length >= 3)
+            if (lines[i].Length >= 3)
             {
-                num++;
+                count++;
             }
         }
-        Dialog.sCharacters = new CharacterDialogID[num];
+        Dialog.sCharacters = new CharacterDialogID[count];
         char[] separator = new char[]
         {
             ' '
         };
-        int num2 = 0;
-        int num3 = 0;
-        while (num2 < array.Length)
+        int character = 0;
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (array[num2].Length >= 3)
+            if (lines[i].Length >= 3)
             {
-                array2 = array[num2].Split(separator, 2);
-                if (array2.Length >= 2)
+                parts = lines[i].Split(separator, 2);
+                if (parts.Length >= 2)
                 {
-                    if (array2[1].LastIndexOf("\r") > 0)
+                    if (parts[1].LastIndexOf("\r") > 0)
                     {
-                        array2[1] = array2[1].Substring(0, array2[1].Length - 1);
+                        parts[1] = parts[1].Substring(0, parts[1].Length - 1);
                     }
-                    Dialog.sCharacters[num3] = default(Dialog.CharacterDialogID);
-                    Dialog.sCharacters[num3].mID = int.Parse(array2[0]);
-                    Dialog.sCharacters[num3].mName = array2[1];
-                    num3++;
+                    Dialog.sCharacters[character] = default(Dialog.CharacterDialogID);
+                    Dialog.sCharacters[character].mID = int.Parse(parts[0]);
+                    Dialog.sCharacters[character].mName = parts[1];
+                    character++;
                 }
             }
-            num2++;
         }
     }
 
@@ -159,30 +157,30 @@ public class Dialog
         }
         else
         {
-            int num = Dialog.ReadActiveStatus(this.mID);
-            int num2 = Dialog.ReadRemoveStatus(this.mID);
-            string text = Dialog.ReadExecutionNumber(this.mID);
+            int activeMask = Dialog.ReadActiveStatus(this.mID);
+            int removedMask = Dialog.ReadRemoveStatus(this.mID);
+            string savedExecutions = Dialog.ReadExecutionNumber(this.mID);
             for (int i = 0; i < this.mOptions.Length; i++)
             {
-                this.mOptions[i].mIsActive = ((1 << i & num) != 0);
-                this.mOptions[i].mIsDeleted = ((1 << i & num2) != 0);
-                if (text.Length <= i)
+                this.mOptions[i].mIsActive = ((1 << i & activeMask) != 0);
+                this.mOptions[i].mIsDeleted = ((1 << i & removedMask) != 0);
+                if (savedExecutions.Length <= i)
                 {
                     this.mOptions[i].mTimesChosen = 0;
                 }
                 else
                 {
-                    this.mOptions[i].mTimesChosen = int.Parse(text.Substring(i, 1));
+                    this.mOptions[i].mTimesChosen = int.Parse(savedExecutions.Substring(i, 1));
                 }
             }
-            if (text.Length < this.mOptions.Length)
+            if (savedExecutions.Length < this.mOptions.Length)
             {
-                int missing = this.mOptions.Length - text.Length;
+                int missing = this.mOptions.Length - savedExecutions.Length;
                 for (int j = 0; j < missing; j++)
                 {
-                    text += "0";
+                    savedExecutions += "0";
                 }
-                Dialog.WriteExecutionNumber(this.mID, text);
+                Dialog.WriteExecutionNumber(this.mID, savedExecutions);
             }
         }
     }
@@ -198,19 +196,19 @@ public class Dialog
                     if (this.mOptions[i].mPhrase.Contains(DialogAction.kPhraseChunkDelimiter[0]))
                     {
                         string text = string.Empty;
-                        string[] array = this.mOptions[i].mPhrase.Split(new char[]
+                        string[] chunks = this.mOptions[i].mPhrase.Split(new char[]
                         {
                             DialogAction.kPhraseChunkEndDelimiter
                         });
-                        for (int j = 0; j < array.Length - 1; j++)
+                        for (int j = 0; j < chunks.Length - 1; j++)
                         {
-                            string[] array2 = array[j].Split(DialogAction.kPhraseChunkDelimiter, StringSplitOptions.None);
-                            if (array2.Length > 0)
+                            string[] parts = chunks[j].Split(DialogAction.kPhraseChunkDelimiter, StringSplitOptions.None);
+                            if (parts.Length > 0)
                             {
-                                text += array2[0];
+                                text += parts[0];
                             }
                         }
-                        text += array[array.Length - 1];
+                        text += chunks[chunks.Length - 1];
                         list.Add(text);
                     }
                     else
@@ -240,15 +238,15 @@ public class Dialog
 
     public int GetAbsoluteSelectedIndex(int selected)
     {
-        int num = -1;
+        int shown = -1;
         for (int i = 0; i < this.mOptions.Length; i++)
         {
             if (!this.mOptions[i].mIsDeleted)
             {
                 if (this.mOptions[i].mIsActive)
                 {
-                    num++;
-                    if (num == selected)
+                    shown++;
+                    if (shown == selected)
                     {
                         return i;
                     }
@@ -260,8 +258,8 @@ public class Dialog
 
     public void ChoseOption(int number, IEvent.ActionBranchFinishCallback callback)
     {
-        int num = 0;
-        int num2 = -1;
+        int shown = 0;
+        int chosen = -1;
         number++;
         for (int i = 0; i < this.mOptions.Length; i++)
         {
@@ -269,24 +267,23 @@ public class Dialog
             {
                 if (!this.mOptions[i].mIsDeleted)
                 {
-                    num++;
-                    if (num == number)
+                    shown++;
+                    if (shown == number)
                     {
-                        num2 = i;
+                        chosen = i;
                         break;
                     }
                 }
             }
         }
-        if (num2 > -1)
+        if (chosen > -1)
         {
-            this.mOptions[num2].Chose(this.mID, callback);
+            this.mOptions[chosen].Chose(this.mID, callback);
             try
             {
-                char[] array = Dialog.ReadExecutionNumber(this.mID).ToCharArray();
-                char c = Mathf.Clamp(this.mOptions[num2].mTimesChosen, 0, 9).ToString()[0];
-                array[num2] = c;
-                Dialog.WriteExecutionNumber(this.mID, new string(array));
+                char[] executions = Dialog.ReadExecutionNumber(this.mID).ToCharArray();
+                executions[chosen] = Mathf.Clamp(this.mOptions[chosen].mTimesChosen, 0, 9).ToString()[0];
+                Dialog.WriteExecutionNumber(this.mID, new string(executions));
             }
             catch (Exception)
             {
@@ -300,8 +297,8 @@ public class Dialog
 
     public void NoOptionsExecuteEvent(DialogManager.EndDialogCallback callback)
     {
-        IEvent @event = Persistence.GetEvent(this.mNoOptionsEvent);
-        if (@event == null)
+        IEvent noOptionsEvent = Persistence.GetEvent(this.mNoOptionsEvent);
+        if (noOptionsEvent == null)
         {
             if (callback != null)
             {
@@ -311,7 +308,7 @@ public class Dialog
         else
         {
             this.mvCallback = callback;
-            @event.ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.Callback), null);
+            noOptionsEvent.ExecuteActions(IEvent.EventMode.NORMAL, new IEvent.ActionBranchFinishCallback(this.Callback), null);
         }
     }
 
@@ -347,18 +344,17 @@ public class Dialog
 
     public static void WriteRemoveStatus(int id, int option, bool status)
     {
-        int num = Dialog.ReadRemoveStatus(id);
-        int num2 = 1 << option;
+        int mask = Dialog.ReadRemoveStatus(id);
+        int bit = 1 << option;
         if (status)
         {
-            num |= num2;
+            mask |= bit;
         }
         else
         {
-            num2 = ~num2;
-            num &= num2;
+            mask &= ~bit;
         }
-        Dialog.WriteRemoveStatus(id, num);
+        Dialog.WriteRemoveStatus(id, mask);
     }
 
     public static void WriteRemoveStatus(int id, int mask)
@@ -403,16 +399,15 @@ public class Dialog
 
     protected static int CalculateMask(int option, bool status, int currentMask)
     {
-        int num = 1 << option;
+        int bit = 1 << option;
         int result = currentMask;
         if (status)
         {
-            result = (currentMask | num);
+            result = (currentMask | bit);
         }
         else
         {
-            num = ~num;
-            result = (currentMask & num);
+            result = (currentMask & ~bit);
         }
         return result;
     }
@@ -427,8 +422,7 @@ public class Dialog
         }
         else
         {
-            string text2 = text;
-            text = text2 + " " + option.ToString() + "_" + ((!status) ? "0" : "1");
+            text += " " + option.ToString() + "_" + ((!status) ? "0" : "1");
         }
         return text;
     }
@@ -455,39 +449,39 @@ public class Dialog
 
     public bool AllChosen(int[] options)
     {
-        bool flag = true;
-        for (int i = options.Length - 1; i >= 0 && flag; i--)
+        bool allChosen = true;
+        for (int i = options.Length - 1; i >= 0 && allChosen; i--)
         {
-            flag &= (this.mOptions[options[i]].mTimesChosen > 0);
+            allChosen &= (this.mOptions[options[i]].mTimesChosen > 0);
         }
-        return flag;
+        return allChosen;
     }
 
     public bool NoActiveOptions()
     {
-        bool flag = true;
-        for (int i = this.mOptions.Length - 1; i >= 0 && flag; i--)
+        bool noneActive = true;
+        for (int i = this.mOptions.Length - 1; i >= 0 && noneActive; i--)
         {
-            flag &= (!this.mOptions[i].mIsActive);
+            noneActive &= (!this.mOptions[i].mIsActive);
         }
-        return flag;
+        return noneActive;
     }
 
     public bool NoActiveOptionsExcept(int id)
     {
-        bool flag = true;
-        for (int i = this.mOptions.Length - 1; i >= 0 && flag; i--)
+        bool noneActive = true;
+        for (int i = this.mOptions.Length - 1; i >= 0 && noneActive; i--)
         {
             if (id != i)
             {
-                flag &= (!this.mOptions[i].mIsActive);
+                noneActive &= (!this.mOptions[i].mIsActive);
             }
         }
-        return flag;
+        return noneActive;
     }
     private void InitMasks(ref int deleted, ref int active, ref string executionString)
     {
-        char[] array = new char[this.mOptions.Length];
+        char[] executions = new char[this.mOptions.Length];
         for (int i = 0; i < this.mOptions.Length; i++)
         {
             if (this.mOptions[i].mIsActive)
@@ -498,9 +492,9 @@ public class Dialog
             {
                 deleted |= 1 << (i & 31);
             }
-            array[i] = Mathf.Clamp(this.mOptions[i].mTimesChosen, 0, 9).ToString()[0];
+            executions[i] = Mathf.Clamp(this.mOptions[i].mTimesChosen, 0, 9).ToString()[0];
         }
-        executionString = new string(array);
+        executionString = new string(executions);
     }
     public static Dialog ReadFromXml()
     {
@@ -516,13 +510,13 @@ public class Dialog
             dialog.mNoOptionsEvent = int.Parse(instance.ReadElementValue("NoOptionsEvent"));
         }
         instance.MoveToNextElement("Options");
-        string attribute = instance.GetAttribute("n");
-        if (attribute != string.Empty && attribute != "0")
+        string optionCount = instance.GetAttribute("n");
+        if (optionCount != string.Empty && optionCount != "0")
         {
-            int num = int.Parse(attribute);
+            int count = int.Parse(optionCount);
             instance.ReadNext();
-            dialog.mOptions = new DialogOption[num];
-            for (int i = 0; i < num; i++)
+            dialog.mOptions = new DialogOption[count];
+            for (int i = 0; i < count; i++)
             {
                 dialog.mOptions[i] = DialogOption.ReadFromXml();
             }
@@ -534,31 +528,30 @@ public class Dialog
 
     public static void UpdatePending(Dialog d)
     {
-        string text = Dialog.ReadPendingStatus(d.mID);
-        if (text != null)
+        string pending = Dialog.ReadPendingStatus(d.mID);
+        if (pending != null)
         {
-            if (text.Length != 0)
+            if (pending.Length != 0)
             {
-                string[] array = text.Split(new char[]
+                string[] entries = pending.Split(new char[]
                 {
                     ' '
                 });
-                string[] array2 = null;
-                for (int i = 0; i < array.Length; i++)
+                string[] parts = null;
+                for (int i = 0; i < entries.Length; i++)
                 {
-                    array2 = array[i].Split(new char[]
+                    parts = entries[i].Split(new char[]
                     {
                         '_'
                     });
-                    int num = int.Parse(array2[0]);
-                    bool flag = array2[1] == "1";
-                    if (d.mOptions.Length > num)
+                    int option = int.Parse(parts[0]);
+                    bool active = parts[1] == "1";
+                    if (d.mOptions.Length > option)
                     {
-                        d.mOptions[num].mIsActive = flag;
+                        d.mOptions[option].mIsActive = active;
                     }
                 }
                 Dialog.ErasePending(d.mID);
-                return;
             }
         }
     }

@@ -132,11 +132,11 @@ public class DialogManager
             DialogManager.sInstance.mvDialogs[dialog].SetOptionRemoveStatus(option, status);
         }
     }
-    public void PickOptionCallback(int intValue)
+    public void PickOptionCallback(int option)
     {
-        this.mvLastOption = intValue;
-        this.mvLastAbsoluteOption = this.mvCurrentDialogs.Peek().GetAbsoluteSelectedIndex(intValue);
-        this.mvCurrentDialogs.Peek().ChoseOption(intValue, new IEvent.ActionBranchFinishCallback(this.EndDialog));
+        this.mvLastOption = option;
+        this.mvLastAbsoluteOption = this.mvCurrentDialogs.Peek().GetAbsoluteSelectedIndex(option);
+        this.mvCurrentDialogs.Peek().ChoseOption(option, new IEvent.ActionBranchFinishCallback(this.EndDialog));
     }
 
     protected void EndDialog(bool aborted)

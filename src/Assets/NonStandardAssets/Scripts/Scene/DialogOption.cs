@@ -36,12 +36,12 @@ public class DialogOption
                 dialogAction.mNextActions = new IAction[1];
                 CharacterAction characterAction = new CharacterAction(CharacterAction.Mode.SWITCH_TO_TALK);
                 dialogAction.mNextActions[0] = characterAction;
-                IEvent @event = new IEvent();
-                @event.mID = -1;
-                @event.mSimultaneousActions = new IAction[1];
-                @event.mSimultaneousActions[0] = dialogAction;
-                Persistence.AddEvent(@event);
-                @event.ExecuteActions(IEvent.EventMode.TALK, callback, null);
+                IEvent talkEvent = new IEvent();
+                talkEvent.mID = -1;
+                talkEvent.mSimultaneousActions = new IAction[1];
+                talkEvent.mSimultaneousActions[0] = dialogAction;
+                Persistence.AddEvent(talkEvent);
+                talkEvent.ExecuteActions(IEvent.EventMode.TALK, callback, null);
                 this.mTimesChosen++;
             }
             else
@@ -52,32 +52,30 @@ public class DialogOption
         }
         else
         {
-            int count = this.mEvents.Length;
-            int num = 0;
             bool executed = false;
             this.mTimesChosen++;
-            IEvent event2 = null;
-            for (; num < count && !executed; num++)
+            IEvent optionEvent = null;
+            for (int i = 0; i < this.mEvents.Length && !executed; i++)
             {
-                event2 = Persistence.GetEvent(this.mEvents[num]);
+                optionEvent = Persistence.GetEvent(this.mEvents[i]);
                 if (this.mDontPlayOwnPhrase)
                 {
-                    executed = event2.ExecuteActions(IEvent.EventMode.TALK, this.CallbackDecision(callback, event2), null);
+                    executed = optionEvent.ExecuteActions(IEvent.EventMode.TALK, this.CallbackDecision(callback, optionEvent), null);
                 }
-                else if (event2 != null && event2.CheckConditions(IEvent.EventMode.TALK))
+                else if (optionEvent != null && optionEvent.CheckConditions(IEvent.EventMode.TALK))
                 {
-                    this.mvPendingEvent = num;
-                    DialogAction dialogAction2 = new DialogAction(this.mPhraseID, this.mPhraseCode, this.mCanSkip, true);
-                    dialogAction2.mNextActions = new IAction[1];
-                    ControlAction controlAction = new ControlAction(ControlAction.Mode.START_EVENT, this.mEvents[num]);
+                    this.mvPendingEvent = i;
+                    DialogAction dialogAction = new DialogAction(this.mPhraseID, this.mPhraseCode, this.mCanSkip, true);
+                    dialogAction.mNextActions = new IAction[1];
+                    ControlAction controlAction = new ControlAction(ControlAction.Mode.START_EVENT, this.mEvents[i]);
                     controlAction.mWaitForActionEnd = true;
-                    dialogAction2.mNextActions[0] = controlAction;
-                    IEvent event3 = new IEvent();
-                    event3.mID = int.MaxValue;
-                    event3.mSimultaneousActions = new IAction[1];
-                    event3.mSimultaneousActions[0] = dialogAction2;
-                    Persistence.AddEvent(event3);
-                    event3.ExecuteActions(IEvent.EventMode.TALK, this.CallbackDecision(callback, event2), null);
+                    dialogAction.mNextActions[0] = controlAction;
+                    IEvent talkEvent = new IEvent();
+                    talkEvent.mID = int.MaxValue;
+                    talkEvent.mSimultaneousActions = new IAction[1];
+                    talkEvent.mSimultaneousActions[0] = dialogAction;
+                    Persistence.AddEvent(talkEvent);
+                    talkEvent.ExecuteActions(IEvent.EventMode.TALK, this.CallbackDecision(callback, optionEvent), null);
                     return;
                 }
             }
@@ -111,10 +109,10 @@ public class DialogOption
         Persistence instance = Persistence.GetInstance();
         dialogOption.mID = int.Parse(instance.ReadElementValue("ID"));
         dialogOption.mPhraseID = int.Parse(instance.ReadElementValue("phraseId"));
-        string text = instance.ReadElementValue("phrase");
-        if (text.Length > 0)
+        string phraseCode = instance.ReadElementValue("phrase");
+        if (phraseCode.Length > 0)
         {
-            dialogOption.mPhraseCode = text;
+            dialogOption.mPhraseCode = phraseCode;
         }
         instance.ReadNext();
         instance.ReadNext();
@@ -136,12 +134,12 @@ public class DialogOption
             dialogOption.mCanSkip = (instance.ReadElementValue("canSkip") != "0");
         }
         instance.MoveToNextElement("Events");
-        string text2 = instance.GetAttribute("n");
-        if (text2 != string.Empty && text2 != "0")
+        string eventCount = instance.GetAttribute("n");
+        if (eventCount != string.Empty && eventCount != "0")
         {
-            int num = int.Parse(text2);
-            dialogOption.mEvents = new int[num];
-            for (int i = 0; i < num; i++)
+            int count = int.Parse(eventCount);
+            dialogOption.mEvents = new int[count];
+            for (int i = 0; i < count; i++)
             {
                 dialogOption.mEvents[i] = int.Parse(instance.ReadElementValue("e" + i));
             }
