@@ -114,6 +114,27 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(50f, 0f, 0f), InteractiveZone.GetZonePosition("shutter"));
 		}
 
+		// A zone animation that an action waits for ends that action once: a later animation of the zone doesn't run what
+		// followed it again.
+		[Fact]
+		public void ZoneAnimationEndsItsActionOnce()
+		{
+			StartLevel("animations", "", level => Place<InteractiveZone>("Door", new Vector3(500f, 0f, 0f), z => {
+					z.mID = "door"; z.mShowAid = false; z.gameObject.AddComponent<tk2dAnimatedSprite>(); }),
+				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(
+					new IZoneAction("door", 0, null, IZoneAction.Mode.ANIMATION) { mWaitForActionEnd = true },
+					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "opened" }) } },
+				new IEvent { mID = 2, mSimultaneousActions = new IAction[] { new IZoneAction("door", 1, null, IZoneAction.Mode.ANIMATION) } });
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(2f);
+			Assert.True(GameData.IsSetVariable("opened"));
+			GameData.UnsetVariable("opened");
+
+			Persistence.GetEvent(2).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(2f);
+			Assert.False(GameData.IsSetVariable("opened"));
+		}
+
 		// The skip key ends a skippable (timed) line at once unless DISABLE_SKIP locked skipping; a scene skip (ActionRemoval
 		// in a scene) ends what runs, applies what it skips and goes on from the scene's end marker to the event's end.
 		[Theory]

@@ -221,7 +221,9 @@ public class InteractiveZone : MonoBehaviour
     {
         if (mvAnimationEndCallback != null)
         {
-            mvAnimationEndCallback();
+            AnimationEndCallback callback = mvAnimationEndCallback;
+            mvAnimationEndCallback = null;
+            callback();
         }
     }
 
