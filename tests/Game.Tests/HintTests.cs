@@ -78,5 +78,22 @@ namespace Game.Tests
 			GameData.SetVariable(HintsSystem.kDonePrefix + "_0_2");
 			Assert.True(HintConfig.GetStatus(0, 2));
 		}
+
+		// On the next Monday the book gives that day's missions, and from then on it keeps the page last read.
+		[Fact]
+		public void NextMondayKeepsTheLastPageRead()
+		{
+			FirstLevel();
+			Resources.Register("pistas_" + GameConfiguration.GetString("textLanguage"), new TextAsset(
+				"0\t1\tMorning\nWake up.\nThe alarm.\n1\t1\tTuesday\nWork.\nThe bus.\n1\t2\tEvening\nHome.\nThe keys.\n"));
+			HintReader.sHints = HintReader.sCurrentHints = null;
+			HintReader.GetHints();
+			GameData.IncreaseMondayNumber();
+			Assert.Equal("Tuesday", HintReader.GetHints()[0].mHeader);
+
+			SaveGameManager.SetInt(HintsSystem.kLastHint, 1);
+			Assert.Equal("Evening", HintReader.GetHints()[1].mHeader);
+			Assert.Equal(1, SaveGameManager.GetInt(HintsSystem.kLastHint, 0));
+		}
 	}
 }

@@ -45,6 +45,7 @@ public class HintReader
             }
 
             sCurrentHints = vCurrentHints.ToArray();
+            sLastHintsMonday = GameData.GetMondayNumber();
 
             return sCurrentHints;
         }
