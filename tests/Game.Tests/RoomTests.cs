@@ -502,6 +502,35 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
+		// An event of a level that opens a blocked metro stop (NavigationAction MAP_BLOCK): on the map a click on the stop
+		// takes the player there.
+		[Fact]
+		public void MetroStopOpenedByAnEvent()
+		{
+			Start(null, Event(1, null, new NavigationAction(NavigationAction.Mode.MAP_BLOCK, 3, false)));
+			Scene("metro", () => {
+				MetroDestination stop = new GameObject("StreetStop").AddComponent<MetroDestination>();
+				stop.mID = 3;
+				stop.mIsBlocked = true;
+				stop.mDestinationLevel = "street";
+				GameObject sticker = new GameObject("Sticker");
+				sticker.transform.parent = stop.transform;
+				sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
+				sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
+				GameObject map = new GameObject("Metro");
+				map.SetActive(false);
+				map.AddComponent<MetroController>().mVertices = Square(0f, 0f, 600f, 300f);
+				map.SetActive(true);
+			});
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			GameData.ChangeLevel("metro");
+			Engine.Run(3f);
+			Click(new Vector3(400f, 100f, 0f));
+			Engine.Run(3f);
+
+			Assert.Equal("street", Application.loadedLevelName);
+		}
+
 		// Job 16's note: an event's NOTE action takes the player to the note, which shows its text and reads it aloud;
 		// a click takes him back to the level, at the spawn point for the note. Issue 17: a replay log that can't be read
 		// leaves the note its ordinary input.

@@ -63,6 +63,11 @@ public class MetroDestination : MonoBehaviour
 	{
 		mvStickers = GetComponentsInChildren<MetroSticker>();
 
+		if ( SaveGameManager.ContainsKey( kPrefix + mID ) )
+		{
+			mIsBlocked = SaveGameManager.GetBool( kPrefix + mID );
+		}
+
 		CheckVariables( ref mIsBlocked , ref mIsVisible );
 
 		for ( int index = 0 ; index < mvStickers.Length ; index++ )
