@@ -668,5 +668,17 @@ namespace Game.Tests
 			foreach (var (expected, condition, mode) in cases)
 				Assert.True(expected == condition.CheckCondition(mode), condition.GetDescription());
 		}
+
+		// A zone condition on a zone of another room reads the state kept for that zone, as enabled or hidden as it asks.
+		[Fact]
+		public void ZoneConditionsOnAZoneOfAnotherRoom()
+		{
+			Start(null);
+			InteractiveZone.SetZoneStatus("shutter", true);
+			InteractiveZone.SetZoneVisibility("shutter", false);
+
+			Assert.False(new IZoneCondition { mID = "shutter", mMode = IZoneCondition.ConditionMode.ENABLED_ZONE, mParameter = "0" }.CheckCondition(IEvent.EventMode.NORMAL));
+			Assert.True(new IZoneCondition { mID = "shutter", mMode = IZoneCondition.ConditionMode.VISIBLE_ZONE, mParameter = "0" }.CheckCondition(IEvent.EventMode.NORMAL));
+		}
 	}
 }

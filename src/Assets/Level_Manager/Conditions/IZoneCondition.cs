@@ -46,7 +46,7 @@ public class IZoneCondition : Condition
         if (zone == null)
         {
             if (SaveGameManager.ContainsKey(mID + "_sta"))
-                return SaveGameManager.GetBool(mID + "_sta");
+                return SaveGameManager.GetBool(mID + "_sta") == status;
             else
             {
                 Debug.Log("[WARNING] Zone not found");
@@ -67,7 +67,7 @@ public class IZoneCondition : Condition
         if (zone == null)
         {
             if (SaveGameManager.ContainsKey(mID + "_vis"))
-                return SaveGameManager.GetBool(mID + "_vis");
+                return SaveGameManager.GetBool(mID + "_vis") == vis;
             else
             {
                 Debug.Log("[WARNING] Zone not found");
