@@ -135,6 +135,24 @@ namespace Game.Tests
 			Assert.False(GameData.IsSetVariable("opened"));
 		}
 
+		// An animation of the player that an action waits for ends that action once: his walk after it doesn't run what
+		// followed it again.
+		[Fact]
+		public void PlayerAnimationEndsItsActionOnce()
+		{
+			StartLevel("shrug", "", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { Chain(
+				new CharacterAction("Shrug", true) { mWaitForActionEnd = true },
+				new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "shrugged" }) } });
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
+			Engine.Run(2f);
+			Assert.True(GameData.IsSetVariable("shrugged"));
+			GameData.UnsetVariable("shrugged");
+
+			CharacterController2D.GetCharacter().ForceDestination(new Vector3(300f, -250f, 0f), true, false);
+			Engine.Run(4f);
+			Assert.False(GameData.IsSetVariable("shrugged"));
+		}
+
 		// The skip key ends a skippable (timed) line at once unless DISABLE_SKIP locked skipping; a scene skip (ActionRemoval
 		// in a scene) ends what runs, applies what it skips and goes on from the scene's end marker to the event's end.
 		[Theory]

@@ -133,16 +133,7 @@ public class CharacterAnimationManager
 	
 	public void FinishAnimation()
 	{
-		if (mpFlipPending)
-		{
-			mpFlipPending = false;
-			mAnimatedSprite.FlipX();
-		}
-		mEnabled = true;
-		
-		//If there is a callback call it
-		if (mvAnimCompleteCallback != null)
-			mvAnimCompleteCallback();
+		ReEnableCallback(mAnimatedSprite, mAnimatedSprite.clipId);
 	}
 	
 	public void ReEnableCallback(tk2dAnimatedSprite sprite, int id)
@@ -155,9 +146,13 @@ public class CharacterAnimationManager
 		}
 		mEnabled = true;
 	
-		//If there is a callback call it
+		//If there is a callback call it, once
 		if (mvAnimCompleteCallback != null)
-			mvAnimCompleteCallback();
+		{
+			AnimationCompleteCallback callback = mvAnimCompleteCallback;
+			mvAnimCompleteCallback = null;
+			callback();
+		}
 	}
 
 	public LookDirection GetLookingDirection()
