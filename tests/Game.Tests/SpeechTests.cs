@@ -183,5 +183,21 @@ namespace Game.Tests
 			bum.PupilsFollow(null);
 			Engine.Frame();
 		}
+
+		// A head told to sway from its lowest angle (as the bar's close-ups start their talkers') sways from there, between
+		// its two angles.
+		[Fact]
+		public void HeadSwaysFromItsLowestAngle()
+		{
+			World.Start();
+			HeadController head = new GameObject("Head").AddComponent<HeadController>();
+			head.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+			head.StartSway(-15f, -9f, 5f, true);
+			for (int i = 0; i < 60; i++)
+			{
+				Engine.Run(0.1f);
+				Assert.InRange(head.transform.rotation.eulerAngles.z, 344.5f, 351.5f);
+			}
+		}
 	}
 }

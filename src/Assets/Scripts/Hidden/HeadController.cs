@@ -59,7 +59,7 @@ public class HeadController : MonoBehaviour
 		
 		if(parameters.w == 1.0f)
 		{
-			rotation.z			= parameters.x;
+			mvLastRotation		= rotation.z	= parameters.x;
 			transform.rotation	= Quaternion.Euler(rotation);
 		}
 		
