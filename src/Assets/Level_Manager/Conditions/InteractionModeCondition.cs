@@ -156,13 +156,13 @@ public class InteractionModeCondition : Condition
         bool[] options = GetOptions(mMode);
 
         if (options[(int)ConditionMode.TALK] || options[(int)ConditionMode.LOOK_OR_TALK])
-            mask |= 1;
+            mask |= IEvent.kTALK_MASK;
         if (options[(int)ConditionMode.USE])
-            mask |= 2;
+            mask |= IEvent.kUSE_MASK;
         if (options[(int)ConditionMode.LOOK] || options[(int)ConditionMode.LOOK_OR_TALK])
-            mask |= 4;
+            mask |= IEvent.kLOOK_MASK;
         if (options[(int)ConditionMode.DROP])
-            mask |= 8;
+            mask |= IEvent.kDROP_MASK;
 
         return mask;
     }

@@ -348,7 +348,7 @@ public class InteractiveZone : MonoBehaviour
             if (ievent == null) continue;
             int eventActionMask = ievent.GetActionsMask(droppedObject);
             // Check if the event is full overriding mask.
-            if ((eventActionMask & 16) != 0)
+            if ((eventActionMask & IEvent.kBLOCK_MASK) != 0)
             {
                 overrideEventMask |= eventActionMask;
                 // We found an exclusive mask, break from iterating events.
