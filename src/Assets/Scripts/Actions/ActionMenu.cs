@@ -129,7 +129,7 @@ public class ActionMenu : MonoBehaviour {
             return;
         }
 
-        if ( InputManager.IsRightButtonPressed( 100 ) ||
+        if ( InputManager.IsRightButtonPressed( InputManager.LOCK_IZONE ) ||
             ( Inventory.sInstance.mIsOpen && InputManager.IsRightButtonPressed( InputManager.LOCK_ACTION_MENU ) ) )
         {            
             if ( !mvInventory.mIsOpen ) 

@@ -117,16 +117,16 @@ public class HintScroll : MonoBehaviour {
 			return false;
 		}
 
-		if (InputManager.IsLeftButtonReleased(6))
+		if (InputManager.IsLeftButtonReleased(InputManager.LOCK_OPEN_INVENTORY))
 		{
 			mvIsScrollSelected = false;
 
 		}
-		else if (InputManager.IsLeftButtonPressed(6) && mvIsScrollSelected)
+		else if (InputManager.IsLeftButtonPressed(InputManager.LOCK_OPEN_INVENTORY) && mvIsScrollSelected)
 		{
 			return true;
 		}
-		else if (InputManager.IsLeftButtonStayingDown(6) && mvIsScrollSelected)
+		else if (InputManager.IsLeftButtonStayingDown(InputManager.LOCK_OPEN_INVENTORY) && mvIsScrollSelected)
 		{
 		    float yPosition = InputManager.GetRealWorldMousePosition(mCamera).y;
 

@@ -40,7 +40,7 @@ public class CasualCursor : Cursor
 			ActionMenu.SetLastInteractiveZone(currentZone);
 			
 			//Only if the action menu is not open update the cursor
-			if (!InputManager.IsLocked(100))
+			if (!InputManager.IsLocked(InputManager.LOCK_IZONE))
 			{
 				//Interactive zone
 				if (currentZone != null && (currentZone.GetType() == typeof(Portal) || currentZone.GetType() == typeof(GoToStreetControl) || currentZone.GetType() == typeof(EscaleraIncendiosControl))) 
@@ -154,18 +154,18 @@ public class CasualCursor : Cursor
 		if (Inventory.GetInstance().IsInDropMode())
 			return;
 		
-		if (InputManager.IsRightButtonPressed(100))
+		if (InputManager.IsRightButtonPressed(InputManager.LOCK_IZONE))
 		{
 			mLastClick = Time.time;
-			InputManager.RemoveMouseButtonEvents(5);
+			InputManager.RemoveMouseButtonEvents(InputManager.LOCK_ACTION_MENU);
 
 			if (!Cursor.GetCursor().SendEventToListener(zone,IEvent.EventMode.LOOK))
 				zone.LeftClickDown(IEvent.EventMode.LOOK);
 		}
-		else if (InputManager.IsLeftButtonPressed(100))
+		else if (InputManager.IsLeftButtonPressed(InputManager.LOCK_IZONE))
 		{
 			mLastClick = Time.time;
-			InputManager.RemoveMouseButtonEvents(5);
+			InputManager.RemoveMouseButtonEvents(InputManager.LOCK_ACTION_MENU);
 
 			if (npc)
 			{
@@ -193,19 +193,19 @@ public class CasualCursor : Cursor
 			mSprite.SetSprite(mObjectCursor);
 		}
 		
-		if (InputManager.IsRightButtonPressed(5))
+		if (InputManager.IsRightButtonPressed(InputManager.LOCK_ACTION_MENU))
 		{
 			if ((ActionMenu.GetMask(IEvent.EventMode.LOOK) & mask) != 0)
 			{	
-				InputManager.RemoveMouseButtonEvents(5);
+				InputManager.RemoveMouseButtonEvents(InputManager.LOCK_ACTION_MENU);
 				Inventory.GetInstance().SendEventToInventoryObject(item,IEvent.EventMode.LOOK);
 			}
 		}
-		else if (InputManager.IsLeftButtonPressed(5))
+		else if (InputManager.IsLeftButtonPressed(InputManager.LOCK_ACTION_MENU))
 		{
 			if ((ActionMenu.GetMask(IEvent.EventMode.USE) & mask) != 0)
 			{	
-				InputManager.RemoveMouseButtonEvents(5);
+				InputManager.RemoveMouseButtonEvents(InputManager.LOCK_ACTION_MENU);
 				Inventory.GetInstance().SendEventToInventoryObject(item,IEvent.EventMode.USE);
 			}
 		}
