@@ -31,7 +31,7 @@ public class ForbiddenAreasManager : MonoBehaviour
 		{
 			if ( mAreas[i].mEnabled )
 			{
-				lResult |= 1 << ( i & 31 );
+				lResult |= 1 << i;
 			}
 		}
 		

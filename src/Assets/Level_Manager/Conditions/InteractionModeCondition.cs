@@ -177,7 +177,7 @@ public class InteractionModeCondition : Condition
         for(int i = 0 ; i < options.Length ; i++)
         {
             if(options[i])
-                mask |= 1 << ((numBits+i) & 31);
+                mask |= 1 << (numBits+i);
         }
 
         return mask;
@@ -191,7 +191,7 @@ public class InteractionModeCondition : Condition
         bool[] options = new bool[(int)ConditionMode.MULTI];
 
         for(int i = 0 ; i < options.Length ; i++)
-            options[i] = ((1 << ((i + numBits) & 31) & mask) != 0);
+            options[i] = ((1 << (i + numBits) & mask) != 0);
 
         return options;
     }

@@ -486,11 +486,11 @@ public class Dialog
         {
             if (this.mOptions[i].mIsActive)
             {
-                active |= 1 << (i & 31);
+                active |= 1 << i;
             }
             if (this.mOptions[i].mIsDeleted)
             {
-                deleted |= 1 << (i & 31);
+                deleted |= 1 << i;
             }
             executions[i] = Mathf.Clamp(this.mOptions[i].mTimesChosen, 0, 9).ToString()[0];
         }
