@@ -120,6 +120,21 @@ namespace Game.Tests
 				new Vector3(x + halfWidth, y + halfHeight, 0f), new Vector3(x - halfWidth, y + halfHeight, 0f) };
 		}
 
+		// The metro map scene with this stop: its sticker at 400 100 and the map's outline round the middle of the screen.
+		static void MetroScene(MetroDestination stop)
+		{
+			GameObject sticker = new GameObject("Sticker");
+			sticker.transform.parent = stop.transform;
+			sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
+			sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
+			GameObject map = new GameObject("Metro");
+			map.SetActive(false);
+			MetroController metro = map.AddComponent<MetroController>();
+			metro.mVertices = Square(0f, 0f, 600f, 300f);
+			metro.mMetroMusic = new AudioClip { name = "metro" };
+			map.SetActive(true);
+		}
+
 		static Vector2 Player()
 		{
 			return CharacterController2D.GetCharacter().transform.position;
@@ -475,18 +490,9 @@ namespace Game.Tests
 				Spawn("metroDoor", new Vector3(-700f, -300f, 0f), "StreetStop", new Vector3(100f, -300f, 0f));
 			});
 			Scene("metro", () => {
-				GameObject stop = new GameObject("StreetStop");
-				stop.AddComponent<MetroDestination>().mDestinationLevel = "street";
-				GameObject sticker = new GameObject("Sticker");
-				sticker.transform.parent = stop.transform;
-				sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
-				sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
-				GameObject map = new GameObject("Metro");
-				map.SetActive(false);
-				MetroController metro = map.AddComponent<MetroController>();
-				metro.mVertices = Square(0f, 0f, 600f, 300f);
-				metro.mMetroMusic = new AudioClip { name = "metro" };
-				map.SetActive(true);
+				MetroDestination stop = new GameObject("StreetStop").AddComponent<MetroDestination>();
+				stop.mDestinationLevel = "street";
+				MetroScene(stop);
 			});
 			Click(new Vector3(600f, 0f, 0f));
 			Engine.Run(3f);
@@ -513,14 +519,7 @@ namespace Game.Tests
 				stop.mID = 3;
 				stop.mIsBlocked = true;
 				stop.mDestinationLevel = "street";
-				GameObject sticker = new GameObject("Sticker");
-				sticker.transform.parent = stop.transform;
-				sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
-				sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
-				GameObject map = new GameObject("Metro");
-				map.SetActive(false);
-				map.AddComponent<MetroController>().mVertices = Square(0f, 0f, 600f, 300f);
-				map.SetActive(true);
+				MetroScene(stop);
 			});
 			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => { });
 			GameData.ChangeLevel("metro");
