@@ -99,7 +99,7 @@ namespace Host
 			sound.SetActive(true);
 		}
 
-		// Randal: CharacterController2D with his sprite, his cinematic sprite and his voice, where a new game starts.
+		// Randal: CharacterController2D with his sprite, his cinematic sprite, his voice and his footsteps, where a new game starts.
 		static void BuildPlayer()
 		{
 			GameObject player = Scenes.Root("Randal");
@@ -116,6 +116,7 @@ namespace Host
 			controller.mCinematicControl = cinematic.AddComponent<CharacterCinematicControl>();
 			controller.mCinematicControl.mRandalSpeak = Scenes.Add("RandalSpeak", player.transform).transform;
 			controller.mCinematicControl.mRandalSpeakBack = Scenes.Add("RandalSpeakBack", player.transform).transform;
+			player.AddComponent<FootstepListener>();
 			player.AddComponent<PlayerReport>();
 			player.SetActive(true);
 		}

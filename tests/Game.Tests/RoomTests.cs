@@ -238,7 +238,6 @@ namespace Game.Tests
 				CharacterController2D randal = GameObject.Find("Randal").GetComponent<CharacterController2D>();
 				randal.mBodyExpression = Body(randal.transform);
 				randal.mBodyExpressionBack = Body(randal.transform);
-				randal.gameObject.AddComponent<FootstepListener>();
 				tk2dAnimatedSprite hatSprite = new GameObject("HatSprite").AddComponent<tk2dAnimatedSprite>();
 				hatSprite.transform.parent = randal.transform;
 				randal.gameObject.AddComponent<SkinSwitch>().mSkins = new CharacterController2D.Skin[] { new CharacterController2D.Skin {
