@@ -126,7 +126,9 @@ namespace Game.Tests
 			GameObject sticker = new GameObject("Sticker");
 			sticker.transform.parent = stop.transform;
 			sticker.AddComponent<tk2dAnimatedSprite>().SetSprite("Street");
-			sticker.AddComponent<MetroSticker>().mVertices = Square(400f, 100f, 50f, 50f);
+			MetroSticker metroSticker = sticker.AddComponent<MetroSticker>();
+			metroSticker.mID = stop.mID;
+			metroSticker.mVertices = Square(400f, 100f, 50f, 50f);
 			GameObject map = new GameObject("Metro");
 			map.SetActive(false);
 			MetroController metro = map.AddComponent<MetroController>();
@@ -507,16 +509,17 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
-		// An event of a level that opens a blocked metro stop (NavigationAction MAP_BLOCK): on the map a click on the stop
-		// takes the player there.
+		// An event of a level that opens a blocked metro stop and shows its hidden sticker (NavigationAction MAP_BLOCK,
+		// MAP_STICKER): on the map a click on the stop takes the player there.
 		[Fact]
 		public void MetroStopOpenedByAnEvent()
 		{
-			Start(null, Event(1, null, new NavigationAction(NavigationAction.Mode.MAP_BLOCK, 3, false)));
+			Start(null, Event(1, null, new NavigationAction(NavigationAction.Mode.MAP_BLOCK, 3, false), new NavigationAction(NavigationAction.Mode.MAP_STICKER, 3, true)));
 			Scene("metro", () => {
 				MetroDestination stop = new GameObject("StreetStop").AddComponent<MetroDestination>();
 				stop.mID = 3;
 				stop.mIsBlocked = true;
+				stop.mIsVisible = false;
 				stop.mDestinationLevel = "street";
 				MetroScene(stop);
 			});

@@ -36,7 +36,7 @@ public class MetroSticker : MonoBehaviour
 	{
 		mvBaseMaterial = renderer.material;
 		mDestination = destination;
-		mIsVisible = renderer.enabled = destination.mIsVisible;
+		mIsVisible = renderer.enabled = SaveGameManager.ContainsKey( kPrefix + mID ) ? SaveGameManager.GetBool( kPrefix + mID ) : destination.mIsVisible;
 		mSprite = GetComponent<tk2dAnimatedSprite>();
 		mSpriteName = mSprite.CurrentSprite.name;
 	}
