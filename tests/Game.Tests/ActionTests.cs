@@ -186,8 +186,8 @@ namespace Game.Tests
 			Assert.False(ActionManager.ActiveActionsExecuting());
 		}
 
-		// A level file read where decimals are written with a comma (a Spanish or German system): its vectors read back as
-		// Persistence wrote them.
+		// A level file read where decimals are written with a comma (a Spanish or German system): its vectors and numbers
+		// read back as Persistence wrote them.
 		[Fact]
 		public void LevelFileVectorsReadBackUnderACommaCulture()
 		{
@@ -196,9 +196,15 @@ namespace Game.Tests
 			try
 			{
 				World.Start();
-				Load("decimals", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new NPCAction("bum", new Vector3(300.5f, -100.25f, 0f)) } });
+				Load("decimals", null, new IEvent { mID = 1, mConditions = new Condition[] { new PlayerCondition { mDistance = 12.5f } },
+					mSimultaneousActions = new IAction[] { new NPCAction("bum", new Vector3(300.5f, -100.25f, 0f)) { mEndWaitSeconds = 0.5f },
+						new CameraAction(Vector3.zero, 1.5f, 0.25f, 0f), new IZoneAction("door", Vector3.zero, 0.75f) } });
 				Engine.Run(1f);
-				Assert.Equal(new Vector3(300.5f, -100.25f, 0f), ((NPCAction)Persistence.GetEvent(1).mSimultaneousActions[0]).mPosition);
+				IEvent read = Persistence.GetEvent(1);
+				Assert.Equal(new Vector3(300.5f, -100.25f, 0f), ((NPCAction)read.mSimultaneousActions[0]).mPosition);
+				Assert.Equal(new[] { 0.5f, 1.5f, 0.25f, 0.75f, 12.5f }, new[] { read.mSimultaneousActions[0].mEndWaitSeconds,
+					((CameraAction)read.mSimultaneousActions[1]).mTime, ((CameraAction)read.mSimultaneousActions[1]).mZoom,
+					((IZoneAction)read.mSimultaneousActions[2]).mFloat, ((PlayerCondition)read.mConditions[0]).mDistance });
 			}
 			finally
 			{

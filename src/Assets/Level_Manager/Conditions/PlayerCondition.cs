@@ -80,7 +80,7 @@ public class PlayerCondition : Condition
 
         cond.mMode      = (ConditionMode)int.Parse(persistence.ReadElementValue("mMode"));
         cond.mID        = persistence.ReadElementValue("mID");
-        cond.mDistance  = float.Parse(persistence.ReadElementValue("mDistance"));
+        cond.mDistance  = float.Parse(persistence.ReadElementValue("mDistance"), System.Globalization.CultureInfo.InvariantCulture);
 
         return cond;
     }

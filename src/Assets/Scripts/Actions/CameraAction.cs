@@ -384,8 +384,8 @@ public class CameraAction : IAction
         Persistence persistence = Persistence.GetInstance();
 
         action.mMode = (Mode)( int.Parse( persistence.ReadElementValue("mMode") ) );
-        action.mTime = float.Parse( persistence.ReadElementValue("mTime") );
-        action.mZoom = float.Parse( persistence.ReadElementValue("mZoom") );
+        action.mTime = float.Parse( persistence.ReadElementValue("mTime"), System.Globalization.CultureInfo.InvariantCulture );
+        action.mZoom = float.Parse( persistence.ReadElementValue("mZoom"), System.Globalization.CultureInfo.InvariantCulture );
         action.mBoolean = persistence.ReadElementValue("mBoolean") == "0" ? false : true;
 
         action.mVector3 = Helpers.ParseVector3( persistence.ReadElementValue("mVector3") );

@@ -212,7 +212,7 @@ public class IAction
         string waitSecondsString = instance.ReadElementValue("mEndWaitSeconds");
         try
         {
-            endWaitSeconds = float.Parse(waitSecondsString);
+            endWaitSeconds = float.Parse(waitSecondsString, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (System.Exception ex)
         {

@@ -392,7 +392,7 @@ public class IZoneAction : IAction
         action.mID = instance.ReadElementValue("mID");
         action.mInt = int.Parse(instance.ReadElementValue("mInt"));
         action.mBoolean = instance.ReadElementValue("mBoolean") == "0" ? false : true;
-        action.mFloat = float.Parse(instance.ReadElementValue("mFloat"));
+        action.mFloat = float.Parse(instance.ReadElementValue("mFloat"), System.Globalization.CultureInfo.InvariantCulture);
         action.mVector3 = Helpers.ParseVector3(instance.ReadElementValue("mVector3"));
         action.mExtra = instance.ReadElementValue("mExtra");
 
