@@ -413,7 +413,7 @@ public class CharacterController2D : Controller2D, CharacterInterface
         if (mPath.Length > 0)
             SetPosition(mPath[mPath.Length - 1]);
 
-        CancelPath();
+        ReachDestinationActions();
     }
 
     public static bool IsVisible()

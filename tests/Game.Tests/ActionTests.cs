@@ -226,5 +226,26 @@ namespace Game.Tests
 
 			Assert.Equal<Vector2>(new Vector2(100f, -250f), CharacterController2D.GetCharacter().transform.position);
 		}
+
+		// A line skipped while the player walks a path that the event waits for leaves him at the path's end, and the
+		// event goes on from there to its end.
+		[Fact]
+		public void LineSkipDuringAWaitedPath()
+		{
+			StartLevel("walk", "Once upon a time", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] {
+				Chain(new CharacterAction(new Vector3[] { new Vector3(-100f, -250f, 0f), new Vector3(100f, -250f, 0f) }) { mWaitForActionEnd = true },
+					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "arrived" }),
+				new DialogAction(1010001, "N_1", true, false) { mMode = DialogAction.Mode.FOREGROUND_PHRASE, mEndWaitSeconds = 2f } } });
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = true);
+			Engine.Run(0.2f);
+			Input.SetKey(KeyCode.Comma, true);
+			Engine.Frame();
+			Input.SetKey(KeyCode.Comma, false);
+			Engine.Run(0.5f);
+
+			Assert.Equal<Vector2>(new Vector2(100f, -250f), CharacterController2D.GetCharacter().transform.position);
+			Assert.True(GameData.IsSetVariable("arrived") && ended);
+		}
 	}
 }
