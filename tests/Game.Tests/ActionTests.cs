@@ -227,14 +227,16 @@ namespace Game.Tests
 			Assert.Equal<Vector2>(new Vector2(100f, -250f), CharacterController2D.GetCharacter().transform.position);
 		}
 
-		// A line skipped while the player walks a path that the event waits for leaves him at the path's end, and the
-		// event goes on from there to its end.
+		// A line skipped while the player walks a path that the event waits for, and a timed wait runs beside them, leaves
+		// him at the path's end and ends the wait, and the event goes on from there to its end.
 		[Fact]
 		public void LineSkipDuringAWaitedPath()
 		{
 			StartLevel("walk", "Once upon a time", null, new IEvent { mID = 1, mSimultaneousActions = new IAction[] {
 				Chain(new CharacterAction(new Vector3[] { new Vector3(-100f, -250f, 0f), new Vector3(100f, -250f, 0f) }) { mWaitForActionEnd = true },
 					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "arrived" }),
+				Chain(new ControlAction(ControlAction.Mode.WAIT) { mEndWaitSeconds = 3f },
+					new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "waited" }),
 				new DialogAction(1010001, "N_1", true, false) { mMode = DialogAction.Mode.FOREGROUND_PHRASE, mEndWaitSeconds = 2f } } });
 			bool ended = false;
 			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.NORMAL, aborted => ended = true);
@@ -245,7 +247,7 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 
 			Assert.Equal<Vector2>(new Vector2(100f, -250f), CharacterController2D.GetCharacter().transform.position);
-			Assert.True(GameData.IsSetVariable("arrived") && ended);
+			Assert.True(GameData.IsSetVariable("arrived") && GameData.IsSetVariable("waited") && ended);
 		}
 	}
 }

@@ -521,7 +521,11 @@ public class GameData : MonoBehaviour
         mIsAborting = true;
         while (mPendingActions.Count > mDuringAbortNewPendingActions)
         {
-            mPendingActions[0].OnAbort(mode);
+            // A click skips lines: the other timed actions, whose delayed ends were stopped above, end now
+            if (mode == IAction.SkipMode.CLICK && !(mPendingActions[0] is DialogAction))
+                mPendingActions[0].OnFinish();
+            else
+                mPendingActions[0].OnAbort(mode);
             mPendingActions.RemoveAt(0);
         }
 
