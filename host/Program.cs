@@ -78,10 +78,12 @@ namespace Host
 			reader.Start();
 			while (!Engine.QuitRequested)
 			{
+				// read before the queue: once the input has ended, every line is in the queue
+				bool ended = sInputEnded;
 				string line;
 				if (lines.TryDequeue(out line))
 					Execute(line);
-				else if (sInputEnded)
+				else if (ended)
 					break;
 				else
 					Step();
