@@ -145,7 +145,7 @@ public class GachasDudePuzle : CursorEventListener {
 	
 //===============================================================================================
 
-	// Deshace lo que la espera del puzle, ya parada, habría quitado al acabar
+	// Fin de la espera del puzle, acabada o cancelada
 	void EndProcess() {
 		Cursor.RemoveCursorEventListener();
 		ActionMenu.GetInstance().SetCallback((ActionMenu.ActionCallback) null);
@@ -192,12 +192,8 @@ public class GachasDudePuzle : CursorEventListener {
 			}
 		}
 
-		Cursor.RemoveCursorEventListener();
-		
-		mvStartedProcess = false;
-		
-		// Reseteamos el puntero de la actionMenu
-		ActionMenu.GetInstance().SetCallback((ActionMenu.ActionCallback) null);
+		// Reseteamos el listener, el puntero de la actionMenu y el proceso
+		EndProcess();
 
 		GameData.UnsetVariable("TioGachasTiempoAdulterar_6");
 		
