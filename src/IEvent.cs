@@ -654,10 +654,8 @@ public class IEvent {
 		}
 		
 		if( mpCallback != null ){
-			ActionBranchFinishCallback callback = mpCallback;
-			mpCallback = null;
 			int ex = mTimesExecuted;
-			callback( aborted );
+			mpCallback( aborted );
 			if( ex == mTimesExecuted ){
 				IncrementExecution();
 			}

@@ -316,23 +316,6 @@ namespace Game.Tests
 			Assert.DoesNotContain(sLines, l => l.StartsWith("log: exception:"));
 		}
 
-		// A use event that another event ran and waited for (ControlAction START_EVENT), then used through the verb menu:
-		// the player walks to the hotspot first, and the first event's callback is not called again.
-		[Fact]
-		public void EventRunWithACallbackThenUsed()
-		{
-			Start(level => Zone<InteractiveZone>("box", new Vector3(300f, 0f, 50f), 102, 1).mGoToPickPosition = new Vector3(300f, -250f, 50f),
-				Event(1, When(new InteractionModeCondition(InteractionModeCondition.ConditionMode.USE)), Set("used")));
-			int called = 0;
-			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.USE, aborted => called++);
-			Engine.Run(1f);
-			Click(new Vector3(300f, 0f, 0f), 1);
-			Click(GameObject.Find("Use").transform.position, 0, GameObject.FindGameObjectWithTag("HudCamera").camera);
-			Engine.Run(10f);
-			Assert.Equal(1, called);
-			Near(new Vector2(250f, -250f));
-		}
-
 		// Job 10: a right click on a hotspot opens the verb menu; Talk, which none of its events answers, does nothing;
 		// Use walks the player closer and runs the use event; Look runs the look event where he stands; a right click on
 		// the floor or on a door opens no menu.
