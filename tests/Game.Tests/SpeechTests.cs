@@ -123,14 +123,52 @@ namespace Game.Tests
 				Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.TALK, aborted => ended = true);
 				Engine.Frame();
 				Assert.True(DialogManager.IsDialogActive());
-				tk2dTextMesh option = System.Array.Find((tk2dTextMesh[])Object.FindObjectsOfType(typeof(tk2dTextMesh)), t => t.text == "- Howdy" && t.renderer.enabled);
-				Input.SetMousePosition(SecondaryCamera.sInstance.camera.WorldToScreenPoint(option.transform.position) + new Vector3(5f, 0f, 0f));
-				Input.SetMouseButton(0, true);
-				Engine.Frame();
-				Input.SetMouseButton(0, false);
+				Choose("Howdy");
 				Engine.Run(3f);
 				Assert.True(ended && !DialogManager.IsDialogActive());
 			}
+		}
+
+		// Clicks the shown option of this text.
+		static void Choose(string text)
+		{
+			tk2dTextMesh option = System.Array.Find((tk2dTextMesh[])Object.FindObjectsOfType(typeof(tk2dTextMesh)), t => t.text == "- " + text && t.renderer.enabled);
+			Input.SetMousePosition(SecondaryCamera.sInstance.camera.WorldToScreenPoint(option.transform.position) + new Vector3(5f, 0f, 0f));
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+		}
+
+		// A talk event [TREE, set a variable]: an option whose event answers and opens the tree again, then one whose event
+		// only answers; the tree closes, the talk event goes on to its end and calls back, no action is left running, and
+		// the next talk opens the tree again (the option events reached through the reused talk event id).
+		[Fact]
+		public void ReopenedTreeClosedEndsTheTalkEvent()
+		{
+			ActionTests.StartLevel("bar", "", level => Resources.Register("text/" + LanguageManager.SGetTextLanguageString().ToLower() + "/1_1", new TextAsset(
+				"<textos><frase><id>1010001</id><codigo>N_1</codigo><personaje></personaje><texto>Any news?</texto></frase>" +
+				"<frase><id>1010002</id><codigo>N_2</codigo><personaje></personaje><texto>Goodbye.</texto></frase>" +
+				"<frase><id>1010003</id><codigo>N_3</codigo><personaje></personaje><texto>Ships came in.</texto></frase></textos>")),
+				new IEvent { mID = 1, mSimultaneousActions = new IAction[] { new DialogAction(3, "") { mMode = DialogAction.Mode.TREE,
+					mNextActions = new IAction[] { new LevelAction { mMode = LevelAction.Mode.VARIABLE_SET, mString = "talked" } } } } },
+				new IEvent { mID = 2, mSimultaneousActions = new IAction[] { new DialogAction(1010003, "N_3", true, true) {
+					mNextActions = new IAction[] { new DialogAction(3, "") { mMode = DialogAction.Mode.TREE } } } } },
+				new IEvent { mID = 4, mSimultaneousActions = new IAction[] { new DialogAction(1010003, "N_3", true, true) } });
+			DialogManager.GetInstance().Startup(new Dialog[] { new Dialog { mID = 3, mOptions = new DialogOption[] {
+				new DialogOption { mPhraseID = 1010001, mIsActive = true, mEvents = new int[] { 2 } },
+				new DialogOption { mPhraseID = 1010002, mIsActive = true, mEvents = new int[] { 4 } } } } });
+			bool ended = false;
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.TALK, aborted => ended = true);
+			Engine.Frame();
+			Choose("Any news?");
+			Engine.Run(6f);
+			Choose("Goodbye.");
+			Engine.Run(6f);
+			Assert.True(ended && GameData.IsSetVariable("talked") && !DialogManager.IsDialogActive());
+			Assert.False(ActionManager.ActiveActionsExecuting());
+			Persistence.GetEvent(1).ExecuteActions(IEvent.EventMode.TALK);
+			Engine.Frame();
+			Assert.True(DialogManager.IsDialogActive());
 		}
 
 		// Job 15: Ned looks right; when the player stands left of his limit, a line first turns his head (the renderers of
